@@ -114,6 +114,26 @@ namespace FormEIA
 				}
 			}
 		}
+		protected class ProductItem {
+			private string		name;
+			private string		prod_index;
+
+			public ProductItem(string name, string prod_index) {
+				this.name			= name;
+				this.prod_index		= prod_index;
+			}
+			public string ProdIndex {
+				get {
+					return prod_index;
+				}
+			}
+			public bool IsEqual(string p_index) {
+				return String.Compare(prod_index, p_index, true) == 0;
+			}
+			public override string ToString() {
+				return name;
+			}
+		}
 
 		#endregion
 

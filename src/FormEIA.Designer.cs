@@ -1,0 +1,9 @@
+namespace FormEIA
+{
+	public partial class FormEIA
+	{
+		private void InitializeComponent()
+		{
+		}
+	}
+}

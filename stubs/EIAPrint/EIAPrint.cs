@@ -1,0 +1,6 @@
+using System;
+using Library;
+
+namespace EIAPrint
+{
+}

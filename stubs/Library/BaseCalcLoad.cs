@@ -1,0 +1,16 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace Library
+{
+	public static class BaseCalcLoad
+	{
+		public static void Invoke(string rpath, string obj_name, Packet parm, Packet calc, Packet result, string action)
+		{
+			EngineLoad.Create<IBaseCalc>(rpath, obj_name).Invoke(parm, calc, result, action);
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace Library
+{
+	public class CanvasSigCap
+	{
+		public bool signed;
+		public Bitmap bitmap;                                   // used: set
+	}
+}

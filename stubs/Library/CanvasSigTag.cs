@@ -1,0 +1,18 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace Library
+{
+	public class CanvasSigTag
+	{
+		public string name;
+		public bool certify;
+		public float ratio;
+		public float baseline;
+		public Color color;
+		public int page;
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace Library
+{
+	/// <summary>Type of CtrlPreview.HotSpot (source comment: "HotSpotHappened interface").</summary>
+	public delegate void HotSpotHappened(object tag);
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace Library
+{
+	public enum ProxyMode { None, Program, Server, Remote, Service }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace Library
+{
+	public class ProxySetup
+	{
+		public ProxySetup() { }
+	}
+}
