@@ -1,13 +1,9 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the Library ResFileDir: the entry list of a .NETRes archive.
 namespace Library
 {
 	public class ResFileDir
 	{
-		public ResFileDirEntry[] Directory { get { throw new NotImplementedException(); } }
+		internal ResFileDir(ResFileDirEntry[] list) { Directory = list; }
+		public ResFileDirEntry[] Directory { get; private set; }
 	}
 }

@@ -1,13 +1,9 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the Library ResFileDirEntry: one entry of a .NETRes archive.
 namespace Library
 {
 	public class ResFileDirEntry
 	{
-		public string Name { get { throw new NotImplementedException(); } }
+		internal ResFileDirEntry(string name) { Name = name; }
+		public string Name { get; private set; }
 	}
 }
