@@ -1,13 +1,21 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
+// Replacement of the Library GenNormalize: keeps one class of characters of a text.
+using System.Text;
 
 namespace Library
 {
 	public static class GenNormalize
 	{
-		public static string Filter(string text, GenNormalizeChar char_class) { throw new NotImplementedException(); }
+		// Alpha: letters only. Class01: letters and digits, upper-cased (agency numbers).
+		public static string Filter(string text, GenNormalizeChar char_class) {
+			StringBuilder sb = new StringBuilder();
+			foreach (char c in text ?? string.Empty) {
+				if (char_class == GenNormalizeChar.Alpha) {
+					if (char.IsLetter(c)) {sb.Append(c);}
+				} else if (char.IsLetterOrDigit(c)) {
+					sb.Append(char.ToUpperInvariant(c));
+				}
+			}
+			return sb.ToString();
+		}
 	}
 }

@@ -1,9 +1,4 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the Library GenNormalizeChar: character classes of GenNormalize.Filter.
 namespace Library
 {
 	public enum GenNormalizeChar { Alpha, Class01 }

@@ -1,9 +1,4 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the Library LangStrTable: the string table a form fills with its own texts.
 namespace Library
 {
 	public class LangStrTable : StringTable

@@ -1,14 +1,9 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the Library MyConvert: null-tolerant conversions from object.
 namespace Library
 {
 	public static class MyConvert
 	{
-		public static string ToString(object value) { throw new NotImplementedException(); }
-		public static decimal ToDecimal(object value) { throw new NotImplementedException(); }
+		public static string ToString(object value) { return Packet.ToStr(value); }
+		public static decimal ToDecimal(object value) { return Packet.ToDec(value); }
 	}
 }

@@ -1,9 +1,4 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the Library ProxyMode: where calculations, prints and profiles come from.
 namespace Library
 {
 	public enum ProxyMode { None, Program, Server, Remote, Service }

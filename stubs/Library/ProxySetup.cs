@@ -1,9 +1,5 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the Library ProxySetup: internet proxy settings, passed through to the service
+// calls, which this build does not make; it holds nothing.
 namespace Library
 {
 	public class ProxySetup

@@ -1,14 +1,11 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
+// Replacement of the Library RawFile: whole-file byte input and output.
+using System.IO;
 
 namespace Library
 {
 	public static class RawFile
 	{
-		public static void Write(string file_name, byte[] data) { throw new NotImplementedException(); }
-		public static byte[] Read(string file_name) { throw new NotImplementedException(); }
+		public static void Write(string file_name, byte[] data) { File.WriteAllBytes(file_name, data); }
+		public static byte[] Read(string file_name) { return File.ReadAllBytes(file_name); }
 	}
 }

@@ -1,9 +1,4 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the Library WorkPathType: kinds of work folder.
 namespace Library
 {
 	public enum WorkPathType { Regional }
