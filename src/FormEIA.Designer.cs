@@ -232,7 +232,6 @@ namespace FormEIA
 			this.PageIncome = new TabPage();
 			this.RadioIncNone = new RadioButton();
 			this.RadioIncRider = new RadioButton();
-			this.RadioIncAnn = new RadioButton();
 			this.PanelRider = new Panel();
 			this.LabelRiderItem = new Label();
 			this.DropRiderItem = new ComboBox();
@@ -260,6 +259,7 @@ namespace FormEIA
 			this.DateLifeDOB = new CtrlDate();
 			this.LabelLifeAge = new Label();
 			this.TextLifeAge = new TextBox();
+			this.RadioIncAnn = new RadioButton();
 			this.PanelAnn = new Panel();
 			this.GroupAnnAge = new GroupBox();
 			this.LabelAnnAge = new Label();
@@ -1651,8 +1651,8 @@ namespace FormEIA
 			this.TextFeeRate.Leave += new EventHandler(this.TextFeeRate_Leave);
 			this.PageIncome.Controls.Add(this.RadioIncNone);
 			this.PageIncome.Controls.Add(this.RadioIncRider);
-			this.PageIncome.Controls.Add(this.RadioIncAnn);
 			this.PageIncome.Controls.Add(this.PanelRider);
+			this.PageIncome.Controls.Add(this.RadioIncAnn);
 			this.PageIncome.Controls.Add(this.PanelAnn);
 			this.PageIncome.Location = new Point(4, 22);
 			this.PageIncome.Name = "PageIncome";
@@ -1671,12 +1671,6 @@ namespace FormEIA
 			this.RadioIncRider.TabIndex = 1;
 			this.RadioIncRider.Text = "Rider";
 			this.RadioIncRider.CheckedChanged += new EventHandler(this.RadioIncRider_CheckedChanged);
-			this.RadioIncAnn.Location = new Point(392, 30);
-			this.RadioIncAnn.Name = "RadioIncAnn";
-			this.RadioIncAnn.Size = new Size(376, 22);
-			this.RadioIncAnn.TabIndex = 2;
-			this.RadioIncAnn.Text = "Annuitization";
-			this.RadioIncAnn.CheckedChanged += new EventHandler(this.RadioIncAnn_CheckedChanged);
 			this.PanelRider.Controls.Add(this.LabelRiderItem);
 			this.PanelRider.Controls.Add(this.DropRiderItem);
 			this.PanelRider.Controls.Add(this.GroupRiderAge);
@@ -1685,7 +1679,7 @@ namespace FormEIA
 			this.PanelRider.Location = new Point(8, 54);
 			this.PanelRider.Name = "PanelRider";
 			this.PanelRider.Size = new Size(380, 412);
-			this.PanelRider.TabIndex = 3;
+			this.PanelRider.TabIndex = 2;
 			this.LabelRiderItem.Location = new Point(0, 6);
 			this.LabelRiderItem.Name = "LabelRiderItem";
 			this.LabelRiderItem.Size = new Size(60, 18);
@@ -1845,6 +1839,12 @@ namespace FormEIA
 			this.TextLifeAge.TabIndex = 3;
 			this.TextLifeAge.TextChanged += new EventHandler(this.TextLifeAge_TextChanged);
 			this.TextLifeAge.Leave += new EventHandler(this.TextLifeAge_Leave);
+			this.RadioIncAnn.Location = new Point(392, 30);
+			this.RadioIncAnn.Name = "RadioIncAnn";
+			this.RadioIncAnn.Size = new Size(376, 22);
+			this.RadioIncAnn.TabIndex = 3;
+			this.RadioIncAnn.Text = "Annuitization";
+			this.RadioIncAnn.CheckedChanged += new EventHandler(this.RadioIncAnn_CheckedChanged);
 			this.PanelAnn.Controls.Add(this.GroupAnnAge);
 			this.PanelAnn.Controls.Add(this.GroupAnnOption);
 			this.PanelAnn.Location = new Point(392, 54);
@@ -2171,7 +2171,7 @@ namespace FormEIA
 			this.PushUrl.Name = "PushUrl";
 			this.PushUrl.Size = new Size(156, 26);
 			this.PushUrl.TabIndex = 4;
-			this.PushUrl.Text = "Product web page...";
+			this.PushUrl.Text = "Product Web Page";
 			this.PushUrl.Click += new EventHandler(this.PushUrl_Click);
 			this.PushFireLight.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			this.PushFireLight.Location = new Point(612, 232);
