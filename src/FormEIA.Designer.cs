@@ -8,8 +8,9 @@ namespace FormEIA
 	public partial class FormEIA
 	{
 		/// <summary>
-		/// Creates, places and wires the controls declared in FormEIA.cs. Only property values and
-		/// handler wiring that cannot fire a handler before the constructor has made its fields.
+		/// Creates, places and wires the controls declared in FormEIA.cs. It sets no Checked,
+		/// SelectedIndex, Items or Font, so no handler runs before the constructor has made the
+		/// fields the handlers use.
 		/// </summary>
 		private void InitializeComponent()
 		{
@@ -2266,100 +2267,53 @@ namespace FormEIA
 			this.Shown += new EventHandler(this.FormEIA_Shown);
 			this.KeyDown += new KeyEventHandler(this.FormEIA_KeyDown);
 			this.PanelPush.ResumeLayout(false);
-			this.PanelPush.PerformLayout();
 			this.TabMain.ResumeLayout(false);
 			this.PageAgent.ResumeLayout(false);
-			this.PageAgent.PerformLayout();
 			this.PanelAgentGroup.ResumeLayout(false);
-			this.PanelAgentGroup.PerformLayout();
 			this.PageOwner.ResumeLayout(false);
-			this.PageOwner.PerformLayout();
 			this.GroupOwner.ResumeLayout(false);
-			this.GroupOwner.PerformLayout();
 			this.PanelOwner.ResumeLayout(false);
-			this.PanelOwner.PerformLayout();
 			this.GroupOwn2.ResumeLayout(false);
-			this.GroupOwn2.PerformLayout();
 			this.PanelOwn2.ResumeLayout(false);
-			this.PanelOwn2.PerformLayout();
 			this.PageInsured.ResumeLayout(false);
-			this.PageInsured.PerformLayout();
 			this.GroupInsured.ResumeLayout(false);
-			this.GroupInsured.PerformLayout();
 			this.GroupIns2.ResumeLayout(false);
-			this.GroupIns2.PerformLayout();
 			this.PanelIns2.ResumeLayout(false);
-			this.PanelIns2.PerformLayout();
 			this.PageClient.ResumeLayout(false);
-			this.PageClient.PerformLayout();
 			this.PageDescription.ResumeLayout(false);
-			this.PageDescription.PerformLayout();
 			this.GroupIllustration.ResumeLayout(false);
-			this.GroupIllustration.PerformLayout();
 			this.PageProduct.ResumeLayout(false);
-			this.PageProduct.PerformLayout();
 			this.PanelSolution.ResumeLayout(false);
-			this.PanelSolution.PerformLayout();
 			this.PageOutlay.ResumeLayout(false);
-			this.PageOutlay.PerformLayout();
 			this.PanelType.ResumeLayout(false);
-			this.PanelType.PerformLayout();
 			this.PanelTax.ResumeLayout(false);
-			this.PanelTax.PerformLayout();
 			this.PanelStrategy.ResumeLayout(false);
-			this.PanelStrategy.PerformLayout();
 			this.PanelInherited.ResumeLayout(false);
-			this.PanelInherited.PerformLayout();
 			this.PanelStretchRMD.ResumeLayout(false);
-			this.PanelStretchRMD.PerformLayout();
 			this.GroupRMDDeceased.ResumeLayout(false);
-			this.GroupRMDDeceased.PerformLayout();
 			this.GroupPremium.ResumeLayout(false);
-			this.GroupPremium.PerformLayout();
 			this.PanelPremSingle.ResumeLayout(false);
-			this.PanelPremSingle.PerformLayout();
 			this.PanelPremFlexible.ResumeLayout(false);
-			this.PanelPremFlexible.PerformLayout();
 			this.GroupWithdrawal.ResumeLayout(false);
-			this.GroupWithdrawal.PerformLayout();
 			this.PanelWithdrawal.ResumeLayout(false);
-			this.PanelWithdrawal.PerformLayout();
 			this.PanelFee.ResumeLayout(false);
-			this.PanelFee.PerformLayout();
 			this.PanelFeeRate.ResumeLayout(false);
-			this.PanelFeeRate.PerformLayout();
 			this.PageIncome.ResumeLayout(false);
-			this.PageIncome.PerformLayout();
 			this.PanelRider.ResumeLayout(false);
-			this.PanelRider.PerformLayout();
 			this.GroupRiderAge.ResumeLayout(false);
-			this.GroupRiderAge.PerformLayout();
 			this.GroupRiderOption.ResumeLayout(false);
-			this.GroupRiderOption.PerformLayout();
 			this.GroupRiderSpouse.ResumeLayout(false);
-			this.GroupRiderSpouse.PerformLayout();
 			this.GroupRiderLife.ResumeLayout(false);
-			this.GroupRiderLife.PerformLayout();
 			this.PanelAnn.ResumeLayout(false);
-			this.PanelAnn.PerformLayout();
 			this.GroupAnnAge.ResumeLayout(false);
-			this.GroupAnnAge.PerformLayout();
 			this.GroupAnnOption.ResumeLayout(false);
-			this.GroupAnnOption.PerformLayout();
 			this.GroupAnnPeriod.ResumeLayout(false);
-			this.GroupAnnPeriod.PerformLayout();
 			this.GroupAnnJoint.ResumeLayout(false);
-			this.GroupAnnJoint.PerformLayout();
 			this.PageSummary.ResumeLayout(false);
-			this.PageSummary.PerformLayout();
 			this.PageGraph.ResumeLayout(false);
-			this.PageGraph.PerformLayout();
 			this.GroupGraph.ResumeLayout(false);
-			this.GroupGraph.PerformLayout();
 			this.PagePreview.ResumeLayout(false);
-			this.PagePreview.PerformLayout();
 			this.GroupPrint.ResumeLayout(false);
-			this.GroupPrint.PerformLayout();
 			this.MenuMain.ResumeLayout(false);
 			this.MenuMain.PerformLayout();
 			this.ResumeLayout(false);
