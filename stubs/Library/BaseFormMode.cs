@@ -1,9 +1,4 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the maker's Library.BaseFormMode (how BaseFormLoad shows a form); BaseFormLoad is a stand-in.
 namespace Library
 {
 	public enum BaseFormMode { Modal }

@@ -1,11 +1,7 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the maker's Library type of ProdForm.DoAction (name chosen here): the host's callback.
 namespace Library
 {
-	/// <summary>Type of ProdForm.DoAction. NAME GUESSED.</summary>
+	/// <summary>A request to the host ("GetFontSize", "GetUpdateLast", "Exit", "InternetUpdate"); the
+	/// host returns its answer, or null.</summary>
 	public delegate object ProdFormDoAction(string action);
 }
