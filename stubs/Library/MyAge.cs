@@ -11,14 +11,14 @@ namespace Library
 	{
 		private int age_last;
 		private int age_nearest;
-		private DateTime dob = DateTime.MinValue;
+		private DateTime dob = DateTime.Today;
 		private bool has_dob;
 
 		public MyAge() { }
 
 		public int AgeLast { get { return age_last; } }
 		public int AgeNearest { get { return age_nearest; } }
-		/// <summary>The date of birth, when HasDOB.</summary>
+		/// <summary>The date of birth last given (in use when HasDOB).</summary>
 		public DateTime DOB { get { return dob; } }
 		public bool HasDOB { get { return has_dob; } }
 
@@ -47,13 +47,18 @@ namespace Library
 			return changed;
 		}
 
-		/// <summary>Takes an entered age (no date of birth); true when the age changed or a date of
-		/// birth was dropped.</summary>
+		/// <summary>
+		/// Takes an entered age, dropping the date of birth from use (DOB keeps the last one, for a
+		/// page that shows it again); true when the age changed or the date of birth was dropped. An
+		/// age below 1 is no age (an empty box reads as 0): it changes nothing.
+		/// </summary>
 		public bool Changed(int age)
 		{
+			if ( age < 1 ) {
+				return false;
+				}
 			bool changed = has_dob || age_last != age || age_nearest != age;
 			has_dob = false;
-			dob = DateTime.MinValue;
 			age_last = age;
 			age_nearest = age;
 			return changed;
