@@ -16,6 +16,7 @@ namespace Library
 		public void Import(Packet source) { throw new NotImplementedException(); }
 		public void Import(Packet source, bool flag) { throw new NotImplementedException(); }
 		public void MarkupIn(string markup, string root_tag) { throw new NotImplementedException(); }
+		public string MarkupOut(string root_tag) { throw new NotImplementedException(); }   // added by the core helper; here until it lands
 		public bool TestValue(string key) { throw new NotImplementedException(); }
 		public bool TestArray(string key) { throw new NotImplementedException(); }
 		public int SizeArray(string key) { throw new NotImplementedException(); }

@@ -1,9 +1,4 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the maker's Library.UpdateAction: what AppUpdate.UpdateTest decides.
 namespace Library
 {
 	public enum UpdateAction { Not, Wait, Now }
