@@ -19,10 +19,10 @@ namespace Library
 
 		internal const string Extension = ".NETStore";
 
-		/// <summary>The file of a case: the name escaped so that any text makes one file name.</summary>
+		/// <summary>The file of a case: the name, without regard to case, escaped so that any text makes one file name.</summary>
 		internal static string FileName(string path_to_store, string store_name)
 		{
-			return Path.Combine(path_to_store, Uri.EscapeDataString(store_name.Trim()) + Extension);
+			return Path.Combine(path_to_store, Uri.EscapeDataString(store_name.Trim().ToLowerInvariant()) + Extension);
 		}
 
 		/// <summary>The root element of a case file.</summary>

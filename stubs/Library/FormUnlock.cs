@@ -13,7 +13,7 @@ namespace Library
 			SmallDialog.Frame(this, "Home Office", font_factor, 320, 110);
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			Label prompt = SmallDialog.Label("Password", DockStyle.Top);
-			prompt.Height = (int)(prompt.Font.Height * 1.8f);
+			prompt.Height = (int)(Font.Height * 1.8f);
 			TextBox pass = new TextBox();
 			pass.Name = "TextPassword";
 			pass.UseSystemPasswordChar = true;

@@ -144,11 +144,11 @@ namespace Library
 		}
 
 		/// <summary>Asks a name (and a description) to save the case under; "" on Cancel. A name
-		/// already saved is replaced only when the user agrees.</summary>
+		/// already saved is taken only when OK is pressed again after a warning.</summary>
 		public string NameTag(Form owner, InitFile init, XmlElement lang, float font_factor)
 		{
 			using (Form form = new Form()) {
-				SmallDialog.Frame(form, "Save As", font_factor, 360, 150);
+				SmallDialog.Frame(form, "Save As", font_factor, 360, 170);
 				TableLayoutPanel grid = new TableLayoutPanel();
 				grid.Dock = DockStyle.Fill;
 				grid.ColumnCount = 2;
@@ -165,13 +165,21 @@ namespace Library
 				grid.Controls.Add(l1, 0, 0); grid.Controls.Add(name, 1, 0);
 				grid.Controls.Add(l2, 0, 1); grid.Controls.Add(description, 1, 1);
 				form.Controls.Add(grid);
+				Label warn = SmallDialog.Label(string.Empty, DockStyle.Bottom);
+				warn.Name = "LabelReplace";
+				warn.Height = (int)(form.Font.Height * 2.5f);
+				form.Controls.Add(warn);
 				Button ok = SmallDialog.Button("OK", DialogResult.None);
 				ok.Enabled = false;
-				name.TextChanged += (s, e) => { ok.Enabled = name.Text.Trim().Length > 0; };
+				name.TextChanged += (s, e) => {
+					ok.Enabled = name.Text.Trim().Length > 0;
+					warn.Text = string.Empty;
+				};
+				// A name already saved is taken only when OK is pressed again after the warning.
 				ok.Click += (s, e) => {
-					if (File.Exists(FileStore.FileName(PathToStore, name.Text))) {
-						if (MyMessageBox.Show(form, "A case named \"" + name.Text.Trim() + "\" is already saved. Replace it?",
-							"Save As", MessageBoxButtons.YesNo, MessageBoxIcon.Question, font_factor, lang) != DialogResult.Yes) {return;}
+					if (warn.Text.Length == 0 && File.Exists(FileStore.FileName(PathToStore, name.Text))) {
+						warn.Text = "A case named \"" + name.Text.Trim() + "\" is already saved. Press OK again to replace it.";
+						return;
 					}
 					form.DialogResult = DialogResult.OK;
 				};

@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Library;
+using Xunit;
+
+namespace FormEIA.Tests
+{
+	/// <summary>
+	/// Each test gets its own per-user folder (XDG_DATA_HOME), where the form keeps its settings,
+	/// its saved cases and the time of the last update check.
+	/// </summary>
+	public class UserFolder : IDisposable
+	{
+		public readonly string Home = Path.Combine(Path.GetTempPath(), "FormEIA.Tests." + Guid.NewGuid().ToString("N"));
+
+		public UserFolder()
+		{
+			Directory.CreateDirectory(Home);
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Home);
+		}
+
+		public void Dispose()
+		{
+			try { Directory.Delete(Home, true); } catch { }
+		}
+
+		/// <summary>The form's per-user folder (settings, update stamp) and its store of cases.</summary>
+		public static string Work { get { return WorkPath.FolderBuild(WorkPathType.Regional, "YOUR_SERVICE_GATE", "CAG_EIA"); } }
+		public static string Store { get { return Work + "Storage" + Path.DirectorySeparatorChar; } }
+
+		// Dialog answers.
+		public static IEnumerable<Control> All(Control c)
+		{
+			foreach (Control child in c.Controls) {
+				yield return child;
+				foreach (Control grand in All(child)) yield return grand;
+			}
+		}
+
+		public static Action<Form> Press(string button)
+		{
+			return f => All(f).OfType<Button>().First(b => b.Text == button).PerformClick();
+		}
+
+		public static Action<Form> Type(string box, string text, string button)
+		{
+			return f => { All(f).First(c => c.Name == box).Text = text; Press(button)(f); };
+		}
+
+		/// <summary>Picks a case in the Open dialog and presses a button.</summary>
+		public static Action<Form> Pick(string name, string button)
+		{
+			return f => {
+				ListView list = All(f).OfType<ListView>().First();
+				list.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+				Press(button)(f);
+			};
+		}
+
+		/// <summary>Gives a file name to a file dialog and accepts it.</summary>
+		public static Action<Form> FileName(string file_name)
+		{
+			return f => {
+				All(f).OfType<ComboBox>().First(c => c.Name != null && c.Name.ToLower().Contains("file")).Text = file_name;
+				All(f).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open" || b.Text == "&Save" || b.Text == "&Open").PerformClick();
+			};
+		}
+
+		/// <summary>Fills what a case needs to be valid, with the client's last name given.</summary>
+		public static void Fill(FormDriver d, string client)
+		{
+			d.Get<TextBox>("TextAgentNameFirst").Text = "Ann";
+			d.Get<TextBox>("TextAgentNameLast").Text = "Agent";
+			d.Get<TextBox>("TextAgentNumber").Text = "A100";
+			d.Get<TextBox>("TextClientNameFirst").Text = "Carl";
+			d.Get<TextBox>("TextClientNameLast").Text = client;
+		}
+
+		public static void Menu(FormDriver d, string item)
+		{
+			d.Get<ToolStripMenuItem>(item).PerformClick();
+			d.Pump();
+		}
+	}
+
+	public class StoreTests : UserFolder
+	{
+		[Fact]
+		public void SaveThenOpenRestoresTheCase()
+		{
+			FormDriver.Run(ProdFormMode.Full, d => {
+				Fill(d, "Smith");
+				d.Answers.Enqueue(Type("TextName", "Smith case", "OK"));
+				Menu(d, "MainFileSave");
+				Menu(d, "MainFileNew");
+				Assert.Equal("", d.Get<TextBox>("TextClientNameLast").Text);
+				d.Answers.Enqueue(Pick("Smith case", "Open"));
+				Menu(d, "MainFileOpen");
+				Assert.Equal("Smith", d.Get<TextBox>("TextClientNameLast").Text);
+				Assert.Equal("A100", d.Get<TextBox>("TextAgentNumber").Text);
+			});
+			Assert.Single(Directory.GetFiles(Store));
+		}
+
+		[Fact]
+		public void BackupThenRestoreBringsBackTheCases()
+		{
+			string backup = Path.Combine(Home, "cases.NETBackup");
+			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => {
+				Fill(f, "Jones");
+				f.Answers.Enqueue(Type("TextName", "Jones", "OK"));
+				Menu(f, "MainFileSave");
+				f.Answers.Enqueue(FileName(backup));
+				f.Answers.Enqueue(Press("OK"));
+				Menu(f, "MainFileBackup");
+				foreach (string c in Directory.GetFiles(Store)) System.IO.File.Delete(c);
+				f.Answers.Enqueue(FileName(backup));
+				f.Answers.Enqueue(Press("Yes"));
+				f.Answers.Enqueue(Press("OK"));
+				Menu(f, "MainFileRestore");
+			});
+			Assert.True(System.IO.File.Exists(backup));
+			Assert.Contains(d.Shown, s => s.Contains("1 saved cases were restored."));
+			Assert.Equal("Jones", FileStore.Load(Store, "Jones").Cast<Packet>().First(p => (string)p.Tag == "Person").GetString("ClientNameLast"));
+		}
+
+		[Fact]
+		public void FontSizeIsKeptForTheNextStart()
+		{
+			FormDriver.Run(ProdFormMode.Full, d => Menu(d, "MainViewSizeLarge"));
+			FormDriver.Run(ProdFormMode.Full, d => {
+				Assert.Equal(3, d.Get<int>("font_size"));
+				Assert.True(d.Get<ToolStripMenuItem>("MainViewSizeLarge").Checked);
+				Assert.False(d.Get<ToolStripMenuItem>("MainViewSizeMedium").Checked);
+			});
+		}
+
+		/// <summary>New on a changed case asks to save it: Cancel keeps the case, No drops it, Yes
+		/// saves it under a name asked for and then starts the new one.</summary>
+		[Fact]
+		public void NewOnAChangedCaseAsksToSave()
+		{
+			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => {
+				Fill(f, "Brown");
+				f.Answers.Enqueue(Press("Cancel"));
+				Menu(f, "MainFileNew");
+				Assert.Equal("Brown", f.Get<TextBox>("TextClientNameLast").Text);
+				f.Answers.Enqueue(Press("No"));
+				Menu(f, "MainFileNew");
+				Assert.Equal("", f.Get<TextBox>("TextClientNameLast").Text);
+				Fill(f, "Green");
+				f.Answers.Enqueue(Press("Yes"));
+				f.Answers.Enqueue(Type("TextName", "Green", "OK"));
+				Menu(f, "MainFileNew");
+				Assert.Equal("", f.Get<TextBox>("TextClientNameLast").Text);
+				Menu(f, "MainFileNew");
+			});
+			Assert.Equal(3, d.Shown.Count);
+			Assert.Single(Directory.GetFiles(Store));
+			Assert.Equal("Green", FileStore.Load(Store, "Green").Cast<Packet>().First(p => (string)p.Tag == "Person").GetString("ClientNameLast"));
+		}
+
+		/// <summary>Closing a changed case asks too, and Cancel keeps the form open.</summary>
+		[Fact]
+		public void CloseOnAChangedCaseAsksAndCancelKeepsTheForm()
+		{
+			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => {
+				Fill(f, "White");
+				f.Answers.Enqueue(Press("Cancel"));
+				Menu(f, "MainFileExit");
+				Assert.True(f.Form.Visible);
+				f.Answers.Enqueue(Press("No"));
+			});
+			Assert.Equal(DialogResult.Cancel, d.Result);
+			Assert.Equal(2, d.Shown.Count);
+			Assert.Empty(Directory.GetFiles(Store));
+		}
+
+		/// <summary>Save As onto a saved name warns first and replaces it only on a second OK.</summary>
+		[Fact]
+		public void SaveAsOntoASavedNameWarnsBeforeReplacing()
+		{
+			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => {
+				Fill(f, "Black");
+				f.Answers.Enqueue(Type("TextName", "Black", "OK"));
+				Menu(f, "MainFileSaveAs");
+				f.Get<TextBox>("TextClientNameLast").Text = "Gray";
+				f.Answers.Enqueue(Type("TextName", "black", "OK"));
+				f.Answers.Enqueue(Press("Cancel"));
+				Menu(f, "MainFileSaveAs");
+				Assert.Equal("Black", FileStore.Load(Store, "Black").Cast<Packet>().First(p => (string)p.Tag == "Person").GetString("ClientNameLast"));
+				f.Answers.Enqueue(Type("TextName", "black", "OK"));
+				f.Answers.Enqueue(Press("OK"));
+				Menu(f, "MainFileSaveAs");
+			});
+			Assert.Contains(d.Shown, s => s.Contains("is already saved. Press OK again to replace it."));
+			Assert.Single(Directory.GetFiles(Store));
+			Assert.Equal("Gray", FileStore.Load(Store, "Black").Cast<Packet>().First(p => (string)p.Tag == "Person").GetString("ClientNameLast"));
+		}
+
+		/// <summary>The default case set in the Open dialog is what New starts from.</summary>
+		[Fact]
+		public void NewStartsFromTheDefaultCase()
+		{
+			FormDriver.Run(ProdFormMode.Full, f => {
+				Fill(f, "Default");
+				f.Answers.Enqueue(Type("TextName", "Template", "OK"));
+				Menu(f, "MainFileSave");
+				f.Answers.Enqueue(Pick("Template", "Default"));
+				f.Answers.Enqueue(Press("Cancel"));
+				Menu(f, "MainFileOpen");
+			});
+			FormDriver.Run(ProdFormMode.Full, f => {
+				Assert.Equal("Default", f.Get<TextBox>("TextClientNameLast").Text);
+			});
+		}
+	}
+}
