@@ -637,7 +637,7 @@ namespace FormEIA {
             GridStrategy.CellAlignX = 1;
             GridStrategy.CellAlignY = 1;
             GridStrategy[1, 1] = str["GridStrategyHead"];
-            GridStrategy.SetSpan(1, 1, 3, 2);
+            GridStrategy.SetSpan(1, 1, 2, 3);
             //column 2 = headers
             GridStrategy.CellAlignY = 0;
             GridStrategy.FontName = GridStrategy.Font.Name;

@@ -1,20 +1,40 @@
+// Stand-in for the maker's Library.FormFindOutlay: the per-year dialog of FormViewOutlay, where the
+// years to be solved hold the "Find" choice, with the goal of the find (see OutlayGoal).
 using System;
 using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace Library
 {
-	public class FormFindOutlay : Form
+	public class FormFindOutlay : FormViewOutlay
 	{
-		public FormFindOutlay(float font_factor, int age_start, int age_expire) { throw new NotImplementedException(); }
-		public InitFile Init { get { throw new NotImplementedException(); } }
-		public void Reset(int i_start, int i_stop) { throw new NotImplementedException(); }
-		public void Add(string caption, int value_type, int precision, decimal value_min, decimal value_max, ArrayList prepend) { throw new NotImplementedException(); }
-		public decimal this[int column, int age] { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-		public int Basis { get { throw new NotImplementedException(); } }
-		public int TargetAge { get { throw new NotImplementedException(); } }
-		public decimal TargetAmount { get { throw new NotImplementedException(); } }
+		private OutlayGoal goal;
+
+		public FormFindOutlay(float font_factor, int age_start, int age_expire) : base(font_factor)
+		{
+			this.Name = "FormFindOutlay";
+			this.Text = "Find Amounts";
+			goal = new OutlayGoal(font_factor, age_start, age_expire);
+			goal.Dock = DockStyle.Top;
+			this.Controls.Add(goal);
+			goal.BringToFront();
+			GridOutlay.BringToFront();
+		}
+
+		public int Basis { get { return goal.Basis; } }
+		public int TargetAge { get { return goal.TargetAge; } }
+		public decimal TargetAmount { get { return goal.TargetAmount; } }
+
+		/// <summary>At least one year holds the "Find" choice (a value below zero), and the goal is
+		/// complete.</summary>
+		protected override bool Valid()
+		{
+			if (Count(0, -1m) == 0) {
+				MessageBox.Show(this, "Choose Find for the years whose amount is to be found.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return false;
+			}
+			return goal.Valid(this);
+		}
 	}
 }

@@ -1,17 +1,56 @@
+// Stand-in for the maker's Library.FormFindSingle: the goal of a single-premium find (basis, target
+// age, target amount), see OutlayGoal.
 using System;
-using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace Library
 {
 	public class FormFindSingle : Form
 	{
-		public FormFindSingle(float font_factor, int age_start, int age_expire) { throw new NotImplementedException(); }
-		public InitFile Init { get { throw new NotImplementedException(); } }
-		public int Basis { get { throw new NotImplementedException(); } }
-		public int TargetAge { get { throw new NotImplementedException(); } }
-		public decimal TargetAmount { get { throw new NotImplementedException(); } }
+		private InitFile init = new InitFile();
+		private OutlayGoal goal;
+
+		public FormFindSingle(float font_factor, int age_start, int age_expire)
+		{
+			this.Font = new Font(this.Font.FontFamily, this.Font.Size * font_factor);
+			this.Name = "FormFindSingle";
+			this.Text = "Find Single Premium";
+			this.FormBorderStyle = FormBorderStyle.FixedDialog;
+			this.MinimizeBox = false;
+			this.MaximizeBox = false;
+			this.ShowInTaskbar = false;
+			this.StartPosition = FormStartPosition.CenterParent;
+			this.AutoSize = true;
+			this.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+			goal = new OutlayGoal(font_factor, age_start, age_expire);
+			goal.Dock = DockStyle.Top;
+			FlowLayoutPanel buttons = new FlowLayoutPanel();
+			buttons.FlowDirection = FlowDirection.RightToLeft;
+			buttons.Dock = DockStyle.Top;
+			buttons.AutoSize = true;
+			Button cancel = new Button();
+			cancel.Name = "PushCancel";
+			cancel.Text = "Cancel";
+			cancel.DialogResult = DialogResult.Cancel;
+			Button ok = new Button();
+			ok.Name = "PushOK";
+			ok.Text = "OK";
+			ok.Click += delegate {
+				if (goal.Valid(this)) { this.DialogResult = DialogResult.OK; this.Close(); }
+			};
+			buttons.Controls.Add(cancel);
+			buttons.Controls.Add(ok);
+			this.Controls.Add(buttons);
+			this.Controls.Add(goal);
+			this.AcceptButton = ok;
+			this.CancelButton = cancel;
+			this.MinimumSize = new Size((int)(300 * font_factor), 0);
+		}
+
+		public InitFile Init { get { return init; } }
+		public int Basis { get { return goal.Basis; } }
+		public int TargetAge { get { return goal.TargetAge; } }
+		public decimal TargetAmount { get { return goal.TargetAmount; } }
 	}
 }
