@@ -284,7 +284,7 @@ namespace Library
 			bar_v.Visible = show_v;
 			bar_h.Visible = show_h;
 			Rectangle view = DataView();
-			bar_v.SetBounds(ClientSize.Width - bar_v.Width, 0, bar_v.Width, ClientSize.Height - (show_h ? bar_h.Height : 0));
+			bar_v.SetBounds(ClientSize.Width - bar_v.Width, view.Top, bar_v.Width, view.Height);
 			bar_h.SetBounds(0, ClientSize.Height - bar_h.Height, ClientSize.Width - (show_v ? bar_v.Width : 0), bar_h.Height);
 			Fit(bar_v, show_v ? full_h : 0, view.Height, GetYSize(heading_size + 1));
 			Fit(bar_h, show_h ? full_w : 0, view.Width, DefaultX() / 2);
