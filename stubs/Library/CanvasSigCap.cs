@@ -1,3 +1,4 @@
+// Replacement of the maker's Library.CanvasSigCap (as the form and the canvas use it).
 using System;
 using System.Collections;
 using System.Drawing;
