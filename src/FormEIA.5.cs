@@ -332,7 +332,7 @@ namespace FormEIA
 				catch
 				{
 					string title = table["ErrHeading"];
-					string mess = table["ErrPrinter"];
+					string mess = table["ErrPrint"];
 				
 					MyMessageBox.Show(this, mess,title, 
 						MessageBoxButtons.OK,MessageBoxIcon.Exclamation,GetFontFactor(GetFontSize()),GetLangElement());
