@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using Library;
+using Xunit;
+
+namespace FormEIA.Tests
+{
+	/// <summary>Jobs 9 and 10: the Preview page, Export PDF and Print.</summary>
+	public class PreviewTests
+	{
+		private static void Names(FormDriver d, string agent)
+		{
+			d.Get<TextBox>("TextAgentNameFirst").Text = agent;
+			d.Get<TextBox>("TextAgentNameLast").Text = agent.Length > 0 ? "Agent" : string.Empty;
+			d.Get<TextBox>("TextClientNameFirst").Text = "Carl";
+			d.Get<TextBox>("TextClientNameLast").Text = "Client";
+		}
+
+		private static void Show(FormDriver d, string page)
+		{
+			d.Get<TabControl>("TabMain").SelectedTab = d.Get<TabPage>(page);
+			d.Pump();
+		}
+
+		private static int PdfPages(string file)
+		{
+			return Regex.Matches(File.ReadAllText(file, System.Text.Encoding.GetEncoding(28591)), @"/Type\s*/Page[^s]").Count;
+		}
+
+		[Fact]
+		public void PreviewShowsThePagesOfACompleteCaseAndNoneWithoutAgent()
+		{
+			FormDriver.Run(ProdFormMode.Full, d => {
+				Names(d, "Ann");
+				Show(d, "PagePreview");
+				Canvas canvas = d.Get<Canvas>("TheCanvas");
+				CtrlPreview preview = d.Get<CtrlPreview>("PreviewPrint");
+				Assert.True(canvas.PageTotal >= 2, "cover and ledger");
+				for (int i = 0; i < canvas.PageTotal; i++) Assert.NotNull(preview[i]);
+				Assert.Null(preview[canvas.PageTotal]);
+				Assert.Empty(d.Shown);
+
+				Names(d, string.Empty);
+				Show(d, "PagePreview");
+				Assert.Equal(0, canvas.PageTotal);
+				Assert.Null(preview[0]);
+				Assert.Contains("Enter the agent name.", d.Shown.Single());
+				Assert.Equal("PageAgent", d.Get<TabControl>("TabMain").SelectedTab.Name);
+			});
+		}
+
+		[Fact]
+		public void ExportPdfWritesAPageForEveryCanvasPage()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "Preview" + Guid.NewGuid().ToString("N") + ".pdf");
+			try {
+				FormDriver.Run(ProdFormMode.Full, d => {
+					Names(d, "Ann");
+					Show(d, "PagePreview");
+					d.Get<InitFile>("Init").TokenSet("ExportPDF", file);
+					d.Answers.Enqueue(dialog => { dialog.DialogResult = DialogResult.OK; dialog.Close(); });
+					d.Get<Button>("PushExportPDF").PerformClick();
+					Assert.Single(d.Shown);
+					Assert.Equal(d.Get<Canvas>("TheCanvas").PageTotal, PdfPages(file));
+				});
+			} finally {
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void PrintSendsEveryPageToThePrinter()
+		{
+			string home = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+			Directory.CreateDirectory(home);
+			DateTime before = DateTime.Now.AddSeconds(-1);
+			int pages = 0;
+			FormDriver.Run(ProdFormMode.Full, d => {
+				Assert.True(d.Get<Button>("PushPrint").Enabled, "a printer is installed (CI sets up the PDF queue)");
+				Names(d, "Ann");
+				Show(d, "PagePreview");
+				pages = d.Get<Canvas>("TheCanvas").PageTotal;
+				d.Answers.Enqueue(dialog => { dialog.DialogResult = DialogResult.OK; dialog.Close(); });
+				d.Get<Button>("PushPrint").PerformClick();
+				Assert.Single(d.Shown);
+			});
+			string printed = null;
+			for (int k = 0; k < 60 && printed == null; k++) {
+				Thread.Sleep(500);
+				printed = Directory.GetFiles(home, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) >= before);
+			}
+			Assert.NotNull(printed);
+			Thread.Sleep(500);
+			Assert.Equal(pages, PdfPages(printed));
+			File.Delete(printed);
+		}
+
+		[Fact]
+		public void PrintOptionsAlwaysHaveCoverAndLedgerAndTheOptionPageOnlyWithIncome()
+		{
+			FormDriver.Run(ProdFormMode.Full, d => {
+				Assert.False(d.Get<CheckBox>("CheckPrintCover").Enabled);
+				Assert.False(d.Get<CheckBox>("CheckPrintLedger").Enabled);
+				Names(d, "Ann");
+				d.Get<RadioButton>("RadioIncNone").Checked = true;
+				Show(d, "PagePreview");
+				Packet opt = d.Get<Packet>("DataOptPrint");
+				Assert.Equal(1, opt.GetInt32("PageCover"));
+				Assert.Equal(1, opt.GetInt32("PageLedger"));
+				Assert.False(opt.TestValue("PageOption"));
+				int plain = d.Get<Canvas>("TheCanvas").PageTotal;
+
+				Show(d, "PageIncome");
+				RadioButton ann = d.Get<RadioButton>("RadioIncAnn");
+				Assert.True(ann.Enabled, "the product offers annuitization");
+				ann.Checked = true;
+				Show(d, "PagePreview");
+				Assert.Equal(1, opt.GetInt32("PageOption"));
+				Assert.Equal(plain + 1, d.Get<Canvas>("TheCanvas").PageTotal);
+				Assert.Empty(d.Shown);
+			});
+		}
+	}
+}
