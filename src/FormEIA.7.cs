@@ -774,7 +774,7 @@ namespace FormEIA
       // was selected.
       if (DataIn.TestValue("LIBRAge"))
       {
-        strR1 += DataIn.GetString("LIBRTag");
+        strR1 += DataIn.GetString("LIBRName");
         strR1 = strR1 + " age " + DataIn.GetInt32("LIBRAge").ToString();
       }
       DataIn["TextRider"] = strR1;
