@@ -331,7 +331,8 @@ namespace EIACalc
 			string e = p + "Equity(" + basis + ").";
 			Method = profile.GetString(p + "MethodType");
 			Cap = profile.GetDecimal(e + "Cap");
-			Part = profile.Exists(e + "Part") ? profile.GetDecimal(e + "Part") : 100;
+			Part = profile.GetDecimal(e + "Part");
+			if (Part == 0) Part = 100;
 			Spread = profile.GetDecimal(e + "Spread");
 			Floor = profile.GetDecimal(e + "Floor");
 			Trigger = profile.GetDecimal(e + "Trigger");
