@@ -1,13 +1,14 @@
+// Replacement for the maker's Library.MyUrlEscape: escaping of values put into a URL.
 using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
 
 namespace Library
 {
 	public static class MyUrlEscape
 	{
-		public static string Out(string text) { throw new NotImplementedException(); }
+		/// <summary>The text escaped for use inside a URL (RFC 3986: all but unreserved characters).</summary>
+		public static string Out(string text)
+		{
+			return Uri.EscapeDataString(text ?? String.Empty);
+		}
 	}
 }
