@@ -1,9 +1,14 @@
 // Stand-in for the maker's rolling-returns engine RollRetCalc, loaded by the form through
 // ProdCalcLoad with action "Values". It credits the chosen allocation over every rolling period of
-// the index history that ships beside this dll (RollRetCalc.History.txt, annual closes, invented
-// but plausible levels) with each strategy's crediting rules from the product profile
-// (Equity(Illustrated).Cap, Participation, Spread, Floor: annual point-to-point), and returns the
-// annualized credited returns for the report that RollRetPrint draws.
+// the index history that ships beside this dll (RollRetCalc.History.txt: annual closes, invented
+// but plausible levels, one column per FundType) with each strategy's crediting rules from the
+// product profile (IndexStrategy(n).Equity(Illustrated): Cap, Part, Spread, Floor, Term; Trigger
+// for MethodType TRG), and returns the annualized credited returns that RollRetPrint reports.
+// Result keys (rates are percents, 2 decimals; k = 0..PeriodTotal-1, s = 0..StrategyTotal-1):
+//   Years, HistoryFrom, HistoryTo, PeriodTotal, PeriodFrom[k], PeriodTo[k] (close years),
+//   Return[k], Best, Worst, Average (the allocation), StrategyTotal, Debug (path, debug only),
+//   Strategy[s]: Tag, Name, FundIndex, MethodName, Percent, Cap, Part, Spread, Floor, Trigger,
+//   Term, Return[k], IndexReturn[k], Best, Worst, Average.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -54,26 +59,36 @@ namespace RollRetCalc
 			for ( int s = 0; s < allocation.Count; s++ ) {
 				Packet a = (Packet)allocation[s];
 				string key = FindStrategy( profile, prefix, a.GetString( "Tag" ) );
-				string fund = profile.GetString( key + "FundIndex" );
+				string fund = profile.GetString( key + "FundType" );
 				double[] level = (double[])closes[fund.ToUpperInvariant()];
 				if ( level == null ) {
 					throw new InvalidDataException( "RollRetCalc: no index history for " + fund );
 					}
-				double cap = (double)profile.GetDecimal( key + "Equity(Illustrated).Cap" ) / 100.0;
-				double part = (double)profile.GetDecimal( key + "Equity(Illustrated).Participation" ) / 100.0;
-				double spread = (double)profile.GetDecimal( key + "Equity(Illustrated).Spread" ) / 100.0;
-				double floor = (double)profile.GetDecimal( key + "Equity(Illustrated).Floor" ) / 100.0;
-				if ( part == 0.0 ) {
+				string rules = key + "Equity(Illustrated).";
+				bool trigger = String.Compare( profile.GetString( key + "MethodType" ), "TRG", true ) == 0;
+				double cap = (double)profile.GetDecimal( rules + "Cap" ) / 100.0;
+				double part = (double)profile.GetDecimal( rules + "Part" ) / 100.0;
+				double spread = (double)profile.GetDecimal( rules + "Spread" ) / 100.0;
+				double floor = (double)profile.GetDecimal( rules + "Floor" ) / 100.0;
+				double rate_trigger = (double)profile.GetDecimal( rules + "Trigger" ) / 100.0;
+				int term = Math.Max( 1, profile.GetInt32( rules + "Term" ) );
+				if ( !profile.Exists( rules + "Part" ) ) {
 					part = 1.0;
 					}
 
-				// The credited rate of each year of the history (year 0 has none).
+				// The credit of the term that ends at close y (none before the first full term).
 				double[] credit = new double[level.Length];
-				for ( int y = 1; y < level.Length; y++ ) {
-					double change = level[y] / level[y - 1] - 1.0;
-					double rate = change * part - spread;
-					if ( cap > 0.0 ) {
-						rate = Math.Min( cap, rate );
+				for ( int y = term; y < level.Length; y++ ) {
+					double change = level[y] / level[y - term] - 1.0;
+					double rate;
+					if ( trigger ) {
+						rate = change >= 0.0 ? rate_trigger : floor;
+						}
+					else {
+						rate = change * part - spread;
+						if ( cap > 0.0 ) {
+							rate = Math.Min( cap, rate );
+							}
 						}
 					credit[y] = Math.Max( floor, rate );
 					debug += a.GetString( "Tag" ) + "\t" + ( first + y ) + "\t" + Round( change ) + "\t" + Round( credit[y] ) + "\r\n";
@@ -82,17 +97,21 @@ namespace RollRetCalc
 				Packet p = new Packet();
 				p["Tag"] = a.GetString( "Tag" );
 				p["Name"] = profile.GetString( key + "Name" );
-				p["FundIndex"] = fund;
+				p["FundIndex"] = profile.GetString( key + "FundIndex" );
+				p["MethodName"] = profile.GetString( key + "MethodName" );
 				p["Percent"] = a.GetDecimal( "Percent" );
 				p["Cap"] = (decimal)cap * 100m;
-				p["Participation"] = (decimal)part * 100m;
+				p["Part"] = (decimal)part * 100m;
 				p["Spread"] = (decimal)spread * 100m;
 				p["Floor"] = (decimal)floor * 100m;
+				p["Trigger"] = (decimal)rate_trigger * 100m;
+				p["Term"] = term;
 				double weight = (double)( a.GetDecimal( "Percent" ) / weight_total );
 				decimal[] ret = new decimal[total];
 				for ( int k = 0; k < total; k++ ) {
 					double growth = 1.0;
-					for ( int y = k + 1; y <= k + PeriodYears; y++ ) {
+					// Terms run from the start of the period; a last, unfinished term earns nothing.
+					for ( int y = k + term; y <= k + PeriodYears; y += term ) {
 						growth *= 1.0 + credit[y];
 						}
 					blend[k] += weight * growth;
