@@ -1,0 +1,152 @@
+using System;
+using System.Windows.Forms;
+using Library;
+using Xunit;
+
+namespace FormEIA.Tests
+{
+	/// <summary>The Income page: the income rider and annuitization (job 7).</summary>
+	public class IncomeTests
+	{
+		/// <summary>Selects the product listed under name.</summary>
+		internal static void Product(FormDriver d, string name)
+		{
+			ComboBox drop = d.Get<ComboBox>("DropProduct");
+			for (int i = 0; i < drop.Items.Count; i++) {
+				if (drop.Items[i].ToString() == name) drop.SelectedIndex = i;
+			}
+			Assert.Equal(name, drop.Text);
+		}
+
+		/// <summary>Picks the rider with the spouse option, the rider starting at rider_age.</summary>
+		private static void SpouseRider(FormDriver d, int rider_age, string spouse_age)
+		{
+			Product(d, "Contoso Index 7");
+			d.Get<RadioButton>("RadioIncRider").Checked = true;
+			d.Get<ComboBox>("DropRiderAge").SelectedItem = rider_age;
+			d.Get<RadioButton>("RadioRiderOpt1").Checked = true;
+			d.Get<TextBox>("TextSpouseAge").Text = spouse_age;
+		}
+
+		/// <summary>Annuitization at ann_age with the joint option and a joint annuitant of joint_age.</summary>
+		private static void JointAnnuity(FormDriver d, int ann_age, string joint_age, bool spouse)
+		{
+			Product(d, "Contoso Index 7");
+			d.Get<RadioButton>("RadioIncAnn").Checked = true;
+			d.Get<ComboBox>("DropAnnAge").SelectedItem = ann_age;
+			d.Get<CheckBox>("CheckAnnOpt7").Checked = true;
+			d.Get<TextBox>("TextJointAge").Text = joint_age;
+			d.Get<CheckBox>("CheckJointSpouse").Checked = spouse;
+		}
+
+		[Fact]
+		public void RiderChosen_ValuesReachDataOut()
+		{
+			Packet data_in = null, data_out = null;
+			FormDriver.Run(ProdFormMode.Full, d => {
+				Product(d, "Contoso Index 7");
+				d.Get<RadioButton>("RadioIncRider").Checked = true;
+				Assert.Equal("Lifetime Income Rider", d.Get<ComboBox>("DropRiderItem").Text);
+				d.Get<ComboBox>("DropRiderAge").SelectedItem = 70;
+				Assert.Equal(11, d.Get<ComboBox>("DropRiderYear").SelectedItem);
+				d.Get<RadioButton>("RadioRiderOpt0").Checked = true;
+				Assert.True((bool)d.Call("DoValue"));
+				data_in = d.Get<Packet>("DataIn");
+				data_out = d.Get<Packet>("DataOut");
+			});
+			Assert.Equal("LIR", data_in.GetString("LIBRCode"));
+			Assert.Equal(70, data_in.GetInt32("LIBRAge"));
+			Assert.Equal("LifeOwner", data_in.GetString("LIBROption"));
+			Assert.Equal("Lifetime Income Rider age 70", data_in.GetString("TextRider"));
+			Assert.True(data_out.GetDecimal("ICR", 60) > 0m, "the rider charge");
+			Assert.Equal(0m, data_out.GetDecimal("IRB", 69));
+			Assert.True(data_out.GetDecimal("IRB", 70) > 0m, "the lifetime income from 70");
+		}
+
+		[Fact]
+		public void Annuitization_ValidOptionsAndChoicesReachDataIn()
+		{
+			Packet data_in = null;
+			FormDriver.Run(ProdFormMode.Full, d => {
+				Product(d, "Contoso Index 7");
+				d.Get<RadioButton>("RadioIncAnn").Checked = true;
+				// At 85 the engine closes the twenty-year certain option; interest-only is not in
+				// the product's list.
+				d.Get<ComboBox>("DropAnnAge").SelectedItem = 85;
+				Assert.False(d.Get<CheckBox>("CheckAnnOpt3").Enabled);
+				Assert.False(d.Get<CheckBox>("CheckAnnOpt6").Enabled);
+				Assert.True(d.Get<CheckBox>("CheckAnnOpt8").Enabled);
+				d.Get<ComboBox>("DropAnnAge").SelectedItem = 70;
+				Assert.True(d.Get<CheckBox>("CheckAnnOpt3").Enabled);
+				d.Get<CheckBox>("CheckAnnOpt0").Checked = true;
+				d.Get<ComboBox>("DropAnnPeriod").SelectedItem = 15;
+				d.Get<CheckBox>("CheckAnnOpt3").Checked = true;
+				d.Get<CheckBox>("CheckAnnOpt7").Checked = true;
+				d.Get<TextBox>("TextJointAge").Text = "58";
+				Assert.True((bool)d.Call("DoValue"));
+				data_in = d.Get<Packet>("DataIn");
+			});
+			Assert.Equal(2, data_in.GetInt32("IncomeMode"));
+			Assert.Equal(70, data_in.GetInt32("ClientAnnAge"));
+			Assert.Equal(3, data_in.SizeArray("AnnOption"));
+			Assert.Equal("PeriodCertain", data_in.GetString("AnnOption", 0));
+			Assert.Equal("LifeTwentyYear", data_in.GetString("AnnOption", 1));
+			Assert.Equal("JointSurvivor", data_in.GetString("AnnOption", 2));
+			Assert.Equal(15, data_in.GetInt32("AnnPeriod"));
+			Assert.Equal(58 + 10, data_in.GetInt32("JointAnnAge"));
+		}
+
+		[Fact]
+		public void SpouseAges_AreChecked()
+		{
+			// More than 25 years between the client and the spouse.
+			FormDriver span = FormDriver.Run(ProdFormMode.Full, d => {
+				SpouseRider(d, 70, "30");
+				Assert.False((bool)d.Call("DoValue"));
+			});
+			Assert.Contains(span.Shown, s => s.Contains("25"));
+			// The younger life is under 55 when the rider starts: spouse 45 + 1 year.
+			FormDriver young = FormDriver.Run(ProdFormMode.Full, d => {
+				SpouseRider(d, 61, "45");
+				Assert.False((bool)d.Call("DoValue"));
+			});
+			Assert.Contains(young.Shown, s => s.Contains("55"));
+			// Within both rules the spouse's age at rider start is kept.
+			Packet data_in = null;
+			FormDriver.Run(ProdFormMode.Full, d => {
+				SpouseRider(d, 70, "57");
+				Assert.True((bool)d.Call("DoValue"));
+				data_in = d.Get<Packet>("DataIn");
+			});
+			Assert.Equal("LifeOwnerSpouse", data_in.GetString("LIBROption"));
+			Assert.Equal(67, data_in.GetInt32("LIBRSpouseAgeInc"));
+		}
+
+		[Fact]
+		public void JointAges_AreChecked()
+		{
+			// Under 45 at the settlement.
+			FormDriver young = FormDriver.Run(ProdFormMode.Full, d => {
+				JointAnnuity(d, 70, "30", true);
+				Assert.False((bool)d.Call("DoValue"));
+			});
+			Assert.Contains(young.Shown, s => s.Contains("45") && s.Contains("95"));
+			// Over 95 at the settlement.
+			FormDriver old = FormDriver.Run(ProdFormMode.Full, d => {
+				JointAnnuity(d, 70, "90", true);
+				Assert.False((bool)d.Call("DoValue"));
+			});
+			Assert.Contains(old.Shown, s => s.Contains("95"));
+			// Qualified money and a joint annuitant who is not the spouse: at most 10 years younger
+			// than the client at the settlement (70 - 10 = 60; 55 + 10 = 65 passes, 45 + 10 fails).
+			FormDriver qualified = FormDriver.Run(ProdFormMode.Full, d => {
+				d.Get<RadioButton>("RadioType1").Checked = true;
+				JointAnnuity(d, 70, "45", false);
+				Assert.False((bool)d.Call("DoValue"));
+				d.Get<TextBox>("TextJointAge").Text = "55";
+				Assert.True((bool)d.Call("DoValue"));
+			});
+			Assert.Contains(qualified.Shown, s => s.Contains("60") && s.Contains("95"));
+		}
+	}
+}

@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Library;
+using Xunit;
+
+namespace FormEIA.Tests
+{
+	/// <summary>Rolling returns, the product web page, FireLight, Demo and Compact (jobs 16 to 20).</summary>
+	public class ModeTests
+	{
+		/// <summary>Puts percent into the indexed strategy tagged tag, as the grid editor does.</summary>
+		private static void Percent(FormDriver d, string tag, decimal percent)
+		{
+			foreach (Packet p in d.Get<System.Collections.ArrayList>("ListIndexed")) {
+				if (p.GetString("StrategyTag") == tag) p["Percent"] = percent;
+			}
+		}
+
+		private static void Click(FormDriver d, string handler)
+		{
+			d.Call(handler, d.Form, EventArgs.Empty);
+		}
+
+		[Fact]
+		public void RollingReturns_ReportPagesForTheAllocation()
+		{
+			int pages = 0;
+			string title = null;
+			FormDriver.Run(ProdFormMode.Full, d => {
+				IncomeTests.Product(d, "Contoso Index 7");
+				Assert.True(d.Get<Button>("PushRollRet").Visible);
+				Percent(d, "SPCAP1", 60m);
+				Percent(d, "CBPAR1", 40m);
+				d.Answers.Enqueue(f => {
+					title = f.Text;
+					pages = ((FormOutput)f).TheCanvas.PageTotal;
+					f.Close();
+				});
+				Click(d, "PushRollRet_Click");
+			});
+			Assert.Equal("Indexed Strategy Rolling Returns", title);
+			Assert.True(pages > 0);
+		}
+
+		[Fact]
+		public void ProductPage_AsksThenSubstitutesTheUrl()
+		{
+			string url = null;
+			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
+				IncomeTests.Product(d, "Contoso Index 7");
+				d.Get<TextBox>("TextClientNameFirst").Text = "Ann";
+				d.Get<TextBox>("TextClientNameLast").Text = "Lee & Co";
+				Assert.True((bool)d.Call("DoValue"));
+				// No: the system is not asked to open the page (Process.Start needs a handler).
+				d.Answers.Enqueue(f => { f.DialogResult = DialogResult.No; f.Close(); });
+				Click(d, "PushUrl_Click");
+				url = (string)d.Call("UrlSubstitute", d.Get<string>("ProdUrl"));
+			});
+			Assert.Contains(run.Shown, s => s.Contains("Requires an internet connection."));
+			Assert.Equal("https://www.example.com/quote?product=Contoso%20Index%207&client=Ann%20Lee%20%26%20Co&age=60&state=MA&premium=100000", url);
+		}
+
+		[Fact]
+		public void FireLight_TaxListAndPostedApplication()
+		{
+			string page = Path.Combine(Path.GetTempPath(), "Bridge.html");
+			File.Delete(page);
+			FormDriver.Run(ProdFormMode.Full, d => {
+				d.Get<CheckBox>("CheckFireLight").Checked = true;
+				TabControl tabs = d.Get<TabControl>("TabMain");
+				Assert.True(tabs.TabPages.Contains(d.Get<TabPage>("PageOwner")));
+				Assert.False(tabs.TabPages.Contains(d.Get<TabPage>("PageClient")));
+				IncomeTests.Product(d, "Contoso Index 7");
+				ComboBox tax = d.Get<ComboBox>("DropTax");
+				List<string> names = new List<string>();
+				foreach (object item in tax.Items) names.Add(item.ToString());
+				Assert.Equal(new[] { "Non-Qualified", "Traditional IRA", "Roth IRA", "SEP IRA", "403(b) TSA Transfer", "Inherited IRA" }, names);
+				tax.SelectedIndex = 2;
+				d.Get<TextBox>("TextAgentNameFirst").Text = "Sam";
+				d.Get<TextBox>("TextAgentNameLast").Text = "Agent";
+				d.Get<TextBox>("TextAgentNumber").Text = "A-17";
+				d.Get<TextBox>("TextInsuredNameFirst").Text = "Ann";
+				d.Get<TextBox>("TextInsuredNameLast").Text = "Lee";
+				Assert.True((bool)d.Call("DoValue"));
+				Assert.Equal(1, d.Get<Packet>("DataIn").GetInt32("Type"));
+				// The page is written, then handed to the system (Process.Start, which finds no
+				// handler for it on a machine without a desktop).
+				try { Click(d, "PushFireLight_Click"); }
+				catch (TargetInvocationException e) { Assert.IsType<Win32Exception>(e.InnerException); }
+			});
+			string html = File.ReadAllText(page);
+			Assert.Contains("action=\"https://eapp.example.com/launch\"", html);
+			Assert.Contains("name=\"TaxQualification\" value=\"ROTH\"", html);
+			Assert.Contains("name=\"OwnerLastName\" value=\"Lee\"", html);
+			Assert.Contains("name=\"AgentNumber\" value=\"A-17\"", html);
+			Assert.Contains("name=\"InitialPremium\" value=\"100000.00\"", html);
+			Assert.Contains("document.forms[0].submit()", html);
+		}
+
+		[Fact]
+		public void Demo_MenuHasNoCaseCommands()
+		{
+			List<string> items = new List<string>();
+			FormDriver.Run(ProdFormMode.Demo, d => {
+				foreach (ToolStripItem item in d.Get<ToolStripMenuItem>("MainFile").DropDownItems) items.Add(item.Name);
+				Assert.True((bool)d.Call("DoValue"));
+			});
+			Assert.NotEmpty(items);
+			foreach (string gone in new[] { "MainFileNew", "MainFileOpen", "MainFileSave", "MainFileSaveAs", "MainFileBackup", "MainFileRestore" }) {
+				Assert.DoesNotContain(gone, items);
+			}
+		}
+
+		[Fact]
+		public void Compact_OkReturnsTheCaseToTheHost()
+		{
+			List<string> asked = new List<string>();
+			string remote_name = null;
+			FormDriver run = FormDriver.Run(ProdFormMode.Compact, d => {
+				remote_name = d.Get<Label>("TextRemoteName").Text;
+				Assert.Equal(d.Get<TabPage>("PageDescription"), d.Get<TabControl>("TabMain").SelectedTab);
+				d.Get<TextBox>("TextDescription").Text = "Compact case";
+				d.Get<Button>("PushOK").PerformClick();
+			}, d => {
+				d.Form.DoAction = action => {
+					asked.Add(action);
+					if (action == "GetFontSize") return 2;
+					if (action == "GetUpdateLast") return -1L;
+					return null;
+				};
+				d.Product["ProductIndex"] = "EIA7";
+				d.Person["AgentName"] = "Sam Agent";
+				d.Person["ClientName"] = "Ann Lee";
+				d.Person["ClientAge"] = 60;
+				d.In["Premium"] = 100000m;
+				d.In["PercDeclared"] = 100m;
+			});
+			Assert.Equal(new[] { "GetFontSize", "GetUpdateLast" }, asked);
+			Assert.Equal("Ann Lee", remote_name);
+			Assert.Equal(DialogResult.OK, run.Result);
+			Assert.Equal("Compact case", run.Describe.GetString("Description"));
+			Assert.Equal(100000m, run.In.GetDecimal("Premium"));
+			Assert.Equal(60, run.Out.GetInt32("AgeStart"));
+			Assert.True(run.Out.GetDecimal("ITRV", 70) > 0m);
+		}
+	}
+}
