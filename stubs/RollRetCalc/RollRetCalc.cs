@@ -4,11 +4,11 @@
 // but plausible levels, one column per FundType) with each strategy's crediting rules from the
 // product profile (IndexStrategy(n).Equity(Illustrated): Cap, Part, Spread, Floor, Term; Trigger
 // for MethodType TRG), and returns the annualized credited returns that RollRetPrint reports.
-// Result keys (rates are percents, 2 decimals; k = 0..PeriodTotal-1, s = 0..StrategyTotal-1):
-//   Years, HistoryFrom, HistoryTo, PeriodTotal, PeriodFrom[k], PeriodTo[k] (close years),
-//   Return[k], Best, Worst, Average (the allocation), StrategyTotal, Debug (path, debug only),
-//   Strategy[s]: Tag, Name, FundIndex, MethodName, Percent, Cap, Part, Spread, Floor, Trigger,
-//   Term, Return[k], IndexReturn[k], Best, Worst, Average.
+// Result keys (rates are percents a year, 2 decimals; k = 0..Periods-1, s = 0..strategies-1):
+//   Years, Periods, HistoryFrom, HistoryTo, PeriodFrom[k], PeriodTo[k] (close years), Return[k],
+//   BlendLow, BlendAverage, BlendHigh (the allocation), Debug (path, debug mode only),
+//   Result[s]: Tag, Name, FundIndex, MethodName, Percent, Cap, Part, Spread, Floor, Trigger, Term,
+//   Years, Periods, Return[k], IndexReturn[k], Low, Average, High.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -48,7 +48,7 @@ namespace RollRetCalc
 			data_out["Years"] = PeriodYears;
 			data_out["HistoryFrom"] = first;
 			data_out["HistoryTo"] = (int)years[years.Count - 1];
-			data_out["PeriodTotal"] = total;
+			data_out["Periods"] = total;
 			for ( int k = 0; k < total; k++ ) {
 				data_out["PeriodFrom", k] = first + k;
 				data_out["PeriodTo", k] = first + k + PeriodYears;
@@ -106,6 +106,8 @@ namespace RollRetCalc
 				p["Floor"] = (decimal)floor * 100m;
 				p["Trigger"] = (decimal)rate_trigger * 100m;
 				p["Term"] = term;
+				p["Years"] = PeriodYears;
+				p["Periods"] = total;
 				double weight = (double)( a.GetDecimal( "Percent" ) / weight_total );
 				decimal[] ret = new decimal[total];
 				for ( int k = 0; k < total; k++ ) {
@@ -119,10 +121,9 @@ namespace RollRetCalc
 					p["Return", k] = ret[k];
 					p["IndexReturn", k] = Round( Math.Pow( level[k + PeriodYears] / level[k], 1.0 / PeriodYears ) - 1.0 );
 					}
-				Summary( p, ret );
-				data_out["Strategy", s] = p;
+				Summary( p, String.Empty, ret );
+				data_out["Result", s] = p;
 				}
-			data_out["StrategyTotal"] = allocation.Count;
 
 			// The allocation: each strategy's share grows on its own (no rebalancing).
 			decimal[] mix = new decimal[total];
@@ -130,7 +131,7 @@ namespace RollRetCalc
 				mix[k] = Round( Math.Pow( blend[k], 1.0 / PeriodYears ) - 1.0 );
 				data_out["Return", k] = mix[k];
 				}
-			Summary( data_out, mix );
+			Summary( data_out, "Blend", mix );
 
 			if ( data_parm.GetBoolean( "Debug" ) ) {
 				string path = Path.Combine( Path.GetTempPath(), "RollRetCalc.Debug.txt" );
@@ -139,8 +140,8 @@ namespace RollRetCalc
 				}
 		}
 
-		// Best, worst and average of the annualized returns.
-		private static void Summary ( Packet p, decimal[] ret )
+		// Lowest, average and highest of the annualized returns, keys prefixed by prefix.
+		private static void Summary ( Packet p, string prefix, decimal[] ret )
 		{
 			decimal best = ret[0], worst = ret[0], sum = 0m;
 			for ( int k = 0; k < ret.Length; k++ ) {
@@ -148,9 +149,9 @@ namespace RollRetCalc
 				worst = Math.Min( worst, ret[k] );
 				sum += ret[k];
 				}
-			p["Best"] = best;
-			p["Worst"] = worst;
-			p["Average"] = Math.Round( sum / ret.Length, 2 );
+			p[prefix + "Low"] = worst;
+			p[prefix + "Average"] = Math.Round( sum / ret.Length, 2 );
+			p[prefix + "High"] = best;
 		}
 
 		// A rate as a percent with 2 decimals.
