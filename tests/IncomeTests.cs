@@ -6,8 +6,17 @@ using Xunit;
 namespace FormEIA.Tests
 {
 	/// <summary>The Income page: the income rider and annuitization (job 7).</summary>
-	public class IncomeTests
+	public class IncomeTests : UserFolder
 	{
+		/// <summary>Runs the form in Full mode; on leaving, the case is not saved.</summary>
+		internal static FormDriver Full(Action<FormDriver> script)
+		{
+			return FormDriver.Run(ProdFormMode.Full, d => {
+				try { script(d); }
+				finally { d.Answers.Clear(); d.Answers.Enqueue(Press("No")); }
+			});
+		}
+
 		/// <summary>Selects the product listed under name.</summary>
 		internal static void Product(FormDriver d, string name)
 		{
@@ -43,7 +52,7 @@ namespace FormEIA.Tests
 		public void RiderChosen_ValuesReachDataOut()
 		{
 			Packet data_in = null, data_out = null;
-			FormDriver.Run(ProdFormMode.Full, d => {
+			Full(d => {
 				Product(d, "Contoso Index 7");
 				d.Get<RadioButton>("RadioIncRider").Checked = true;
 				Assert.Equal("Lifetime Income Rider", d.Get<ComboBox>("DropRiderItem").Text);
@@ -67,7 +76,7 @@ namespace FormEIA.Tests
 		public void Annuitization_ValidOptionsAndChoicesReachDataIn()
 		{
 			Packet data_in = null;
-			FormDriver.Run(ProdFormMode.Full, d => {
+			Full(d => {
 				Product(d, "Contoso Index 7");
 				d.Get<RadioButton>("RadioIncAnn").Checked = true;
 				// At 85 the engine closes the twenty-year certain option; interest-only is not in
@@ -100,20 +109,20 @@ namespace FormEIA.Tests
 		public void SpouseAges_AreChecked()
 		{
 			// More than 25 years between the client and the spouse.
-			FormDriver span = FormDriver.Run(ProdFormMode.Full, d => {
+			FormDriver span = Full(d => {
 				SpouseRider(d, 70, "30");
 				Assert.False((bool)d.Call("DoValue"));
 			});
 			Assert.Contains(span.Shown, s => s.Contains("25"));
 			// The younger life is under 55 when the rider starts: spouse 45 + 1 year.
-			FormDriver young = FormDriver.Run(ProdFormMode.Full, d => {
+			FormDriver young = Full(d => {
 				SpouseRider(d, 61, "45");
 				Assert.False((bool)d.Call("DoValue"));
 			});
 			Assert.Contains(young.Shown, s => s.Contains("55"));
 			// Within both rules the spouse's age at rider start is kept.
 			Packet data_in = null;
-			FormDriver.Run(ProdFormMode.Full, d => {
+			Full(d => {
 				SpouseRider(d, 70, "57");
 				Assert.True((bool)d.Call("DoValue"));
 				data_in = d.Get<Packet>("DataIn");
@@ -126,20 +135,20 @@ namespace FormEIA.Tests
 		public void JointAges_AreChecked()
 		{
 			// Under 45 at the settlement.
-			FormDriver young = FormDriver.Run(ProdFormMode.Full, d => {
+			FormDriver young = Full(d => {
 				JointAnnuity(d, 70, "30", true);
 				Assert.False((bool)d.Call("DoValue"));
 			});
 			Assert.Contains(young.Shown, s => s.Contains("45") && s.Contains("95"));
 			// Over 95 at the settlement.
-			FormDriver old = FormDriver.Run(ProdFormMode.Full, d => {
+			FormDriver old = Full(d => {
 				JointAnnuity(d, 70, "90", true);
 				Assert.False((bool)d.Call("DoValue"));
 			});
 			Assert.Contains(old.Shown, s => s.Contains("95"));
 			// Qualified money and a joint annuitant who is not the spouse: at most 10 years younger
 			// than the client at the settlement (70 - 10 = 60; 55 + 10 = 65 passes, 45 + 10 fails).
-			FormDriver qualified = FormDriver.Run(ProdFormMode.Full, d => {
+			FormDriver qualified = Full(d => {
 				d.Get<RadioButton>("RadioType1").Checked = true;
 				JointAnnuity(d, 70, "45", false);
 				Assert.False((bool)d.Call("DoValue"));

@@ -10,7 +10,7 @@ using Xunit;
 namespace FormEIA.Tests
 {
 	/// <summary>Rolling returns, the product web page, FireLight, Demo and Compact (jobs 16 to 20).</summary>
-	public class ModeTests
+	public class ModeTests : UserFolder
 	{
 		/// <summary>Puts percent into the indexed strategy tagged tag, as the grid editor does.</summary>
 		private static void Percent(FormDriver d, string tag, decimal percent)
@@ -30,7 +30,7 @@ namespace FormEIA.Tests
 		{
 			int pages = 0;
 			string title = null;
-			FormDriver.Run(ProdFormMode.Full, d => {
+			IncomeTests.Full(d => {
 				IncomeTests.Product(d, "Contoso Index 7");
 				Assert.True(d.Get<Button>("PushRollRet").Visible);
 				Percent(d, "SPCAP1", 60m);
@@ -50,7 +50,7 @@ namespace FormEIA.Tests
 		public void ProductPage_AsksThenSubstitutesTheUrl()
 		{
 			string url = null;
-			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
+			FormDriver run = IncomeTests.Full(d => {
 				IncomeTests.Product(d, "Contoso Index 7");
 				d.Get<TextBox>("TextClientNameFirst").Text = "Ann";
 				d.Get<TextBox>("TextClientNameLast").Text = "Lee & Co";
@@ -69,7 +69,7 @@ namespace FormEIA.Tests
 		{
 			string page = Path.Combine(Path.GetTempPath(), "Bridge.html");
 			File.Delete(page);
-			FormDriver.Run(ProdFormMode.Full, d => {
+			IncomeTests.Full(d => {
 				d.Get<CheckBox>("CheckFireLight").Checked = true;
 				TabControl tabs = d.Get<TabControl>("TabMain");
 				Assert.True(tabs.TabPages.Contains(d.Get<TabPage>("PageOwner")));
