@@ -32,7 +32,7 @@ namespace FormEIA.Tests
 			string title = null;
 			IncomeTests.Full(d => {
 				IncomeTests.Product(d, "Contoso Index 7");
-				Assert.True(d.Get<Button>("PushRollRet").Visible);
+				Assert.True(d.Get<Button>("PushRollRet").Enabled);
 				Percent(d, "SPCAP1", 60m);
 				Percent(d, "CBPAR1", 40m);
 				d.Answers.Enqueue(f => {
@@ -61,7 +61,7 @@ namespace FormEIA.Tests
 				url = (string)d.Call("UrlSubstitute", d.Get<string>("ProdUrl"));
 			});
 			Assert.Contains(run.Shown, s => s.Contains("Requires an internet connection."));
-			Assert.Equal("https://www.example.com/quote?product=Contoso%20Index%207&client=Ann%20Lee%20%26%20Co&age=60&state=MA&premium=100000", url);
+			Assert.Equal("https://www.example.com/quote?product=Contoso%20Index%207&client=Ann%20Lee%20%26%20Co&age=60&state=MA&premium=100000.00", url);
 		}
 
 		[Fact]
