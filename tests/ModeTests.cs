@@ -107,7 +107,8 @@ namespace FormEIA.Tests
 			List<string> items = new List<string>();
 			FormDriver.Run(ProdFormMode.Demo, d => {
 				foreach (ToolStripItem item in d.Get<ToolStripMenuItem>("MainFile").DropDownItems) items.Add(item.Name);
-				Assert.True((bool)d.Call("DoValue"));
+				IncomeTests.Product(d, "Contoso Index 7");
+				Assert.True((bool)d.Call("DoValue"), string.Join("|", d.Shown));
 			});
 			Assert.NotEmpty(items);
 			foreach (string gone in new[] { "MainFileNew", "MainFileOpen", "MainFileSave", "MainFileSaveAs", "MainFileBackup", "MainFileRestore" }) {
@@ -124,7 +125,12 @@ namespace FormEIA.Tests
 				remote_name = d.Get<Label>("TextRemoteName").Text;
 				Assert.Equal(d.Get<TabPage>("PageDescription"), d.Get<TabControl>("TabMain").SelectedTab);
 				d.Get<TextBox>("TextDescription").Text = "Compact case";
+				// The proposal state is the user's to pick on this page in Compact mode.
+				ComboBox state = d.Get<ComboBox>("DropPropState");
+				foreach (StateItem item in state.Items) if (item.StateCode == "MA") state.SelectedItem = item;
 				d.Get<Button>("PushOK").PerformClick();
+				// Mono ends the dialog on its next loop; hidden now, the driver leaves the OK alone.
+				if (d.Form.DialogResult == DialogResult.OK) d.Form.Hide();
 			}, d => {
 				d.Form.DoAction = action => {
 					asked.Add(action);
@@ -136,12 +142,13 @@ namespace FormEIA.Tests
 				d.Person["AgentName"] = "Sam Agent";
 				d.Person["ClientName"] = "Ann Lee";
 				d.Person["ClientAge"] = 60;
+				d.Person["ClientStateCode"] = "MA";
 				d.In["Premium"] = 100000m;
 				d.In["PercDeclared"] = 100m;
 			});
 			Assert.Equal(new[] { "GetFontSize", "GetUpdateLast" }, asked);
 			Assert.Equal("Ann Lee", remote_name);
-			Assert.Equal(DialogResult.OK, run.Result);
+			Assert.True(DialogResult.OK == run.Result, string.Join("|", run.Shown));
 			Assert.Equal("Compact case", run.Describe.GetString("Description"));
 			Assert.Equal(100000m, run.In.GetDecimal("Premium"));
 			Assert.Equal(60, run.Out.GetInt32("AgeStart"));
