@@ -2252,6 +2252,8 @@ namespace FormEIA
 			this.MainHelpAbout.Text = "&About...";
 			this.MainHelpAbout.Click += new EventHandler(this.MainHelpAbout_Click);
 			this.AcceptButton = this.PushOK;
+			this.AutoScaleDimensions = new SizeF(6F, 13F);
+			this.AutoScaleMode = AutoScaleMode.Font;
 			this.CancelButton = this.PushCancel;
 			this.ClientSize = new Size(784, 561);
 			this.Controls.Add(this.PanelPush);
