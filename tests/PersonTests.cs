@@ -1,0 +1,140 @@
+using System;
+using System.Windows.Forms;
+using Library;
+using Xunit;
+
+namespace FormEIA.Tests
+{
+	/// <summary>The Agent page (job 2), the Client page and the FireLight Owner and Insured pages
+	/// (job 3), and the age and name rules they rest on.</summary>
+	public class PersonTests : UserFolder
+	{
+		private static void Leave(FormDriver d, string control)
+		{
+			d.Call(control + "_Leave", d.Form, EventArgs.Empty);
+		}
+
+		internal static Packet Copy(FormDriver d, string packet)
+		{
+			Packet copy = new Packet();
+			copy.Import(d.Get<Packet>(packet));
+			return copy;
+		}
+
+		private static void Select(ComboBox drop, string text)
+		{
+			drop.SelectedIndex = drop.FindStringExact(text);
+			Assert.Equal(text, drop.Text);
+		}
+
+		[Fact]
+		public void AgentPage_GroupFiltersProductsAndStateGoesToClient()
+		{
+			Packet person = null;
+			FormDriver.Run(ProdFormMode.Full, d => {
+				d.Get<TextBox>("TextAgentNameFirst").Text = "Ann";
+				d.Get<TextBox>("TextAgentNameLast").Text = "Agent";
+				d.Get<TextBox>("TextAgentAgency").Text = "North Agency";
+				Leave(d, "TextAgentAgency");
+				d.Get<TextBox>("TextAgentNumber").Text = "A100";
+				ComboBox group = d.Get<ComboBox>("DropAgentGroup");
+				// The Home Office group is listed only in home-office mode.
+				Assert.Equal(new[] { "All Agents", "Bank Channel", "Independent Marketing" }, StartTests.Items(group));
+				Select(group, "Bank Channel");
+				// The bank channel sells Contoso Index 7 only, and takes no agency.
+				Assert.Equal(new[] { "Contoso Index 7" }, StartTests.Items(d.Get<ComboBox>("DropProduct")));
+				Assert.False(d.Get<TextBox>("TextAgentAgency").Enabled);
+				Assert.Equal("", d.Get<TextBox>("TextAgentAgency").Text);
+				Select(d.Get<ComboBox>("DropAgentState"), "Connecticut");
+				Assert.Equal("Connecticut", d.Get<ComboBox>("DropClientState").Text);
+				Assert.Equal("Connecticut", d.Get<ComboBox>("DropPropState").Text);
+				d.Call("PullDataPerson", false);
+				person = Copy(d, "DataPerson");
+				StartTests.CloseWithoutSaving(d);
+			});
+			Assert.Equal("Ann Agent", person.GetString("AgentName"));
+			Assert.Equal("BANK", person.GetString("AgentGroup"));
+			Assert.Equal("A100", person.GetString("AgentNumber"));
+			Assert.Equal("CT", person.GetString("AgentStateCode"));
+			Assert.Equal("CT", person.GetString("ClientStateCode"));
+			Assert.Equal("Connecticut", person.GetString("ClientStateName"));
+		}
+
+		[Fact]
+		public void FireLight_OwnerAndInsuredPagesFollowTheClient()
+		{
+			Packet person = null, data_in = null;
+			DateTime dob = DateTime.Today.AddYears(-70).AddDays(-10);
+			FormDriver.Run(ProdFormMode.Full, d => {
+				d.Get<TextBox>("TextClientNameFirst").Text = "Carl";
+				d.Get<TextBox>("TextClientNameLast").Text = "Client";
+				d.Get<RadioButton>("RadioClientSexFemale").Checked = true;
+				Select(d.Get<ComboBox>("DropClientState"), "Ohio");
+				d.Get<CheckBox>("CheckClientDOB").Checked = true;
+				d.Get<CtrlDate>("DateClientDOB").Value = dob;
+				Leave(d, "DateClientDOB");
+				Assert.Equal("70", d.Get<TextBox>("TextClientAge").Text);
+
+				// FireLight: the client becomes the insured (annuitant) of the Insured page.
+				d.Get<CheckBox>("CheckFireLight").Checked = true;
+				TabControl tabs = d.Get<TabControl>("TabMain");
+				Assert.Equal(new[] { "PageAgent", "PageOwner", "PageInsured" },
+					new[] { tabs.TabPages[0].Name, tabs.TabPages[1].Name, tabs.TabPages[2].Name });
+				Assert.False(tabs.TabPages.Contains(d.Get<TabPage>("PageClient")));
+				Assert.Equal("Carl", d.Get<TextBox>("TextInsuredNameFirst").Text);
+				Assert.Equal("Ohio", d.Get<ComboBox>("DropInsuredState").Text);
+				Assert.True(d.Get<CheckBox>("CheckInsuredDOB").Checked);
+				Assert.Equal(dob, d.Get<CtrlDate>("DateInsuredDOB").Value);
+				Assert.Equal("70", d.Get<TextBox>("TextInsuredAge").Text);
+				Assert.True(d.Get<RadioButton>("RadioInsuredSexFemale").Checked);
+
+				// A separate owner starts in the insured's state and age; the age follows the DOB.
+				d.Get<CheckBox>("CheckHasOwner").Checked = true;
+				Assert.Equal("Ohio", d.Get<ComboBox>("DropOwnerState").Text);
+				Assert.Equal("70", d.Get<TextBox>("TextOwnerAge").Text);
+				d.Get<TextBox>("TextOwnerNameFirst").Text = "Olga";
+				d.Get<TextBox>("TextOwnerNameLast").Text = "Owner";
+				d.Get<CheckBox>("CheckOwnerDOB").Checked = true;
+				d.Get<CtrlDate>("DateOwnerDOB").Value = DateTime.Today.AddYears(-55).AddDays(-1);
+				Leave(d, "DateOwnerDOB");
+				Assert.Equal("55", d.Get<TextBox>("TextOwnerAge").Text);
+				// Joint owner and joint annuitant start at the client's age.
+				d.Get<CheckBox>("CheckHasOwn2").Checked = true;
+				Assert.Equal("70", d.Get<TextBox>("TextOwn2Age").Text);
+				d.Get<TextBox>("TextOwn2NameFirst").Text = "Jo";
+				d.Get<TextBox>("TextOwn2NameLast").Text = "Owner";
+				d.Get<CheckBox>("CheckHasIns2").Checked = true;
+				d.Get<TextBox>("TextIns2NameFirst").Text = "Jan";
+				d.Get<TextBox>("TextIns2NameLast").Text = "Client";
+				d.Get<TextBox>("TextIns2Age").Text = "066";
+				Leave(d, "TextIns2Age");
+				Assert.Equal("66", d.Get<TextBox>("TextIns2Age").Text);
+				Assert.Equal(66, PersonAge.CalcAgeLast(d.Get<CtrlDate>("DateIns2DOB").Value));
+				d.Call("PullDataPerson", false);
+				d.Call("PullDataIn", false);
+				person = Copy(d, "DataPerson");
+				data_in = Copy(d, "DataIn");
+
+				// Turning FireLight off brings the Client page back with the same person.
+				d.Get<CheckBox>("CheckFireLight").Checked = false;
+				Assert.True(tabs.TabPages.Contains(d.Get<TabPage>("PageClient")));
+				Assert.False(tabs.TabPages.Contains(d.Get<TabPage>("PageOwner")));
+				Assert.Equal("Carl", d.Get<TextBox>("TextClientNameFirst").Text);
+				Assert.Equal(dob, d.Get<CtrlDate>("DateClientDOB").Value);
+				Assert.Equal("70", d.Get<TextBox>("TextClientAge").Text);
+				StartTests.CloseWithoutSaving(d);
+			});
+			Assert.Equal("Carl Client", person.GetString("ClientName"));
+			Assert.Equal(dob, person.GetDateTime("ClientDOB"));
+			Assert.Equal(70, person.GetInt32("ClientAge"));
+			Assert.Equal("OH", person.GetString("ClientStateCode"));
+			Assert.Equal("Olga Owner", data_in.GetString("OwnerName"));
+			Assert.Equal("OH", data_in.GetString("OwnerStateCode"));
+			Assert.Equal(55, data_in.GetInt32("OwnerAge"));
+			Assert.Equal("Jo Owner", data_in.GetString("Own2Name"));
+			Assert.Equal(70, data_in.GetInt32("Own2Age"));
+			Assert.Equal("Jan Client", data_in.GetString("Ins2Name"));
+			Assert.Equal(66, data_in.GetInt32("Ins2Age"));
+		}
+	}
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Library;
+using Xunit;
+
+namespace FormEIA.Tests
+{
+	/// <summary>The start: settings, states and profiles load and a new case shows (job 1).</summary>
+	public class StartTests : UserFolder
+	{
+		/// <summary>Answers the "Save changes?" that closing the form asks (loading the form already
+		/// touches the case).</summary>
+		internal static void CloseWithoutSaving(FormDriver d)
+		{
+			d.Answers.Enqueue(Press("&No"));
+		}
+
+		internal static List<string> Items(ComboBox drop)
+		{
+			List<string> list = new List<string>();
+			foreach (object item in drop.Items) list.Add(item.ToString());
+			return list;
+		}
+
+		[Fact]
+		public void FullMode_NewCaseWithDefaults()
+		{
+			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
+				Assert.Equal(new[] { "Contoso Index Bonus 10", "Contoso Index 7" }, Items(d.Get<ComboBox>("DropProduct")));
+				Assert.Equal("60", d.Get<TextBox>("TextClientAge").Text);
+				Assert.False(d.Get<CheckBox>("CheckClientDOB").Checked);
+				Assert.Equal("$100,000.00", d.Get<TextBox>("TextPremSingle").Text);
+				// States from StateList.Init; the default state from Initialize.Init.
+				ComboBox state = d.Get<ComboBox>("DropClientState");
+				Assert.Equal(51, state.Items.Count);
+				Assert.Equal("District of Columbia", state.Items[8].ToString());
+				Assert.Equal("Massachusetts", state.Text);
+				Assert.Equal("Massachusetts", d.Get<ComboBox>("DropAgentState").Text);
+				Assert.Equal("Massachusetts", d.Get<ComboBox>("DropPropState").Text);
+				// CanFireLight=1 shows the FireLight box; without it the Client page is the person page.
+				Assert.True(d.Get<CheckBox>("CheckFireLight").Visible);
+				TabControl tabs = d.Get<TabControl>("TabMain");
+				Assert.True(tabs.TabPages.Contains(d.Get<TabPage>("PageClient")));
+				Assert.False(tabs.TabPages.Contains(d.Get<TabPage>("PageOwner")));
+				Assert.Equal("DayCount=1", d.Form.Info.GetString("UpdateDelay"));
+				Assert.False(d.Form.Info.TestValue("ProductIndex"));
+				CloseWithoutSaving(d);
+			});
+			Assert.Equal(DialogResult.Cancel, run.Result);
+			Assert.Contains(run.Shown, s => s.Contains("Save changes?"));
+		}
+	}
+}
