@@ -64,8 +64,8 @@ namespace FormEIA.Tests
 		public static Action<Form> FileName(string file_name)
 		{
 			return f => {
-				All(f).OfType<ComboBox>().First(c => c.Name != null && c.Name.ToLower().Contains("file")).Text = file_name;
-				All(f).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open" || b.Text == "&Save" || b.Text == "&Open").PerformClick();
+				All(f).OfType<ComboBox>().First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = file_name;
+				All(f).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
 			};
 		}
 

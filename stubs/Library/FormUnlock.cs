@@ -13,7 +13,8 @@ namespace Library
 			SmallDialog.Frame(this, "Home Office", font_factor, 320, 110);
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			Label prompt = SmallDialog.Label("Password", DockStyle.Top);
-			prompt.Height = (int)(Font.Height * 1.8f);
+			prompt.Padding = new Padding(0, 0, 0, 2);
+			prompt.Height = Font.Height + 6;
 			TextBox pass = new TextBox();
 			pass.Name = "TextPassword";
 			pass.UseSystemPasswordChar = true;

@@ -20,6 +20,7 @@ namespace Library
 			form.MaximizeBox = false;
 			form.ShowInTaskbar = false;
 			form.ClientSize = new Size((int)(width * font_factor), (int)(height * font_factor));
+			form.Padding = new Padding(6);
 		}
 
 		/// <summary>Adds a row of buttons along the bottom, the first at the right; the first is the
