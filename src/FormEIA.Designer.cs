@@ -422,7 +422,7 @@ namespace FormEIA
 			this.TabMain.Dock = DockStyle.Fill;
 			this.TabMain.Location = new Point(0, 24);
 			this.TabMain.Name = "TabMain";
-			this.TabMain.Size = new Size(784, 497);
+			this.TabMain.Size = new Size(928, 497);
 			this.TabMain.TabIndex = 1;
 			this.TabMain.SelectedIndexChanged += new EventHandler(this.TabMain_SelectedIndexChanged);
 			this.TabMain.SizeChanged += new EventHandler(this.TabMain_SizeChanged);
@@ -1384,7 +1384,7 @@ namespace FormEIA
 			this.PageOutlay.Controls.Add(this.GroupWithdrawal);
 			this.PageOutlay.Location = new Point(4, 22);
 			this.PageOutlay.Name = "PageOutlay";
-			this.PageOutlay.Size = new Size(776, 471);
+			this.PageOutlay.Size = new Size(920, 471);
 			this.PageOutlay.TabIndex = 6;
 			this.PageOutlay.Text = "Outlay";
 			this.PanelType.Controls.Add(this.LabelType);
@@ -1429,7 +1429,8 @@ namespace FormEIA
 			this.PanelStrategy.Controls.Add(this.GridStrategy);
 			this.PanelStrategy.Location = new Point(8, 40);
 			this.PanelStrategy.Name = "PanelStrategy";
-			this.PanelStrategy.Size = new Size(376, 222);
+			this.PanelStrategy.Size = new Size(520, 222);
+			this.PanelStrategy.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			this.PanelStrategy.TabIndex = 2;
 			this.GridStrategy.Dock = DockStyle.Fill;
 			this.GridStrategy.Location = new Point(0, 0);
@@ -1504,7 +1505,8 @@ namespace FormEIA
 			this.DateDeceasedDOD.TabIndex = 2;
 			this.GroupPremium.Controls.Add(this.PanelPremSingle);
 			this.GroupPremium.Controls.Add(this.PanelPremFlexible);
-			this.GroupPremium.Location = new Point(392, 6);
+			this.GroupPremium.Location = new Point(536, 6);
+			this.GroupPremium.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			this.GroupPremium.Name = "GroupPremium";
 			this.GroupPremium.Size = new Size(376, 116);
 			this.GroupPremium.TabIndex = 5;
@@ -1571,7 +1573,8 @@ namespace FormEIA
 			this.PushFindPremFlexible.Click += new EventHandler(this.PushFindPremFlexible_Click);
 			this.GroupWithdrawal.Controls.Add(this.PanelWithdrawal);
 			this.GroupWithdrawal.Controls.Add(this.PanelFee);
-			this.GroupWithdrawal.Location = new Point(392, 128);
+			this.GroupWithdrawal.Location = new Point(536, 128);
+			this.GroupWithdrawal.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			this.GroupWithdrawal.Name = "GroupWithdrawal";
 			this.GroupWithdrawal.Size = new Size(376, 158);
 			this.GroupWithdrawal.TabIndex = 6;
@@ -2253,13 +2256,13 @@ namespace FormEIA
 			this.MainHelpAbout.Click += new EventHandler(this.MainHelpAbout_Click);
 			this.AcceptButton = this.PushOK;
 			this.CancelButton = this.PushCancel;
-			this.ClientSize = new Size(784, 561);
+			this.ClientSize = new Size(928, 561);
 			this.Controls.Add(this.PanelPush);
 			this.Controls.Add(this.TabMain);
 			this.Controls.Add(this.MenuMain);
 			this.KeyPreview = true;
 			this.MainMenuStrip = this.MenuMain;
-			this.MinimumSize = new Size(800, 600);
+			this.MinimumSize = new Size(944, 600);
 			this.Name = "FormEIA";
 			this.Text = "FormEIA";
 			this.Load += new EventHandler(this.FormEIA_Load);
