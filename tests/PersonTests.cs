@@ -136,5 +136,76 @@ namespace FormEIA.Tests
 			Assert.Equal("Jan Client", data_in.GetString("Ins2Name"));
 			Assert.Equal(66, data_in.GetInt32("Ins2Age"));
 		}
+		[Fact]
+		public void ClientAge_FollowsDateOfBirthAndScreensProducts()
+		{
+			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
+				ComboBox products = d.Get<ComboBox>("DropProduct");
+				TextBox age = d.Get<TextBox>("TextClientAge");
+				d.Get<CheckBox>("CheckClientDOB").Checked = true;
+				Assert.False(age.Enabled);
+				// 80 at the last birthday and 81 at the nearest: Contoso Index Bonus 10 goes by the
+				// nearest age and issues to 80.
+				d.Get<CtrlDate>("DateClientDOB").Value = DateTime.Today.AddYears(-80).AddMonths(-7);
+				Leave(d, "DateClientDOB");
+				Assert.Equal("80", age.Text);
+				Assert.Equal(new[] { "Contoso Index 7" }, StartTests.Items(products));
+				d.Get<CtrlDate>("DateClientDOB").Value = DateTime.Today.AddYears(-80).AddMonths(-5);
+				Leave(d, "DateClientDOB");
+				Assert.Equal("80", age.Text);
+				Assert.Equal(2, products.Items.Count);
+				// Without the date of birth the age typed is the age.
+				d.Get<CheckBox>("CheckClientDOB").Checked = false;
+				Assert.True(age.Enabled);
+				age.Text = "086";
+				Leave(d, "TextClientAge");
+				Assert.Equal("86", age.Text);
+				Assert.Empty(products.Items);
+				d.Call("PullDataPerson", false);
+				Assert.Equal(86, d.Get<Packet>("DataPerson").GetInt32("ClientAge"));
+				Assert.False(d.Get<Packet>("DataPerson").TestValue("ClientDOB"));
+				// No product for that age: the Product page sends the user back to the client.
+				TabControl tabs = d.Get<TabControl>("TabMain");
+				tabs.SelectedTab = d.Get<TabPage>("PageProduct");
+				Assert.Same(d.Get<TabPage>("PageClient"), tabs.SelectedTab);
+				StartTests.CloseWithoutSaving(d);
+			});
+			Assert.Contains("There are no products available for this client.", run.Shown[0]);
+		}
+
+		[Theory]
+		[InlineData(false, "", "Enter the agent name.", "PageAgent")]
+		[InlineData(false, "Client", "Enter the client name.", "PageClient")]
+		[InlineData(true, "Number", "Enter the agent number.", "PageAgent")]
+		[InlineData(true, "Insured", "Enter the annuitant name.", "PageInsured")]
+		[InlineData(true, "Owner", "Enter the owner name.", "PageOwner")]
+		[InlineData(true, "Own2", "Enter the joint owner name.", "PageOwner")]
+		[InlineData(true, "Ins2", "Enter the joint annuitant owner name.", "PageInsured")]
+		public void Output_NamesTheMissingPerson(bool firelight, string missing, string message, string page)
+		{
+			string selected = null;
+			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
+				if (missing != "") d.Get<TextBox>("TextAgentNameFirst").Text = "Ann";
+				if (missing != "Number") d.Get<TextBox>("TextAgentNumber").Text = "A100";
+				d.Get<CheckBox>("CheckFireLight").Checked = firelight;
+				string person = firelight ? "Insured" : "Client";
+				if (missing != person) d.Get<TextBox>("Text" + person + "NameFirst").Text = "Carl";
+				IncomeTests.Product(d, "Contoso Index 7");
+				if (firelight) {
+					d.Get<ComboBox>("DropTax").SelectedIndex = 0;
+					d.Get<CheckBox>("CheckHasOwner").Checked = true;
+					d.Get<CheckBox>("CheckHasOwn2").Checked = true;
+					d.Get<CheckBox>("CheckHasIns2").Checked = true;
+					foreach (string other in new[] { "Owner", "Own2", "Ins2" }) {
+						if (missing != other) d.Get<TextBox>("Text" + other + "NameFirst").Text = "Pat";
+					}
+				}
+				Assert.False((bool)d.Call("DoOutput"));
+				selected = d.Get<TabControl>("TabMain").SelectedTab.Name;
+				StartTests.CloseWithoutSaving(d);
+			});
+			Assert.Contains(message, run.Shown[0]);
+			Assert.Equal(page, selected);
+		}
 	}
 }
