@@ -424,6 +424,7 @@ private void FormEIA_Load(object sender, System.EventArgs e) {
 ResolveSizer();
 Init.FormLoad(this);
 ResolveFireLight();
+QuoteDirty = false; // the layout above changes no case, so a new or loaded case starts unchanged
 }
 
 /// <summary>

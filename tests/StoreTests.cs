@@ -28,7 +28,7 @@ namespace FormEIA.Tests
 		}
 
 		/// <summary>The form's per-user folder (settings, update stamp) and its store of cases.</summary>
-		public static string Work { get { return WorkPath.FolderBuild(WorkPathType.Regional, "YOUR_SERVICE_GATE", "CAG_EIA"); } }
+		public static string Work { get { return WorkPath.FolderBuild(WorkPathType.Regional, "CAG", "CAG_EIA"); } }
 		public static string Store { get { return Work + "Storage" + Path.DirectorySeparatorChar; } }
 
 		// Dialog answers.
@@ -42,7 +42,7 @@ namespace FormEIA.Tests
 
 		public static Action<Form> Press(string button)
 		{
-			return f => All(f).OfType<Button>().First(b => b.Text == button).PerformClick();
+			return f => All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick();
 		}
 
 		public static Action<Form> Type(string box, string text, string button)
