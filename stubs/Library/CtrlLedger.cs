@@ -43,6 +43,9 @@ namespace Library
 		public CtrlLedger()
 		{
 			SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
+			// Not a focus container: Focus() gives the grid itself the focus, so that an in-cell box
+			// placed in it loses the focus and its Leave runs (Return and Escape of the editor).
+			SetStyle(ControlStyles.ContainerControl, false);
 			bar_h.Visible = false;
 			bar_v.Visible = false;
 			bar_h.Name = "ScrollH";
