@@ -14,9 +14,6 @@ namespace FormEIA
 		/// </summary>
 		private void InitializeComponent()
 		{
-			this.PanelPush = new Panel();
-			this.PushOK = new Button();
-			this.PushCancel = new Button();
 			this.TabMain = new TabControl();
 			this.PageAgent = new TabPage();
 			this.LabelAgentName = new Label();
@@ -311,6 +308,9 @@ namespace FormEIA
 			this.CheckPrintIncome = new CheckBox();
 			this.PushUrl = new Button();
 			this.PushFireLight = new Button();
+			this.PanelPush = new Panel();
+			this.PushOK = new Button();
+			this.PushCancel = new Button();
 			this.MenuMain = new MenuStrip();
 			this.MainFile = new ToolStripMenuItem();
 			this.MainFileNew = new ToolStripMenuItem();
@@ -337,7 +337,6 @@ namespace FormEIA
 			this.MainHelpTutorial = new ToolStripMenuItem();
 			this.MainHelpLine1 = new ToolStripSeparator();
 			this.MainHelpAbout = new ToolStripMenuItem();
-			this.PanelPush.SuspendLayout();
 			this.TabMain.SuspendLayout();
 			this.PageAgent.SuspendLayout();
 			this.PanelAgentGroup.SuspendLayout();
@@ -385,29 +384,9 @@ namespace FormEIA
 			this.GroupGraph.SuspendLayout();
 			this.PagePreview.SuspendLayout();
 			this.GroupPrint.SuspendLayout();
+			this.PanelPush.SuspendLayout();
 			this.MenuMain.SuspendLayout();
 			this.SuspendLayout();
-			this.PanelPush.Controls.Add(this.PushOK);
-			this.PanelPush.Controls.Add(this.PushCancel);
-			this.PanelPush.Dock = DockStyle.Bottom;
-			this.PanelPush.Location = new Point(0, 521);
-			this.PanelPush.Name = "PanelPush";
-			this.PanelPush.Size = new Size(784, 40);
-			this.PanelPush.TabIndex = 0;
-			this.PushOK.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-			this.PushOK.DialogResult = DialogResult.OK;
-			this.PushOK.Location = new Point(608, 7);
-			this.PushOK.Name = "PushOK";
-			this.PushOK.Size = new Size(80, 26);
-			this.PushOK.TabIndex = 0;
-			this.PushOK.Text = "OK";
-			this.PushCancel.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-			this.PushCancel.DialogResult = DialogResult.Cancel;
-			this.PushCancel.Location = new Point(696, 7);
-			this.PushCancel.Name = "PushCancel";
-			this.PushCancel.Size = new Size(80, 26);
-			this.PushCancel.TabIndex = 1;
-			this.PushCancel.Text = "Cancel";
 			this.TabMain.Controls.Add(this.PageAgent);
 			this.TabMain.Controls.Add(this.PageOwner);
 			this.TabMain.Controls.Add(this.PageInsured);
@@ -423,7 +402,7 @@ namespace FormEIA
 			this.TabMain.Location = new Point(0, 24);
 			this.TabMain.Name = "TabMain";
 			this.TabMain.Size = new Size(784, 497);
-			this.TabMain.TabIndex = 1;
+			this.TabMain.TabIndex = 0;
 			this.TabMain.SelectedIndexChanged += new EventHandler(this.TabMain_SelectedIndexChanged);
 			this.TabMain.SizeChanged += new EventHandler(this.TabMain_SizeChanged);
 			this.PageAgent.Controls.Add(this.LabelAgentName);
@@ -2170,6 +2149,27 @@ namespace FormEIA
 			this.PushFireLight.TabIndex = 5;
 			this.PushFireLight.Text = "FireLight e-app...";
 			this.PushFireLight.Click += new EventHandler(this.PushFireLight_Click);
+			this.PanelPush.Controls.Add(this.PushOK);
+			this.PanelPush.Controls.Add(this.PushCancel);
+			this.PanelPush.Dock = DockStyle.Bottom;
+			this.PanelPush.Location = new Point(0, 521);
+			this.PanelPush.Name = "PanelPush";
+			this.PanelPush.Size = new Size(784, 40);
+			this.PanelPush.TabIndex = 1;
+			this.PushOK.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+			this.PushOK.DialogResult = DialogResult.OK;
+			this.PushOK.Location = new Point(608, 7);
+			this.PushOK.Name = "PushOK";
+			this.PushOK.Size = new Size(80, 26);
+			this.PushOK.TabIndex = 0;
+			this.PushOK.Text = "OK";
+			this.PushCancel.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+			this.PushCancel.DialogResult = DialogResult.Cancel;
+			this.PushCancel.Location = new Point(696, 7);
+			this.PushCancel.Name = "PushCancel";
+			this.PushCancel.Size = new Size(80, 26);
+			this.PushCancel.TabIndex = 1;
+			this.PushCancel.Text = "Cancel";
 			this.MenuMain.Items.AddRange(new ToolStripItem[] { this.MainFile, this.MainView, this.MainHelp });
 			this.MenuMain.Location = new Point(0, 0);
 			this.MenuMain.Name = "MenuMain";
@@ -2240,13 +2240,11 @@ namespace FormEIA
 			this.MainHelpAbout.Name = "MainHelpAbout";
 			this.MainHelpAbout.Text = "&About...";
 			this.MainHelpAbout.Click += new EventHandler(this.MainHelpAbout_Click);
-			this.AcceptButton = this.PushOK;
 			this.AutoScaleDimensions = new SizeF(6F, 13F);
 			this.AutoScaleMode = AutoScaleMode.Font;
-			this.CancelButton = this.PushCancel;
 			this.ClientSize = new Size(784, 561);
-			this.Controls.Add(this.PanelPush);
 			this.Controls.Add(this.TabMain);
+			this.Controls.Add(this.PanelPush);
 			this.Controls.Add(this.MenuMain);
 			this.KeyPreview = true;
 			this.MainMenuStrip = this.MenuMain;
@@ -2257,7 +2255,6 @@ namespace FormEIA
 			this.FormClosing += new FormClosingEventHandler(this.FormEIA_FormClosing);
 			this.Shown += new EventHandler(this.FormEIA_Shown);
 			this.KeyDown += new KeyEventHandler(this.FormEIA_KeyDown);
-			this.PanelPush.ResumeLayout(false);
 			this.TabMain.ResumeLayout(false);
 			this.PageAgent.ResumeLayout(false);
 			this.PanelAgentGroup.ResumeLayout(false);
@@ -2305,6 +2302,7 @@ namespace FormEIA
 			this.GroupGraph.ResumeLayout(false);
 			this.PagePreview.ResumeLayout(false);
 			this.GroupPrint.ResumeLayout(false);
+			this.PanelPush.ResumeLayout(false);
 			this.MenuMain.ResumeLayout(false);
 			this.MenuMain.PerformLayout();
 			this.ResumeLayout(false);
