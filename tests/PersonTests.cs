@@ -50,7 +50,7 @@ namespace FormEIA.Tests
 				Assert.Equal("Connecticut", d.Get<ComboBox>("DropPropState").Text);
 				d.Call("PullDataPerson", false);
 				person = Copy(d, "DataPerson");
-				StartTests.CloseWithoutSaving(d);
+				d.Answers.Enqueue(Press("&No"));
 			});
 			Assert.Equal("Ann Agent", person.GetString("AgentName"));
 			Assert.Equal("BANK", person.GetString("AgentGroup"));
@@ -122,7 +122,7 @@ namespace FormEIA.Tests
 				Assert.Equal("Carl", d.Get<TextBox>("TextClientNameFirst").Text);
 				Assert.Equal(dob, d.Get<CtrlDate>("DateClientDOB").Value);
 				Assert.Equal("70", d.Get<TextBox>("TextClientAge").Text);
-				StartTests.CloseWithoutSaving(d);
+				d.Answers.Enqueue(Press("&No"));
 			});
 			Assert.Equal("Carl Client", person.GetString("ClientName"));
 			Assert.Equal(dob, person.GetDateTime("ClientDOB"));
@@ -168,7 +168,7 @@ namespace FormEIA.Tests
 				TabControl tabs = d.Get<TabControl>("TabMain");
 				tabs.SelectedTab = d.Get<TabPage>("PageProduct");
 				Assert.Same(d.Get<TabPage>("PageClient"), tabs.SelectedTab);
-				StartTests.CloseWithoutSaving(d);
+				d.Answers.Enqueue(Press("&No"));
 			});
 			Assert.Contains("There are no products available for this client.", run.Shown[0]);
 		}
@@ -202,7 +202,7 @@ namespace FormEIA.Tests
 				}
 				Assert.False((bool)d.Call("DoOutput"));
 				selected = d.Get<TabControl>("TabMain").SelectedTab.Name;
-				StartTests.CloseWithoutSaving(d);
+				d.Answers.Enqueue(Press("&No"));
 			});
 			Assert.Contains(message, run.Shown[0]);
 			Assert.Equal(page, selected);

@@ -9,13 +9,6 @@ namespace FormEIA.Tests
 	/// <summary>The start: settings, states and profiles load and a new case shows (job 1).</summary>
 	public class StartTests : UserFolder
 	{
-		/// <summary>Answers the "Save changes?" that closing the form asks (loading the form already
-		/// touches the case).</summary>
-		internal static void CloseWithoutSaving(FormDriver d)
-		{
-			d.Answers.Enqueue(Press("&No"));
-		}
-
 		internal static List<string> Items(ComboBox drop)
 		{
 			List<string> list = new List<string>();
@@ -45,10 +38,10 @@ namespace FormEIA.Tests
 				Assert.False(tabs.TabPages.Contains(d.Get<TabPage>("PageOwner")));
 				Assert.Equal("DayCount=1", d.Form.Info.GetString("UpdateDelay"));
 				Assert.False(d.Form.Info.TestValue("ProductIndex"));
-				CloseWithoutSaving(d);
 			});
 			Assert.Equal(DialogResult.Cancel, run.Result);
-			Assert.Contains(run.Shown, s => s.Contains("Save changes?"));
+			// An unchanged new case closes without asking to save it.
+			Assert.Empty(run.Shown);
 		}
 	}
 }
