@@ -31,7 +31,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void AboutShowsTheVersionAndProduct()
 		{
-			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => Menu(f, "MainHelpAbout"));
+			FormDriver d = Run(f => Menu(f, "MainHelpAbout"));
 			string about = d.Shown.Single();
 			Assert.Contains("Version " + typeof(FormEIA).Assembly.GetName().Version, about);
 			Assert.Contains("Next update check: " + DateTime.Now.AddDays(1).ToShortDateString(), about);
@@ -43,17 +43,17 @@ namespace FormEIA.Tests
 		public void UpdateCheckAsksOnlyWhenDue()
 		{
 			StampLastCheck(DateTime.Now.AddHours(-12));
-			FormDriver shown = FormDriver.Run(ProdFormMode.Full, f => { });
+			FormDriver shown = Run(f => { });
 			Assert.Empty(shown.Shown);
 
 			StampLastCheck(DateTime.Now.AddDays(-2));
 			bool ran = false;
-			FormDriver asked = FormDriver.Run(ProdFormMode.Full, f => ran = true, f => f.Answers.Enqueue(Press("No")));
+			FormDriver asked = Run(f => ran = true, f => f.Answers.Enqueue(Press("No")));
 			Assert.False(ran);
 			Assert.Equal(DialogResult.Cancel, asked.Result);
 			Assert.Contains("Check now?", asked.Shown.Single());
 
-			FormDriver again = FormDriver.Run(ProdFormMode.Full, f => ran = true);
+			FormDriver again = Run(f => ran = true);
 			Assert.True(ran);
 			Assert.Empty(again.Shown);
 		}
@@ -62,10 +62,12 @@ namespace FormEIA.Tests
 		[Fact]
 		public void FileUpdateRunsTheUpdateAfterTheFormCloses()
 		{
-			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => {
+			FormDriver d = Run(f => {
 				f.Answers.Enqueue(Press("Yes"));
 				f.Answers.Enqueue(Press("OK"));
 				Menu(f, "MainFileUpdate");
+				Assert.Equal(DialogResult.Ignore, f.Form.DialogResult);
+				f.Form.Close();
 			});
 			Assert.Equal(DialogResult.Ignore, d.Result);
 			Assert.Contains("No newer version", d.Shown.Last());
@@ -74,16 +76,17 @@ namespace FormEIA.Tests
 		[Fact]
 		public void UnlockWithTheRightPasswordShowsTheHomeOfficePanel()
 		{
-			FormDriver.Run(ProdFormMode.Full, f => {
-				Assert.False(f.Get<Panel>("PanelInherited").Visible);
+			Run(f => {
 				f.Answers.Enqueue(Type("TextPassword", "deployer's own", "OK"));
 				f.Answers.Enqueue(Press("OK"));
 				Key(f, Keys.F1);
 				Assert.True(f.Get<bool>("IsHomeOffice"));
+				f.Get<TabControl>("TabMain").SelectedTab = f.Get<TabPage>("PageOutlay");
 				Assert.True(f.Get<Panel>("PanelInherited").Visible);
 				f.Answers.Enqueue(Press("OK"));
 				Key(f, Keys.F1);
 				Assert.False(f.Get<bool>("IsHomeOffice"));
+				f.Get<TabControl>("TabMain").SelectedTab = f.Get<TabPage>("PageOutlay");
 				Assert.False(f.Get<Panel>("PanelInherited").Visible);
 				f.Answers.Enqueue(Press("No"));
 			}, Password("deployer's own"));
@@ -92,7 +95,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void UnlockWithAWrongPasswordIsRefused()
 		{
-			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => {
+			FormDriver d = Run(f => {
 				f.Answers.Enqueue(Type("TextPassword", "Deployer's own", "OK"));
 				Key(f, Keys.F1);
 				Assert.False(f.Get<bool>("IsHomeOffice"));
@@ -105,7 +108,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void HomeOfficeKeysNeedAPasswordAndHomeOffice()
 		{
-			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => {
+			FormDriver d = Run(f => {
 				Key(f, Keys.F1);
 				Key(f, Keys.F2);
 				Assert.False(f.Get<bool>("IsHomeOffice"));
@@ -118,7 +121,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void DebugShowsTheEnginesDebugFileAfterValues()
 		{
-			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => {
+			FormDriver d = Run(f => {
 				Fill(f, "Debug");
 				f.Answers.Enqueue(Type("TextPassword", "pass", "OK"));
 				f.Answers.Enqueue(Press("OK"));

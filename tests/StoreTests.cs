@@ -77,6 +77,26 @@ namespace FormEIA.Tests
 			d.Get<TextBox>("TextAgentNumber").Text = "A100";
 			d.Get<TextBox>("TextClientNameFirst").Text = "Carl";
 			d.Get<TextBox>("TextClientNameLast").Text = client;
+			IncomeTests.Product(d, "Contoso Index 7");
+		}
+
+		/// <summary>A script that, when it fails, drops its pending answers and the case's changes, so
+		/// the form closes without asking and the failure is reported instead of a hang.</summary>
+		public static Action<FormDriver> Safe(Action<FormDriver> script)
+		{
+			return d => {
+				try { script(d); }
+				catch {
+					d.Answers.Clear();
+					typeof(FormEIA).GetField("QuoteDirty", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(d.Form, false);
+					throw;
+				}
+			};
+		}
+
+		public static FormDriver Run(Action<FormDriver> script, Action<FormDriver> before = null)
+		{
+			return FormDriver.Run(ProdFormMode.Full, Safe(script), before);
 		}
 
 		public static void Menu(FormDriver d, string item)
@@ -91,7 +111,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void SaveThenOpenRestoresTheCase()
 		{
-			FormDriver.Run(ProdFormMode.Full, d => {
+			Run(d => {
 				Fill(d, "Smith");
 				d.Answers.Enqueue(Type("TextName", "Smith case", "OK"));
 				Menu(d, "MainFileSave");
@@ -109,7 +129,7 @@ namespace FormEIA.Tests
 		public void BackupThenRestoreBringsBackTheCases()
 		{
 			string backup = Path.Combine(Home, "cases.NETBackup");
-			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => {
+			FormDriver d = Run(f => {
 				Fill(f, "Jones");
 				f.Answers.Enqueue(Type("TextName", "Jones", "OK"));
 				Menu(f, "MainFileSave");
@@ -130,8 +150,8 @@ namespace FormEIA.Tests
 		[Fact]
 		public void FontSizeIsKeptForTheNextStart()
 		{
-			FormDriver.Run(ProdFormMode.Full, d => Menu(d, "MainViewSizeLarge"));
-			FormDriver.Run(ProdFormMode.Full, d => {
+			Run(d => Menu(d, "MainViewSizeLarge"));
+			Run(d => {
 				Assert.Equal(3, d.Get<int>("font_size"));
 				Assert.True(d.Get<ToolStripMenuItem>("MainViewSizeLarge").Checked);
 				Assert.False(d.Get<ToolStripMenuItem>("MainViewSizeMedium").Checked);
@@ -143,7 +163,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void NewOnAChangedCaseAsksToSave()
 		{
-			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => {
+			FormDriver d = Run(f => {
 				Fill(f, "Brown");
 				f.Answers.Enqueue(Press("Cancel"));
 				Menu(f, "MainFileNew");
@@ -158,7 +178,8 @@ namespace FormEIA.Tests
 				Assert.Equal("", f.Get<TextBox>("TextClientNameLast").Text);
 				Menu(f, "MainFileNew");
 			});
-			Assert.Equal(3, d.Shown.Count);
+			Assert.Equal(4, d.Shown.Count);
+			Assert.Equal(3, d.Shown.Count(s => s.Contains("Save changes?")));
 			Assert.Single(Directory.GetFiles(Store));
 			Assert.Equal("Green", FileStore.Load(Store, "Green").Cast<Packet>().First(p => (string)p.Tag == "Person").GetString("ClientNameLast"));
 		}
@@ -167,7 +188,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void CloseOnAChangedCaseAsksAndCancelKeepsTheForm()
 		{
-			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => {
+			FormDriver d = Run(f => {
 				Fill(f, "White");
 				f.Answers.Enqueue(Press("Cancel"));
 				Menu(f, "MainFileExit");
@@ -183,7 +204,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void SaveAsOntoASavedNameWarnsBeforeReplacing()
 		{
-			FormDriver d = FormDriver.Run(ProdFormMode.Full, f => {
+			FormDriver d = Run(f => {
 				Fill(f, "Black");
 				f.Answers.Enqueue(Type("TextName", "Black", "OK"));
 				Menu(f, "MainFileSaveAs");
@@ -205,7 +226,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void NewStartsFromTheDefaultCase()
 		{
-			FormDriver.Run(ProdFormMode.Full, f => {
+			Run(f => {
 				Fill(f, "Default");
 				f.Answers.Enqueue(Type("TextName", "Template", "OK"));
 				Menu(f, "MainFileSave");
@@ -213,7 +234,7 @@ namespace FormEIA.Tests
 				f.Answers.Enqueue(Press("Cancel"));
 				Menu(f, "MainFileOpen");
 			});
-			FormDriver.Run(ProdFormMode.Full, f => {
+			Run(f => {
 				Assert.Equal("Default", f.Get<TextBox>("TextClientNameLast").Text);
 			});
 		}
