@@ -15,6 +15,7 @@ namespace FormEIA.Tests
 	public class UserFolder : IDisposable
 	{
 		public readonly string Home = Path.Combine(Path.GetTempPath(), "FormEIA.Tests." + Guid.NewGuid().ToString("N"));
+		private readonly string was = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
 
 		public UserFolder()
 		{
@@ -24,6 +25,7 @@ namespace FormEIA.Tests
 
 		public void Dispose()
 		{
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", was);
 			try { Directory.Delete(Home, true); } catch { }
 		}
 
