@@ -148,6 +148,19 @@ namespace FormEIA.Tests
 		public void Validation_EachRuleNamesItsControl()
 		{
 			Run(d => {
+				// Home office (Ctrl+F1 and its password) offers the inherited stretch RMD, which needs the
+				// client's date of birth.
+				typeof(FormEIA).GetField("IsHomeOffice", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(d.Form, true);
+				d.Call("ResolveHomeOffice");
+				d.Get<RadioButton>("RadioType1").Checked = true;
+				CheckBox stretch = d.Get<CheckBox>("CheckStretchRMD");
+				stretch.Checked = true;
+				Assert.False(d.Get<Panel>("PanelWithdrawal").Enabled);
+				Fails(d, "The client's date of birth is required for Inherited", "CheckStretchRMD");
+				stretch.Checked = false;
+				typeof(FormEIA).GetField("IsHomeOffice", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(d.Form, false);
+				d.Call("ResolveHomeOffice");
+				d.Get<RadioButton>("RadioType0").Checked = true;
 				Percents(d, "50", "40");
 				Fails(d, "Percent(s) must total 100%", "GridStrategy");
 				Percents(d, "50", "50");

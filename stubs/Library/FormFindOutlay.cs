@@ -26,6 +26,8 @@ namespace Library
 		public int TargetAge { get { return goal.TargetAge; } }
 		public decimal TargetAmount { get { return goal.TargetAmount; } }
 
+		protected override int WidthOther() { return Math.Max(base.WidthOther(), goal.PreferredSize.Width); }
+
 		/// <summary>At least one year holds the "Find" choice (a value below zero), and the goal is
 		/// complete.</summary>
 		protected override bool Valid()

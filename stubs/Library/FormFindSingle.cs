@@ -10,6 +10,7 @@ namespace Library
 	{
 		private InitFile init = new InitFile();
 		private OutlayGoal goal;
+		private FlowLayoutPanel buttons;
 
 		public FormFindSingle(float font_factor, int age_start, int age_expire)
 		{
@@ -21,11 +22,10 @@ namespace Library
 			this.MaximizeBox = false;
 			this.ShowInTaskbar = false;
 			this.StartPosition = FormStartPosition.CenterParent;
-			this.AutoSize = true;
-			this.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+			this.ClientSize = new Size((int)(320 * font_factor), (int)(160 * font_factor));
 			goal = new OutlayGoal(font_factor, age_start, age_expire);
 			goal.Dock = DockStyle.Top;
-			FlowLayoutPanel buttons = new FlowLayoutPanel();
+			buttons = new FlowLayoutPanel();
 			buttons.FlowDirection = FlowDirection.RightToLeft;
 			buttons.Dock = DockStyle.Top;
 			buttons.AutoSize = true;
@@ -45,7 +45,12 @@ namespace Library
 			this.Controls.Add(goal);
 			this.AcceptButton = ok;
 			this.CancelButton = cancel;
-			this.MinimumSize = new Size((int)(300 * font_factor), 0);
+		}
+
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			this.ClientSize = new Size(Math.Max(ClientSize.Width, goal.PreferredSize.Width), goal.PreferredSize.Height + buttons.PreferredSize.Height);
 		}
 
 		public InitFile Init { get { return init; } }

@@ -179,8 +179,14 @@ namespace Library
 				for (int k = 0; k < columns.Count; k++) DrawValue(k, age);
 			}
 			for (int y = 1; y <= g.GridHeight; y++) g.YSize(y, g.YAuto(y) + 4);
-			for (int x = 1; x <= g.GridWidth; x++) g.XSize(x, Math.Max(g.XAuto(x) + 8, x > 2 ? (int)(120 * Font.Size / 8.25f) : 0));
+			int width = SystemInformation.VerticalScrollBarWidth + 2;
+			for (int x = 1; x <= g.GridWidth; x++) {
+				g.XSize(x, Math.Max(g.XAuto(x) + 8, x > 2 ? (int)(120 * Font.Size / 8.25f) : 0));
+				width += g.GetXSize(x);
+			}
 			g.Resume();
+			// The dialog is as wide as the table, or as its other parts need.
+			this.ClientSize = new Size(Math.Max(width, WidthOther()), ClientSize.Height);
 		}
 
 		private int Row(int age) { return age - i_start + 2; }
@@ -305,6 +311,9 @@ namespace Library
 			e.Handled = true;
 			e.SuppressKeyPress = true;
 		}
+
+		/// <summary>Width that the parts beside the table need.</summary>
+		protected virtual int WidthOther() { return PushOK.Width + PushCancel.Width + 3 * PushOK.Height / 2; }
 
 		/// <summary>Checks the values before the dialog closes with OK; false keeps it open.</summary>
 		protected virtual bool Valid() { return true; }
