@@ -2255,6 +2255,8 @@ namespace FormEIA
 			this.MainHelpAbout.Text = "&About...";
 			this.MainHelpAbout.Click += new EventHandler(this.MainHelpAbout_Click);
 			this.AcceptButton = this.PushOK;
+			this.AutoScaleDimensions = new SizeF(6F, 13F);
+			this.AutoScaleMode = AutoScaleMode.Font;
 			this.CancelButton = this.PushCancel;
 			this.ClientSize = new Size(928, 561);
 			this.Controls.Add(this.PanelPush);
