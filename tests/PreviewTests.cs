@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -50,6 +51,51 @@ namespace FormEIA.Tests
 				Assert.Null(preview[0]);
 				Assert.Contains("Enter the agent name.", d.Shown.Single());
 				Assert.Equal("PageAgent", d.Get<TabControl>("TabMain").SelectedTab.Name);
+			});
+		}
+
+		private static void Mouse(Control c, string what, int x, int y)
+		{
+			typeof(Control).GetMethod("OnMouse" + what, BindingFlags.Instance | BindingFlags.NonPublic)
+				.Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+		}
+
+		/// <summary>Clicks the middle of the preview's first hot spot (the client signature line).</summary>
+		private static void ClickSignature(CtrlPreview preview)
+		{
+			BindingFlags any = BindingFlags.Instance | BindingFlags.NonPublic;
+			object spot = ((System.Collections.ArrayList)typeof(CtrlPreview).GetField("spots", any).GetValue(preview))[0];
+			int page = (int)spot.GetType().GetField("page").GetValue(spot);
+			System.Drawing.RectangleF place = (System.Drawing.RectangleF)spot.GetType().GetField("place").GetValue(spot);
+			System.Drawing.Rectangle b = (System.Drawing.Rectangle)typeof(CtrlPreview).GetMethod("PageBounds", any).Invoke(preview, new object[] { page });
+			Mouse(preview, "Click", (int)(b.X + (place.X + place.Width / 2) * b.Width), (int)(b.Y + (place.Y + place.Height / 2) * b.Height));
+		}
+
+		[Fact]
+		public void SigningOnThePreviewDrawsTheSignatureAndMarksTheCase()
+		{
+			FormDriver.Run(ProdFormMode.Full, d => {
+				Names(d, "Ann");
+				Show(d, "PagePreview");
+				CtrlPreview preview = d.Get<CtrlPreview>("PreviewPrint");
+				Packet kept = d.Get<Packet>("DataPreview");
+				Assert.False(kept.GetBoolean("IsSigned"));
+				System.Drawing.Image unsigned = preview[0];
+				d.Answers.Enqueue(pad => {
+					Control panel = pad.Controls["PanelPad"];
+					Mouse(panel, "Down", 20, 40);
+					for (int x = 20; x < 400; x += 20) Mouse(panel, "Move", x, 40 + (x % 60));
+					Mouse(panel, "Up", 400, 60);
+					((Button)pad.Controls["PushOK"]).PerformClick();
+				});
+				ClickSignature(preview);
+				Assert.True(kept.GetBoolean("IsSigned"));
+				Assert.NotSame(unsigned, preview[0]);
+
+				d.Answers.Enqueue(ask => { ask.DialogResult = DialogResult.Yes; ask.Close(); });
+				ClickSignature(preview);
+				Assert.Contains("Remove the signature?", d.Shown[1]);
+				Assert.False(kept.GetBoolean("IsSigned"));
 			});
 		}
 

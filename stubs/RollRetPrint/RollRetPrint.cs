@@ -1,7 +1,8 @@
 // Stand-in for the rolling-returns print engine (RollRetPrint.dll): draws the "Indexed Strategy Rolling
 // Returns" page from the packets the form hands it (PushRollRet_Click) and the results of RollRetCalc.
-// Reads from calc_data: the array "Result" of packets {Tag, Name, Percent, Periods, Years, Low, Average,
-// High} (returns in percent a year) and, for the whole allocation, "BlendLow", "BlendAverage", "BlendHigh".
+// Reads the result keys of RollRetCalc from calc_data: Years, HistoryFrom, HistoryTo, PeriodTotal,
+// PeriodFrom[k], PeriodTo[k], Return[k], Best, Worst, Average, StrategyTotal, and Strategy[s] {Name, FundIndex,
+// MethodName, Percent, Cap, Part, Spread, Term, Return[k], Best, Worst, Average} (returns in percent a year).
 using System;
 using System.Collections;
 using System.Drawing;
@@ -32,48 +33,88 @@ namespace RollRetPrint
 			y = Field(c, y, "Date", data_in.GetDateTime("DateOfProposal").ToString("MMMM d, yyyy"));
 			y += 300;
 
-			int[] x = new int[] { Margin, 6000, 7300, 8600, 9900, Right };
-			string[] head = new string[] { "Strategy", "Allocation", "Periods", "Lowest", "Average", "Highest" };
+			int years = data_out.GetInt32("Years");
+			int strategies = data_out.GetInt32("StrategyTotal");
+			int periods = data_out.GetInt32("PeriodTotal");
+			y = Field(c, y, "History", data_out.GetInt32("HistoryFrom") + " to " + data_out.GetInt32("HistoryTo")
+				+ ", " + periods + " rolling periods of " + years + " years");
+			y += 240;
+
+			// The strategies: their crediting and the worst, average and best annual return of a period.
+			int[] x = new int[] { Margin, 5400, 6300, 7400, 8600, 9900, Right };
+			string[] head = new string[] { "Strategy", "Allocation", "Cap", "Participation", "Worst", "Average", "Best" };
+			y = Header(c, x, y, head);
+			for (int s = 0; s < strategies; s++) {
+				Packet r = data_out.GetPacket("Strategy", s);
+				string[] cell = new string[] { r.GetString("Name"), Percent(r.GetDecimal("Percent")),
+					r.GetDecimal("Cap") > 0 ? Percent(r.GetDecimal("Cap")) : "none", Percent(r.GetDecimal("Part")),
+					Percent(r.GetDecimal("Worst")), Percent(r.GetDecimal("Average")), Percent(r.GetDecimal("Best")) };
+				y = Row(c, x, y, cell, false);
+				c.Text(Margin + 120, y - 40, Join(r.GetString("MethodName"), r.GetString("FundIndex"), r.GetInt32("Term") + "-year term"),
+					FontName, 7f, false, StringAlignment.Near);
+				y += 200;
+			}
+			c.Line(Margin, y, Right, y, 10, Color.Gray);
+			y = Row(c, x, y + 60, new string[] { "Allocation", "100%", string.Empty, string.Empty,
+				Percent(data_out.GetDecimal("Worst")), Percent(data_out.GetDecimal("Average")), Percent(data_out.GetDecimal("Best")) }, true);
+			c.Line(Margin, y, Right, y, 15, Color.Black);
+			y += 400;
+
+			// A row a period: each strategy's annual return and the allocation's.
+			int shown = Math.Min(strategies, 5);
+			int[] px = new int[shown + 2];
+			string[] phead = new string[shown + 2];
+			px[0] = Margin;
+			phead[0] = "Period";
+			for (int s = 0; s <= shown; s++) {
+				px[s + 1] = 3600 + (Right - 3600) * (s + 1) / (shown + 1);
+				phead[s + 1] = s < shown ? data_out.GetPacket("Strategy", s).GetString("Name") : "Allocation";
+			}
+			y = Header(c, px, y, phead);
+			for (int k = 0; k < periods; k++) {
+				if (y > PageHeight - Margin - 1200) {
+					c.NewPage(PageWidth, PageHeight);
+					y = Header(c, px, Margin, phead);
+				}
+				string[] cell = new string[shown + 2];
+				cell[0] = data_out.GetString("PeriodFrom", k) + " - " + data_out.GetString("PeriodTo", k);
+				for (int s = 0; s < shown; s++) cell[s + 1] = Percent(data_out.GetPacket("Strategy", s).GetDecimal("Return", k));
+				cell[shown + 1] = Percent(data_out.GetDecimal("Return", k));
+				y = Row(c, px, y, cell, false);
+			}
+			c.Line(Margin, y, Right, y, 15, Color.Black);
+			y += 200;
+			c.TextBlock(Margin, y, Right - Margin, "Each return is the annual rate credited over a " + years + "-year period of the index "
+				+ "history with the strategy's current cap, participation and spread. Past index performance does not predict "
+				+ "future credits; these figures are not guaranteed.", FontName, 8f, false);
+		}
+
+		private static int Header(Canvas c, int[] x, int y, string[] head)
+		{
 			c.Rect(Margin - 60, y - 40, Right - Margin + 120, 300, Color.Gainsboro, true);
 			for (int k = 0; k < head.Length; k++) {
 				c.Text(x[k], y, head[k], FontName, 8.5f, true, k == 0 ? StringAlignment.Near : StringAlignment.Far);
 			}
-			y += 320;
-			int count = data_out.TestArray("Result") ? data_out.SizeArray("Result") : 0;
-			int years = 0;
-			for (int i = 0; i < count; i++) {
-				Packet r = data_out.GetPacket("Result", i);
-				string name = r.GetString("Name").Length > 0 ? r.GetString("Name") : r.GetString("Tag");
-				years = Math.Max(years, r.GetInt32("Years"));
-				y = Row(c, x, y, name, Percent(r.GetDecimal("Percent")), r.GetInt32("Periods").ToString(),
-					r.GetDecimal("Low"), r.GetDecimal("Average"), r.GetDecimal("High"), false);
+			return y + 320;
+		}
+
+		private static int Row(Canvas c, int[] x, int y, string[] cell, bool bold)
+		{
+			for (int k = 0; k < cell.Length; k++) {
+				c.Text(x[k], y, cell[k], FontName, 8.5f, bold, k == 0 ? StringAlignment.Near : StringAlignment.Far);
 			}
-			if (data_out.TestValue("BlendAverage")) {
-				c.Line(Margin, y, Right, y, 10, Color.Gray);
-				y = Row(c, x, y + 60, "Allocation as a whole", "100%", string.Empty,
-					data_out.GetDecimal("BlendLow"), data_out.GetDecimal("BlendAverage"), data_out.GetDecimal("BlendHigh"), true);
-			}
-			c.Line(Margin, y, Right, y, 15, Color.Black);
-			y += 200;
-			string period = years > 0 ? years + "-year" : "rolling";
-			c.TextBlock(Margin, y, Right - Margin, "Each row shows the lowest, average and highest annual return of the strategy over every "
-				+ period + " period of the index history, credited with the strategy's current cap, participation and spread. "
-				+ "Past index performance does not predict future credits; these figures are not guaranteed.", FontName, 8f, false);
+			return y + 240;
+		}
+
+		private static string Join(params string[] part)
+		{
+			return string.Join(", ", Array.FindAll(part, p => p.Trim().Length > 0 && !p.StartsWith("0-")));
 		}
 
 		private static int Field(Canvas c, int y, string label, string value)
 		{
 			c.Text(Margin + 120, y, label, FontName, 9f, true, StringAlignment.Near);
 			c.Text(Margin + 2800, y, value, FontName, 9f, false, StringAlignment.Near);
-			return y + 260;
-		}
-
-		private static int Row(Canvas c, int[] x, int y, string name, string alloc, string periods, decimal low, decimal average, decimal high, bool bold)
-		{
-			string[] cell = new string[] { name, alloc, periods, Percent(low), Percent(average), Percent(high) };
-			for (int k = 0; k < cell.Length; k++) {
-				c.Text(x[k], y, cell[k], FontName, 8.5f, bold, k == 0 ? StringAlignment.Near : StringAlignment.Far);
-			}
 			return y + 260;
 		}
 
