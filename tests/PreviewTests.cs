@@ -11,10 +11,34 @@ using Xunit;
 namespace FormEIA.Tests
 {
 	/// <summary>Jobs 9 and 10: the Preview page, Export PDF and Print.</summary>
-	public class PreviewTests
+	public class PreviewTests : UserFolder
 	{
+		/// <summary>Runs the script in Full mode; closing then drops the changed case (No to saving it).</summary>
+		private static FormDriver Run(Action<FormDriver> script)
+		{
+			return FormDriver.Run(ProdFormMode.Full, d => {
+				try {
+					script(d);
+				} finally {
+					d.Answers.Clear();
+					ProductTests.NoSave(d);
+				}
+			});
+		}
+
+		/// <summary>The names, and Contoso Index 7 with 60% and 40% in two indexed strategies.</summary>
 		private static void Names(FormDriver d, string agent)
 		{
+			if (d.Get<ComboBox>("DropProduct").Text != "Contoso Index 7") {
+				IncomeTests.Product(d, "Contoso Index 7");
+				decimal[] percents = new decimal[] { 0m, 60m, 0m, 40m };
+				for (int k = 0; k < percents.Length; k++) {
+					d.Call("GridInputOpen", k);
+					Control box = d.Get<CtrlLedger>("GridStrategy").Controls["input"];
+					box.Text = percents[k].ToString();
+					d.Call("GridInput_Leave", box, EventArgs.Empty);
+				}
+			}
 			d.Get<TextBox>("TextAgentNameFirst").Text = agent;
 			d.Get<TextBox>("TextAgentNameLast").Text = agent.Length > 0 ? "Agent" : string.Empty;
 			d.Get<TextBox>("TextClientNameFirst").Text = "Carl";
@@ -23,6 +47,10 @@ namespace FormEIA.Tests
 
 		private static void Show(FormDriver d, string page)
 		{
+			if (d.Get<TabControl>("TabMain").SelectedTab.Name == page) {
+				d.Get<TabControl>("TabMain").SelectedTab = d.Get<TabPage>("PageAgent");
+				d.Pump();
+			}
 			d.Get<TabControl>("TabMain").SelectedTab = d.Get<TabPage>(page);
 			d.Pump();
 		}
@@ -35,12 +63,12 @@ namespace FormEIA.Tests
 		[Fact]
 		public void PreviewShowsThePagesOfACompleteCaseAndNoneWithoutAgent()
 		{
-			FormDriver.Run(ProdFormMode.Full, d => {
+			Run(d => {
 				Names(d, "Ann");
 				Show(d, "PagePreview");
 				Canvas canvas = d.Get<Canvas>("TheCanvas");
 				CtrlPreview preview = d.Get<CtrlPreview>("PreviewPrint");
-				Assert.True(canvas.PageTotal >= 2, "cover and ledger");
+				Assert.True(canvas.PageTotal >= 2, "cover and ledger ");
 				for (int i = 0; i < canvas.PageTotal; i++) Assert.NotNull(preview[i]);
 				Assert.Null(preview[canvas.PageTotal]);
 				Assert.Empty(d.Shown);
@@ -74,7 +102,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void SigningOnThePreviewDrawsTheSignatureAndMarksTheCase()
 		{
-			FormDriver.Run(ProdFormMode.Full, d => {
+			Run(d => {
 				Names(d, "Ann");
 				Show(d, "PagePreview");
 				CtrlPreview preview = d.Get<CtrlPreview>("PreviewPrint");
@@ -104,11 +132,11 @@ namespace FormEIA.Tests
 		{
 			string file = Path.Combine(Path.GetTempPath(), "Preview" + Guid.NewGuid().ToString("N") + ".pdf");
 			try {
-				FormDriver.Run(ProdFormMode.Full, d => {
+				Run(d => {
 					Names(d, "Ann");
 					Show(d, "PagePreview");
 					d.Get<InitFile>("Init").TokenSet("ExportPDF", file);
-					d.Answers.Enqueue(dialog => { dialog.DialogResult = DialogResult.OK; dialog.Close(); });
+					d.Answers.Enqueue(Press("Save"));
 					d.Get<Button>("PushExportPDF").PerformClick();
 					Assert.Single(d.Shown);
 					Assert.Equal(d.Get<Canvas>("TheCanvas").PageTotal, PdfPages(file));
@@ -125,7 +153,7 @@ namespace FormEIA.Tests
 			Directory.CreateDirectory(home);
 			DateTime before = DateTime.Now.AddSeconds(-1);
 			int pages = 0;
-			FormDriver.Run(ProdFormMode.Full, d => {
+			Run(d => {
 				Assert.True(d.Get<Button>("PushPrint").Enabled, "a printer is installed (CI sets up the PDF queue)");
 				Names(d, "Ann");
 				Show(d, "PagePreview");
@@ -148,7 +176,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void PrintOptionsAlwaysHaveCoverAndLedgerAndTheOptionPageOnlyWithIncome()
 		{
-			FormDriver.Run(ProdFormMode.Full, d => {
+			Run(d => {
 				Assert.False(d.Get<CheckBox>("CheckPrintCover").Enabled);
 				Assert.False(d.Get<CheckBox>("CheckPrintLedger").Enabled);
 				Names(d, "Ann");
@@ -164,6 +192,7 @@ namespace FormEIA.Tests
 				RadioButton ann = d.Get<RadioButton>("RadioIncAnn");
 				Assert.True(ann.Enabled, "the product offers annuitization");
 				ann.Checked = true;
+				d.Get<CheckBox>("CheckAnnOpt1").Checked = true;
 				Show(d, "PagePreview");
 				Assert.Equal(1, opt.GetInt32("PageOption"));
 				Assert.Equal(plain + 1, d.Get<Canvas>("TheCanvas").PageTotal);

@@ -179,7 +179,7 @@ namespace EIAPrint
 				y = Field(y, "Insured", data_in.GetString("LIBRInsuredName") + ", age " + data_in.GetInt32("LIBRInsuredAge"));
 			}
 			y += 240;
-			y = canvas.TextBlock(Margin, y, Right - Margin, "The rider's income is shown below on the guaranteed and the illustrated basis, "
+			y = canvas.TextBlock(Margin, y, Right - Margin, "The rider's income is shown below on the illustrated basis, "
 				+ "with the rider charge taken from the account value each year.", FontName, 9f, false) + y + 200;
 			y = IncomeTable(y, true);
 			EndPage();
@@ -223,7 +223,7 @@ namespace EIAPrint
 		private int IncomeTable(int y, bool charges)
 		{
 			int[] x = new int[] { 2200, 3400, 5600, 7800, 10000 };
-			string[] head = charges ? new string[] { "Year", "Age", "Guaranteed income", "Illustrated income", "Rider charge" }
+			string[] head = charges ? new string[] { "Year", "Age", "Rider income", "Rider charge", "Account value" }
 				: new string[] { "Year", "Age", "Illustrated income", "Total to date", "Account value" };
 			for (int c = 0; c < head.Length; c++) canvas.Text(x[c], y, head[c], FontName, 8f, true, StringAlignment.Far);
 			y += RowHeight;
@@ -236,8 +236,9 @@ namespace EIAPrint
 				decimal income = data_out.GetDecimal("IRB", age);
 				total += income;
 				string[] cell = charges
-					? new string[] { (age - age_start + 1).ToString(), age.ToString(), Money(data_out.GetDecimal("GRB", age)), Money(income),
-						Money(efficient ? data_out.GetDecimal("IRC", age) : data_out.GetDecimal("ICR", age)) }
+					? new string[] { (age - age_start + 1).ToString(), age.ToString(), Money(income),
+						Money(efficient ? data_out.GetDecimal("IRC", age) : data_out.GetDecimal("ICR", age)),
+						Money(data_out.GetDecimal(efficient ? "IAV" : "ITRV", age)) }
 					: new string[] { (age - age_start + 1).ToString(), age.ToString(), Money(income), Money(total),
 						Money(data_out.GetDecimal(efficient ? "IAV" : "ITRV", age)) };
 				for (int c = 0; c < cell.Length; c++) canvas.Text(x[c], y + 15, cell[c], FontName, 8f, false, StringAlignment.Far);
