@@ -106,24 +106,26 @@ namespace EIAPrint
 			// Client signature: a line with a hot spot above it, where the captured signature is drawn.
 			int line_y = Math.Max(y + 900, PageHeight - Margin - 1200);
 			int sig_width = 5400;
-			canvas.Text(Margin, line_y - 1100, "I have read this illustration and I understand that values other than guaranteed values are not guaranteed.", FontName, 8f, false, StringAlignment.Near);
+			canvas.Text(Margin, line_y - 1500, "I have read this illustration and I understand that values other than guaranteed values are not guaranteed.", FontName, 8f, false, StringAlignment.Near);
 			CanvasSigTag tag = new CanvasSigTag();
 			tag.name = "Client";
 			tag.certify = false;
-			tag.ratio = 4f;
-			tag.baseline = 0.8f;
+			tag.ratio = 5f;
+			tag.baseline = 0.9f;
 			tag.color = Color.Navy;
 			int sig_height = (int)(sig_width / tag.ratio);
 			canvas.SigTag(tag, new Rectangle(Margin, line_y - (int)(sig_height * tag.baseline), sig_width, sig_height));
 			canvas.Line(Margin, line_y, Margin + sig_width, line_y, 15, Color.Black);
-			canvas.Text(Margin, line_y + 40, "Client signature", FontName, 8f, false, StringAlignment.Near);
+			canvas.Text(Margin, line_y + 130, "Client signature", FontName, 8f, false, StringAlignment.Near);
 			canvas.Line(Margin + sig_width + 720, line_y, Right, line_y, 15, Color.Black);
-			canvas.Text(Margin + sig_width + 720, line_y + 40, "Date", FontName, 8f, false, StringAlignment.Near);
+			canvas.Text(Margin + sig_width + 720, line_y + 130, "Date", FontName, 8f, false, StringAlignment.Near);
 			EndPage();
 		}
 
 		private const int LedgerRows = 48;
-		private static readonly int[] LedgerX = new int[] { 1080, 1700, 2350, 3650, 4900, 6150, 7400, 8650, 9900, 11160 };
+		// Right edges of the ledger's columns: year, age, premium, withdrawal, then guaranteed and illustrated
+		// account, surrender and death values.
+		private static readonly int[] LedgerX = new int[] { 1700, 2300, 3500, 4650, 5750, 6850, 7950, 9050, 10100, 11160 };
 
 		private void DrawLedger(int first_age)
 		{
@@ -131,14 +133,14 @@ namespace EIAPrint
 			bool efficient = data_out.GetInt32("Class") == 2;
 			string av = efficient ? "AV" : "TRV", sv = efficient ? "SV" : "TSV", db = efficient ? "DB" : "TDB";
 
-			canvas.Rect(LedgerX[4] - 60, y, LedgerX[6] + 60 - (LedgerX[4] - 60), RowHeight, Color.Gainsboro, true);
-			canvas.Rect(LedgerX[7] - 60, y, LedgerX[9] + 60 - (LedgerX[7] - 60), RowHeight, Color.Gainsboro, true);
-			canvas.Text((LedgerX[4] + LedgerX[6]) / 2 - 60, y + 20, "Guaranteed", FontName, 8f, true, StringAlignment.Center);
-			canvas.Text((LedgerX[7] + LedgerX[9]) / 2 - 60, y + 20, "Illustrated (non-guaranteed)", FontName, 8f, true, StringAlignment.Center);
+			canvas.Rect(LedgerX[3] + 120, y, LedgerX[6] - LedgerX[3] - 60, RowHeight, Color.Gainsboro, true);
+			canvas.Rect(LedgerX[6] + 120, y, LedgerX[9] - LedgerX[6] - 60, RowHeight, Color.Gainsboro, true);
+			canvas.Text((LedgerX[3] + LedgerX[6]) / 2 + 90, y + 20, "Guaranteed", FontName, 8f, true, StringAlignment.Center);
+			canvas.Text((LedgerX[6] + LedgerX[9]) / 2 + 90, y + 20, "Illustrated (non-guaranteed)", FontName, 8f, true, StringAlignment.Center);
 			y += RowHeight + 40;
 			string[] head = new string[] { "Year", "Age", "Premium", "Withdrawal", "Account", "Surrender", "Death", "Account", "Surrender", "Death" };
 			for (int c = 0; c < head.Length; c++) {
-				canvas.Text(Column(c), y, head[c], FontName, 8f, true, StringAlignment.Far);
+				canvas.Text(LedgerX[c], y, head[c], FontName, 8f, true, StringAlignment.Far);
 			}
 			y += RowHeight;
 			canvas.Line(Margin, y, Right, y, 15, Color.Black);
@@ -156,7 +158,7 @@ namespace EIAPrint
 					Money(data_out.GetDecimal("G" + av, age)), Money(data_out.GetDecimal("G" + sv, age)), Money(data_out.GetDecimal("G" + db, age)),
 					Money(data_out.GetDecimal("I" + av, age)), Money(data_out.GetDecimal("I" + sv, age)), Money(data_out.GetDecimal("I" + db, age)) };
 				for (int c = 0; c < cell.Length; c++) {
-					canvas.Text(Column(c), y + 15, cell[c], FontName, 8f, false, StringAlignment.Far);
+					canvas.Text(LedgerX[c], y + 15, cell[c], FontName, 8f, false, StringAlignment.Far);
 				}
 				y += RowHeight;
 			}
@@ -292,11 +294,6 @@ namespace EIAPrint
 			canvas.Text(Margin + 120, y, name, FontName, 9f, false, StringAlignment.Near);
 			canvas.Text(Right - 120, y, Percent(percent), FontName, 9f, false, StringAlignment.Far);
 			return y + 260;
-		}
-
-		private static int Column(int c)
-		{
-			return c + 1 < LedgerX.Length ? LedgerX[c + 1] - 120 : Right;
 		}
 
 		private static string Money(decimal value)

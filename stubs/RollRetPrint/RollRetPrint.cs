@@ -1,8 +1,8 @@
 // Stand-in for the rolling-returns print engine (RollRetPrint.dll): draws the "Indexed Strategy Rolling
 // Returns" page from the packets the form hands it (PushRollRet_Click) and the results of RollRetCalc.
-// Reads the result keys of RollRetCalc from calc_data: Years, HistoryFrom, HistoryTo, PeriodTotal,
-// PeriodFrom[k], PeriodTo[k], Return[k], Best, Worst, Average, StrategyTotal, and Strategy[s] {Name, FundIndex,
-// MethodName, Percent, Cap, Part, Spread, Term, Return[k], Best, Worst, Average} (returns in percent a year).
+// Reads the result keys of RollRetCalc from calc_data: Years, Periods, HistoryFrom, HistoryTo, PeriodFrom[k],
+// PeriodTo[k], Return[k], BlendLow, BlendAverage, BlendHigh, and Result[s] {Name, FundIndex, MethodName, Percent,
+// Cap, Part, Term, Return[k], Low, Average, High} (returns in percent a year).
 using System;
 using System.Collections;
 using System.Drawing;
@@ -34,29 +34,30 @@ namespace RollRetPrint
 			y += 300;
 
 			int years = data_out.GetInt32("Years");
-			int strategies = data_out.GetInt32("StrategyTotal");
-			int periods = data_out.GetInt32("PeriodTotal");
+			int strategies = data_out.TestArray("Result") ? data_out.SizeArray("Result") : 0;
+			int periods = data_out.GetInt32("Periods");
 			y = Field(c, y, "History", data_out.GetInt32("HistoryFrom") + " to " + data_out.GetInt32("HistoryTo")
 				+ ", " + periods + " rolling periods of " + years + " years");
 			y += 240;
 
 			// The strategies: their crediting and the worst, average and best annual return of a period.
-			int[] x = new int[] { Margin, 5400, 6300, 7400, 8600, 9900, Right };
-			string[] head = new string[] { "Strategy", "Allocation", "Cap", "Participation", "Worst", "Average", "Best" };
+			int[] x = new int[] { Margin, 6500, 7300, 8500, 9400, 10300, Right };
+			string[] head = new string[] { "Strategy", "Allocation", "Cap", "Participation", "Lowest", "Average", "Highest" };
 			y = Header(c, x, y, head);
 			for (int s = 0; s < strategies; s++) {
-				Packet r = data_out.GetPacket("Strategy", s);
-				string[] cell = new string[] { r.GetString("Name"), Percent(r.GetDecimal("Percent")),
-					r.GetDecimal("Cap") > 0 ? Percent(r.GetDecimal("Cap")) : "none", Percent(r.GetDecimal("Part")),
-					Percent(r.GetDecimal("Worst")), Percent(r.GetDecimal("Average")), Percent(r.GetDecimal("Best")) };
-				y = Row(c, x, y, cell, false);
-				c.Text(Margin + 120, y - 40, Join(r.GetString("MethodName"), r.GetString("FundIndex"), r.GetInt32("Term") + "-year term"),
+				Packet r = data_out.GetPacket("Result", s);
+				c.Text(Margin, y, (s + 1) + ". " + r.GetString("Name"), FontName, 8.5f, false, StringAlignment.Near);
+				y += 220;
+				c.Text(Margin + 240, y + 20, Join(r.GetString("MethodName"), r.GetString("FundIndex"), r.GetInt32("Term") + "-year term"),
 					FontName, 7f, false, StringAlignment.Near);
-				y += 200;
+				string[] cell = new string[] { string.Empty,
+					Percent(r.GetDecimal("Percent")), r.GetDecimal("Cap") > 0 ? Percent(r.GetDecimal("Cap")) : "none", Percent(r.GetDecimal("Part")),
+					Percent(r.GetDecimal("Low")), Percent(r.GetDecimal("Average")), Percent(r.GetDecimal("High")) };
+				y = Row(c, x, y, cell, false) + 60;
 			}
 			c.Line(Margin, y, Right, y, 10, Color.Gray);
 			y = Row(c, x, y + 60, new string[] { "Allocation", "100%", string.Empty, string.Empty,
-				Percent(data_out.GetDecimal("Worst")), Percent(data_out.GetDecimal("Average")), Percent(data_out.GetDecimal("Best")) }, true);
+				Percent(data_out.GetDecimal("BlendLow")), Percent(data_out.GetDecimal("BlendAverage")), Percent(data_out.GetDecimal("BlendHigh")) }, true);
 			c.Line(Margin, y, Right, y, 15, Color.Black);
 			y += 400;
 
@@ -68,7 +69,7 @@ namespace RollRetPrint
 			phead[0] = "Period";
 			for (int s = 0; s <= shown; s++) {
 				px[s + 1] = 3600 + (Right - 3600) * (s + 1) / (shown + 1);
-				phead[s + 1] = s < shown ? data_out.GetPacket("Strategy", s).GetString("Name") : "Allocation";
+				phead[s + 1] = s < shown ? "Strategy " + (s + 1) : "Allocation";
 			}
 			y = Header(c, px, y, phead);
 			for (int k = 0; k < periods; k++) {
@@ -78,7 +79,7 @@ namespace RollRetPrint
 				}
 				string[] cell = new string[shown + 2];
 				cell[0] = data_out.GetString("PeriodFrom", k) + " - " + data_out.GetString("PeriodTo", k);
-				for (int s = 0; s < shown; s++) cell[s + 1] = Percent(data_out.GetPacket("Strategy", s).GetDecimal("Return", k));
+				for (int s = 0; s < shown; s++) cell[s + 1] = Percent(data_out.GetPacket("Result", s).GetDecimal("Return", k));
 				cell[shown + 1] = Percent(data_out.GetDecimal("Return", k));
 				y = Row(c, px, y, cell, false);
 			}
