@@ -225,6 +225,7 @@ namespace EIACalc
 			guar.Series("GTRV", data_out, guar.AV);
 			guar.Series("GTSV", data_out, guar.SV);
 			guar.Series("GTDB", data_out, guar.DB);
+			guar.Series("GRB", data_out, guar.RB);
 			data_out["Debug"] = string.Empty;
 			if (data_in.GetBoolean("Debug")) data_out["Debug"] = WriteDebug(m, ill, guar);
 		}
