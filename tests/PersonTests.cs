@@ -31,7 +31,7 @@ namespace FormEIA.Tests
 		public void AgentPage_GroupFiltersProductsAndStateGoesToClient()
 		{
 			Packet person = null;
-			FormDriver.Run(ProdFormMode.Full, d => {
+			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
 				d.Get<TextBox>("TextAgentNameFirst").Text = "Ann";
 				d.Get<TextBox>("TextAgentNameLast").Text = "Agent";
 				d.Get<TextBox>("TextAgentAgency").Text = "North Agency";
@@ -50,8 +50,9 @@ namespace FormEIA.Tests
 				Assert.Equal("Connecticut", d.Get<ComboBox>("DropPropState").Text);
 				d.Call("PullDataPerson", false);
 				person = Copy(d, "DataPerson");
-				d.Answers.Enqueue(Press("&No"));
+				d.Answers.Enqueue(Press("No"));
 			});
+			Assert.Contains("Save changes?", run.Shown[run.Shown.Count - 1]);
 			Assert.Equal("Ann Agent", person.GetString("AgentName"));
 			Assert.Equal("BANK", person.GetString("AgentGroup"));
 			Assert.Equal("A100", person.GetString("AgentNumber"));
@@ -122,7 +123,7 @@ namespace FormEIA.Tests
 				Assert.Equal("Carl", d.Get<TextBox>("TextClientNameFirst").Text);
 				Assert.Equal(dob, d.Get<CtrlDate>("DateClientDOB").Value);
 				Assert.Equal("70", d.Get<TextBox>("TextClientAge").Text);
-				d.Answers.Enqueue(Press("&No"));
+				d.Answers.Enqueue(Press("No"));
 			});
 			Assert.Equal("Carl Client", person.GetString("ClientName"));
 			Assert.Equal(dob, person.GetDateTime("ClientDOB"));
@@ -168,7 +169,7 @@ namespace FormEIA.Tests
 				TabControl tabs = d.Get<TabControl>("TabMain");
 				tabs.SelectedTab = d.Get<TabPage>("PageProduct");
 				Assert.Same(d.Get<TabPage>("PageClient"), tabs.SelectedTab);
-				d.Answers.Enqueue(Press("&No"));
+				d.Answers.Enqueue(Press("No"));
 			});
 			Assert.Contains("There are no products available for this client.", run.Shown[0]);
 		}
@@ -202,7 +203,7 @@ namespace FormEIA.Tests
 				}
 				Assert.False((bool)d.Call("DoOutput"));
 				selected = d.Get<TabControl>("TabMain").SelectedTab.Name;
-				d.Answers.Enqueue(Press("&No"));
+				d.Answers.Enqueue(Press("No"));
 			});
 			Assert.Contains(message, run.Shown[0]);
 			Assert.Equal(page, selected);
