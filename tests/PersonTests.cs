@@ -208,5 +208,34 @@ namespace FormEIA.Tests
 			Assert.Contains(message, run.Shown[0]);
 			Assert.Equal(page, selected);
 		}
+		/// <summary>An inherited stretch needs the deceased owner's dates: the pickers start blank
+		/// and count only once a date is chosen.</summary>
+		[Fact]
+		public void InheritedStretch_DeceasedDatesStartBlank()
+		{
+			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
+				d.Answers.Enqueue(Type("TextPassword", "own", "OK"));
+				d.Answers.Enqueue(Press("OK"));
+				d.Call("FormEIA_KeyDown", d.Form, new KeyEventArgs(Keys.F1 | Keys.Control));
+				IncomeTests.Product(d, "Contoso Index 7");
+				d.Get<CheckBox>("CheckClientDOB").Checked = true;
+				d.Get<CtrlDate>("DateClientDOB").Value = new DateTime(1960, 5, 1);
+				Leave(d, "DateClientDOB");
+				d.Get<CheckBox>("CheckStretchRMD").Checked = true;
+				d.Get<TextBox>("TextDeceasedName").Text = "Dan";
+				CtrlDate born = d.Get<CtrlDate>("DateDeceasedDOB"), died = d.Get<CtrlDate>("DateDeceasedDOD");
+				Assert.True(born.NullValue);
+				Assert.False((bool)d.Call("DoValue"));
+				born.Value = new DateTime(1940, 3, 1);
+				Assert.False(born.NullValue);
+				Assert.False((bool)d.Call("DoValue"));
+				died.Value = new DateTime(2021, 6, 1);
+				Assert.True((bool)d.Call("DoValue"));
+				Assert.Equal(new DateTime(2021, 6, 1), d.Get<Packet>("DataIn").GetDateTime("DeceasedDOD"));
+				d.Answers.Enqueue(Press("No"));
+			}, d => typeof(FormEIA).GetField("UnlockPass", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(d.Form, "own"));
+			Assert.Contains("Enter a deceased owner's date of birth", run.Shown[2]);
+			Assert.Contains("Enter a deceased owner's date of death", run.Shown[3]);
+		}
 	}
 }
