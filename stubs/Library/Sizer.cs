@@ -9,7 +9,7 @@ namespace Library
 	/// <summary>
 	/// Keeps the designed fonts of a form (the form's and those a control sets itself) and its
 	/// minimum size, and scales them by a font factor. The layout follows the fonts through the
-	/// form's automatic scaling.
+	/// form's automatic scaling (AutoScaleMode.Font).
 	/// </summary>
 	public class Sizer
 	{
@@ -47,10 +47,11 @@ namespace Library
 			form.ResumeLayout( true );
 		}
 
-		/// <summary>Sets the form's minimum size to the designed one times the factor.</summary>
+		/// <summary>Sets the form's minimum size to the designed one times the factor, within the screen.</summary>
 		public void FormMin(float font_factor)
 		{
-			form.MinimumSize = new Size( (int)(min_size.Width * font_factor), (int)(min_size.Height * font_factor) );
+			Rectangle area = Screen.FromControl( form ).WorkingArea;
+			form.MinimumSize = new Size( Math.Min( area.Width, (int)(min_size.Width * font_factor) ), Math.Min( area.Height, (int)(min_size.Height * font_factor) ) );
 		}
 	}
 }
