@@ -13,7 +13,7 @@ namespace FormEIA.Tests
 		/// <summary>Answers No to the "Save changes?" question the form asks when it closes a changed case.</summary>
 		internal static void NoSave(FormDriver d)
 		{
-			d.Answers.Enqueue(f => All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "No").PerformClick());
+			d.Answers.Enqueue(Press("No"));
 		}
 
 		internal static string[] Listed(FormDriver d)
