@@ -31,7 +31,7 @@ namespace FormEIA.Tests
 		public void AgentPage_GroupFiltersProductsAndStateGoesToClient()
 		{
 			Packet person = null;
-			FormDriver.Run(ProdFormMode.Full, d => {
+			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
 				d.Get<TextBox>("TextAgentNameFirst").Text = "Ann";
 				d.Get<TextBox>("TextAgentNameLast").Text = "Agent";
 				d.Get<TextBox>("TextAgentAgency").Text = "North Agency";
@@ -50,8 +50,9 @@ namespace FormEIA.Tests
 				Assert.Equal("Connecticut", d.Get<ComboBox>("DropPropState").Text);
 				d.Call("PullDataPerson", false);
 				person = Copy(d, "DataPerson");
-				d.Answers.Enqueue(Press("&No"));
+				d.Answers.Enqueue(Press("No"));
 			});
+			Assert.Contains("Save changes?", run.Shown[run.Shown.Count - 1]);
 			Assert.Equal("Ann Agent", person.GetString("AgentName"));
 			Assert.Equal("BANK", person.GetString("AgentGroup"));
 			Assert.Equal("A100", person.GetString("AgentNumber"));
@@ -122,7 +123,7 @@ namespace FormEIA.Tests
 				Assert.Equal("Carl", d.Get<TextBox>("TextClientNameFirst").Text);
 				Assert.Equal(dob, d.Get<CtrlDate>("DateClientDOB").Value);
 				Assert.Equal("70", d.Get<TextBox>("TextClientAge").Text);
-				d.Answers.Enqueue(Press("&No"));
+				d.Answers.Enqueue(Press("No"));
 			});
 			Assert.Equal("Carl Client", person.GetString("ClientName"));
 			Assert.Equal(dob, person.GetDateTime("ClientDOB"));
@@ -168,7 +169,7 @@ namespace FormEIA.Tests
 				TabControl tabs = d.Get<TabControl>("TabMain");
 				tabs.SelectedTab = d.Get<TabPage>("PageProduct");
 				Assert.Same(d.Get<TabPage>("PageClient"), tabs.SelectedTab);
-				d.Answers.Enqueue(Press("&No"));
+				d.Answers.Enqueue(Press("No"));
 			});
 			Assert.Contains("There are no products available for this client.", run.Shown[0]);
 		}
@@ -202,10 +203,39 @@ namespace FormEIA.Tests
 				}
 				Assert.False((bool)d.Call("DoOutput"));
 				selected = d.Get<TabControl>("TabMain").SelectedTab.Name;
-				d.Answers.Enqueue(Press("&No"));
+				d.Answers.Enqueue(Press("No"));
 			});
 			Assert.Contains(message, run.Shown[0]);
 			Assert.Equal(page, selected);
+		}
+		/// <summary>An inherited stretch needs the deceased owner's dates: the pickers start blank
+		/// and count only once a date is chosen.</summary>
+		[Fact]
+		public void InheritedStretch_DeceasedDatesStartBlank()
+		{
+			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
+				d.Answers.Enqueue(Type("TextPassword", "own", "OK"));
+				d.Answers.Enqueue(Press("OK"));
+				d.Call("FormEIA_KeyDown", d.Form, new KeyEventArgs(Keys.F1 | Keys.Control));
+				IncomeTests.Product(d, "Contoso Index 7");
+				d.Get<CheckBox>("CheckClientDOB").Checked = true;
+				d.Get<CtrlDate>("DateClientDOB").Value = new DateTime(1960, 5, 1);
+				Leave(d, "DateClientDOB");
+				d.Get<CheckBox>("CheckStretchRMD").Checked = true;
+				d.Get<TextBox>("TextDeceasedName").Text = "Dan";
+				CtrlDate born = d.Get<CtrlDate>("DateDeceasedDOB"), died = d.Get<CtrlDate>("DateDeceasedDOD");
+				Assert.True(born.NullValue);
+				Assert.False((bool)d.Call("DoValue"));
+				born.Value = new DateTime(1940, 3, 1);
+				Assert.False(born.NullValue);
+				Assert.False((bool)d.Call("DoValue"));
+				died.Value = new DateTime(2021, 6, 1);
+				Assert.True((bool)d.Call("DoValue"));
+				Assert.Equal(new DateTime(2021, 6, 1), d.Get<Packet>("DataIn").GetDateTime("DeceasedDOD"));
+				d.Answers.Enqueue(Press("No"));
+			}, d => typeof(FormEIA).GetField("UnlockPass", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(d.Form, "own"));
+			Assert.Contains("Enter a deceased owner's date of birth", run.Shown[2]);
+			Assert.Contains("Enter a deceased owner's date of death", run.Shown[3]);
 		}
 	}
 }
