@@ -55,9 +55,15 @@ namespace FormEIA.Tests
 					answer.Start();
 					d.Form.Shown += (s, e) => d.Form.BeginInvoke((Action)(() => {
 						try { script(d); } catch (Exception ex) { failure = ex; }
-						if (d.Form.Visible) { d.Form.DialogResult = DialogResult.Cancel; d.Form.Close(); }
+						if (d.Form.Visible && d.Form.DialogResult == DialogResult.None) { d.Form.DialogResult = DialogResult.Cancel; d.Form.Close(); }
 						// A close that a dialog's answer refused would keep the form, and this thread, forever.
-						if (d.Form.Visible) { failure = failure ?? new Exception("the form refused to close"); d.Form.Hide(); }
+						System.Windows.Forms.Timer check = new System.Windows.Forms.Timer();
+						check.Interval = 3000;
+						check.Tick += (s2, e2) => {
+							check.Stop();
+							if (d.Form.Visible) { failure = failure ?? new Exception("the form refused to close"); d.Form.Hide(); }
+						};
+						check.Start();
 					}));
 					using (Form parent = new Form()) {
 						d.Result = d.Form.DoForm(parent, mode, d.Product, d.Describe, d.Person, d.In, d.Out,
