@@ -47,6 +47,7 @@ namespace Library
 			}
 			using (SaveFileDialog dialog = new SaveFileDialog()) {
 				dialog.Title = "Backup";
+				dialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 				dialog.Filter = "Case backup (*.NETBackup)|*.NETBackup|All files (*.*)|*.*";
 				dialog.FileName = "Cases " + DateTime.Today.ToString("yyyy-MM-dd") + ".NETBackup";
 				if (dialog.ShowDialog(owner) != DialogResult.OK) {return;}
@@ -67,6 +68,7 @@ namespace Library
 		{
 			using (OpenFileDialog dialog = new OpenFileDialog()) {
 				dialog.Title = "Restore";
+				dialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 				dialog.Filter = "Case backup (*.NETBackup)|*.NETBackup|All files (*.*)|*.*";
 				if (dialog.ShowDialog(owner) != DialogResult.OK) {return;}
 				ArrayList cases = new ArrayList();
