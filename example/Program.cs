@@ -24,6 +24,15 @@ namespace FormEIAHost
 			Packet data_in = new Packet();
 			Packet data_out = new Packet();
 			Packet optprint = new Packet();
+			// The host's case: Demo and Compact have no person pages, so the agent and the client
+			// come from here.
+			product["ProductIndex"] = "EIA7";
+			person["AgentName"] = "Sam Agent";
+			person["ClientName"] = "Ann Lee";
+			person["ClientAge"] = 60;
+			person["ClientStateCode"] = "MA";
+			data_in["Premium"] = 100000m;
+			data_in["PercDeclared"] = 100m;
 			Canvas canvas = new Canvas();
 			ArrayList graphs = new ArrayList();
 
