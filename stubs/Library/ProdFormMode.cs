@@ -3,7 +3,7 @@ namespace Library
 {
 	/// <summary>
 	/// DoForm sets up three modes: Full, Demo and Compact. The other names the form reads stand for
-	/// those three (PLAN.md): New and LibraryHome are Full; Fast, Edit and LibraryStrand are Demo;
+	/// those three: New and LibraryHome are Full; Fast, Edit and LibraryStrand are Demo;
 	/// Remote is Compact.
 	/// </summary>
 	public enum ProdFormMode
