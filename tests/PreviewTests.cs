@@ -174,7 +174,7 @@ namespace FormEIA.Tests
 		}
 
 		[Fact]
-		public void PrintOptionsAlwaysHaveCoverAndLedgerAndTheOptionPageOnlyWithIncome()
+		public void PrintOptionsAlwaysHaveCoverAndLedgerAndTheIncomePagesOnlyWithIncome()
 		{
 			Run(d => {
 				Assert.False(d.Get<CheckBox>("CheckPrintCover").Enabled);
@@ -195,7 +195,16 @@ namespace FormEIA.Tests
 				d.Get<CheckBox>("CheckAnnOpt1").Checked = true;
 				Show(d, "PagePreview");
 				Assert.Equal(1, opt.GetInt32("PageOption"));
+				Assert.Equal(0, opt.GetInt32("PageIncome"));
 				Assert.Equal(plain + 1, d.Get<Canvas>("TheCanvas").PageTotal);
+
+				// A rider with a supplement turns the income box on: option and income pages.
+				Show(d, "PageIncome");
+				d.Get<RadioButton>("RadioIncRider").Checked = true;
+				Assert.True(d.Get<CheckBox>("CheckPrintIncome").Checked);
+				Show(d, "PagePreview");
+				Assert.Equal(1, opt.GetInt32("PageIncome"));
+				Assert.Equal(plain + 2, d.Get<Canvas>("TheCanvas").PageTotal);
 				Assert.Empty(d.Shown);
 			});
 		}
