@@ -1,9 +1,4 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the Library BaseCalcLoad: runs a profile-free engine DLL, such as the annuitization engine.
 namespace Library
 {
 	public static class BaseCalcLoad

@@ -10,6 +10,6 @@ namespace Library
 	public class CanvasSigCap
 	{
 		public bool signed;
-		public Bitmap bitmap;                                   // used: set
+		public Bitmap bitmap;
 	}
 }

@@ -1,9 +1,4 @@
-using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
-
+// Replacement of the Library CellAlign: the alignments of a CtrlLedger cell (0 is left or top).
 namespace Library
 {
 	public static class CellAlign

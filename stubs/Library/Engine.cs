@@ -1,3 +1,4 @@
+// Replacement of the Library engine contract: the interfaces the engines implement and their loader.
 using System;
 using System.Reflection;
 
