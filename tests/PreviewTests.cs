@@ -13,19 +13,6 @@ namespace FormEIA.Tests
 	/// <summary>Jobs 9 and 10: the Preview page, Export PDF and Print.</summary>
 	public class PreviewTests : UserFolder
 	{
-		/// <summary>Runs the script in Full mode; closing then drops the changed case (No to saving it).</summary>
-		private static FormDriver Run(Action<FormDriver> script)
-		{
-			return FormDriver.Run(ProdFormMode.Full, d => {
-				try {
-					script(d);
-				} finally {
-					d.Answers.Clear();
-					ProductTests.NoSave(d);
-				}
-			});
-		}
-
 		/// <summary>The names, and Contoso Index 7 with 60% and 40% in two indexed strategies.</summary>
 		private static void Names(FormDriver d, string agent)
 		{
@@ -63,7 +50,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void PreviewShowsThePagesOfACompleteCaseAndNoneWithoutAgent()
 		{
-			Run(d => {
+			IncomeTests.Full(d => {
 				Names(d, "Ann");
 				Show(d, "PagePreview");
 				Canvas canvas = d.Get<Canvas>("TheCanvas");
@@ -102,7 +89,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void SigningOnThePreviewDrawsTheSignatureAndMarksTheCase()
 		{
-			Run(d => {
+			IncomeTests.Full(d => {
 				Names(d, "Ann");
 				Show(d, "PagePreview");
 				CtrlPreview preview = d.Get<CtrlPreview>("PreviewPrint");
@@ -132,7 +119,7 @@ namespace FormEIA.Tests
 		{
 			string file = Path.Combine(Path.GetTempPath(), "Preview" + Guid.NewGuid().ToString("N") + ".pdf");
 			try {
-				Run(d => {
+				IncomeTests.Full(d => {
 					Names(d, "Ann");
 					Show(d, "PagePreview");
 					d.Get<InitFile>("Init").TokenSet("ExportPDF", file);
@@ -153,7 +140,7 @@ namespace FormEIA.Tests
 			Directory.CreateDirectory(home);
 			DateTime before = DateTime.Now.AddSeconds(-1);
 			int pages = 0;
-			Run(d => {
+			IncomeTests.Full(d => {
 				Assert.True(d.Get<Button>("PushPrint").Enabled, "a printer is installed (CI sets up the PDF queue)");
 				Names(d, "Ann");
 				Show(d, "PagePreview");
@@ -176,7 +163,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void PrintOptionsAlwaysHaveCoverAndLedgerAndTheIncomePagesOnlyWithIncome()
 		{
-			Run(d => {
+			IncomeTests.Full(d => {
 				Assert.False(d.Get<CheckBox>("CheckPrintCover").Enabled);
 				Assert.False(d.Get<CheckBox>("CheckPrintLedger").Enabled);
 				Names(d, "Ann");
