@@ -1,5 +1,4 @@
 // Replacement of the maker's Library.AppUpdateErr: the dialog that tells why an update failed.
-using System;
 using System.Windows.Forms;
 
 namespace Library

@@ -1,9 +1,5 @@
 // Replacement of the maker's Library.CanvasSigTag (as the form and the canvas use it).
-using System;
-using System.Collections;
 using System.Drawing;
-using System.Windows.Forms;
-using System.Xml;
 
 namespace Library
 {

@@ -1,10 +1,7 @@
 // Replacement of the maker's Library.CtrlFloatGraph: shows the name and description of the graph it holds
 // (the graph page is taken out by the form, so it is never on screen).
-using System;
-using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace Library
 {

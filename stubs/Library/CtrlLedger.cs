@@ -3,7 +3,6 @@
 // ColorOfBack properties are the style given to the cells written after them. Rows 1..HeadingSize stay
 // at the top while the other rows scroll. SetSpan(x, y, width in columns, height in rows).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace Library
 {

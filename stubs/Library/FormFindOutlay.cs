@@ -1,8 +1,6 @@
 // Stand-in for the maker's Library.FormFindOutlay: the per-year dialog of FormViewOutlay, where the
 // years to be solved hold the "Find" choice, with the goal of the find (see OutlayGoal).
 using System;
-using System.Collections;
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace Library

@@ -1,10 +1,7 @@
 // Replacement of the maker's Library.FormOutput: a window that shows the pages of a canvas in a CtrlPreview
 // (the rolling-returns report).
-using System;
-using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace Library
 {

@@ -1,11 +1,8 @@
 // Replacement of the maker's Library.FormPrinter: picks one of the installed printers (the default one
 // chosen at first).
-using System;
-using System.Collections;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace Library
 {

@@ -1,11 +1,9 @@
 // Replacement of the maker's Library.FormSignature: a pad on which the user signs with the mouse. The pad
 // has the tag's width-to-height Ratio, a guide line at Base (fraction of the height) and draws with CPen.
-using System;
 using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace Library
 {

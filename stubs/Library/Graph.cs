@@ -1,11 +1,6 @@
 // Replacement of the maker's Library.Graph: one graph's name, description and layout, saved as three lines.
 // The graph page is taken out by the form and the engine names no graphs, so nothing draws one.
-using System;
-using System.Collections;
-using System.Drawing;
 using System.IO;
-using System.Windows.Forms;
-using System.Xml;
 
 namespace Library
 {

@@ -1,6 +1,5 @@
 // Replacement for the maker's Library.HtmlLaunchData: the page that launches a web application by
 // posting fields to it.
-using System;
 using System.Net;
 using System.Text;
 

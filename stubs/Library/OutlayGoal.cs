@@ -2,7 +2,6 @@
 // find, that is the basis (0 = Guaranteed, 1 = Illustrated), the age at which the value is aimed at
 // (the attained ages age_start + 1 .. age_expire, the age at the end of a contract year) and the amount.
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace Library

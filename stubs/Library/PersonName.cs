@@ -1,5 +1,4 @@
 // Replacement of the Library PersonName: full names from their parts, empty parts skipped.
-using System;
 
 namespace Library
 {

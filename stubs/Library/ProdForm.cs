@@ -1,5 +1,4 @@
 // Replacement of the maker's Library.ProdForm: the base class of a product plug-in form.
-using System;
 using System.Collections;
 using System.Windows.Forms;
 

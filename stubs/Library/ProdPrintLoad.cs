@@ -1,9 +1,6 @@
 // Replacement of the Library ProdPrintLoad: runs a print engine DLL; Service is a stand-in (no web service here).
 using System;
-using System.Collections;
-using System.Drawing;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace Library
 {

@@ -3,9 +3,7 @@
 // An element with an ID attribute is a section "Name(ID)"; one without is a field. Keys are
 // "Section(ID).Section(ID).Field", relative to Root; "Section(ID).Root" tests that the section exists.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;

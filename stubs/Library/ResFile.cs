@@ -1,5 +1,4 @@
 // Replacement of the Library ResFile: lists the entries of a .NETRes archive (a zip file).
-using System;
 using System.IO;
 using System.IO.Compression;
 

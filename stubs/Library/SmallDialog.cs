@@ -1,6 +1,5 @@
 // Part of the replacement of the maker's Library assembly: the frame shared by the small dialogs
 // written here (store, about, unlock, debug, update), scaled by the form's font factor.
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -1,5 +1,4 @@
 // Replacement for the maker's Library.TextFile: writing a whole text file.
-using System;
 using System.IO;
 using System.Text;
 
