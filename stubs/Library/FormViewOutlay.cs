@@ -26,30 +26,24 @@ namespace Library
 		/// numbers unless the column holds choices only.</summary>
 		private class CellEdit : ComboBox
 		{
-			protected override bool IsInputKey(Keys keyData)
-			{
-				switch (keyData & ~Keys.Shift) {
-				case Keys.Tab:
-				case Keys.Return:
-				case Keys.Escape:
-					return true;
-				}
-				return base.IsInputKey(keyData);
-			}
+			protected override bool IsInputKey(Keys keyData) { return IsMoveKey(keyData) || base.IsInputKey(keyData); }
 		}
 
 		private class CellText : TextBox
 		{
-			protected override bool IsInputKey(Keys keyData)
-			{
-				switch (keyData & ~Keys.Shift) {
-				case Keys.Tab:
-				case Keys.Return:
-				case Keys.Escape:
-					return true;
-				}
-				return base.IsInputKey(keyData);
+			protected override bool IsInputKey(Keys keyData) { return IsMoveKey(keyData) || base.IsInputKey(keyData); }
+		}
+
+		/// <summary>Tab, Shift+Tab, Return and Escape go to the in-cell editor, which moves or closes on them.</summary>
+		private static bool IsMoveKey(Keys keyData)
+		{
+			switch (keyData & ~Keys.Shift) {
+			case Keys.Tab:
+			case Keys.Return:
+			case Keys.Escape:
+				return true;
 			}
+			return false;
 		}
 
 		private InitFile init = new InitFile();
