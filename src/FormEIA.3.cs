@@ -179,11 +179,15 @@ if (result == DialogResult.None) {
 
 //Specified Use Data
 TheState.Default = s_list.Default;
+// Each list starts on the default state. The proposal list is filled first, as the insured and client
+// lists copy their choice into it, and lock_push keeps the handlers from copying or listing products.
+lock_push++;
+s_list.DropFill(DropPropState);
 s_list.DropFill(DropAgentState);
 s_list.DropFill(DropOwnerState);
 s_list.DropFill(DropInsuredState);
 s_list.DropFill(DropClientState);
-s_list.DropFill(DropPropState);
+lock_push--;
 
 // Every birth-date picker is limited to 1900 through today and starts on today; the Deceased
 // pickers can also be left empty.

@@ -1081,7 +1081,7 @@ namespace FormEIA
 				// Years left at the "FindKey" choice (value -1) are flagged, indexed by age, for
 				// DoFind.
 				bool[] skip_mask = new bool[100];
-				for (i = this.AgeStart; i < this.AgeStop; i++)
+				for (i = this.AgeStart; i < this.AgeExpire; i++)
 				{
 					if (find[0, i] < 0)
 					{

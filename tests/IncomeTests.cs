@@ -5,7 +5,7 @@ using Xunit;
 
 namespace FormEIA.Tests
 {
-	/// <summary>The Income page: the income rider and annuitization (job 7).</summary>
+	/// <summary>The Income page: the income rider and annuitization.</summary>
 	public class IncomeTests : UserFolder
 	{
 		/// <summary>Runs the form in Full mode; on leaving, the case is not saved.</summary>

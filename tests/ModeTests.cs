@@ -9,7 +9,7 @@ using Xunit;
 
 namespace FormEIA.Tests
 {
-	/// <summary>Rolling returns, the product web page, FireLight, Demo and Compact (jobs 16 to 20).</summary>
+	/// <summary>Rolling returns, the product web page, FireLight, Demo and Compact.</summary>
 	public class ModeTests : UserFolder
 	{
 		/// <summary>Puts percent into the indexed strategy tagged tag, as the grid editor does.</summary>

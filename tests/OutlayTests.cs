@@ -7,7 +7,7 @@ using Xunit;
 
 namespace FormEIA.Tests
 {
-	/// <summary>The Outlay page (job 5): strategy grid and its in-cell editor, premiums, withdrawals, fee,
+	/// <summary>The Outlay page: strategy grid and its in-cell editor, premiums, withdrawals, fee,
 	/// the per-year dialogs and the validation of PullDataIn.</summary>
 	public class OutlayTests
 	{
@@ -38,13 +38,14 @@ namespace FormEIA.Tests
 
 		/// <summary>Runs the script on the Outlay page of the flexible-premium product in Full mode, and
 		/// closes the form answering No to saving the case, also when the script fails.</summary>
-		private static FormDriver Run(Action<FormDriver> script)
+		private static FormDriver Run(Action<FormDriver> script, Action<FormDriver> before = null)
 		{
 			return FormDriver.Run(ProdFormMode.Full, d => {
 				try {
 					// A window manager keeps a window at least at its minimum size; Xvfb has none.
 					d.Form.Width = Math.Max(d.Form.Width, d.Form.MinimumSize.Width);
 					d.Get<TextBox>("TextClientNameFirst").Text = "Ann";
+					ProductTests.Agency(d, "North Agency");
 					IncomeTests.Product(d, Flexible);
 					d.Get<TabControl>("TabMain").SelectedTab = d.Get<TabPage>("PageOutlay");
 					d.Pump();
@@ -54,7 +55,7 @@ namespace FormEIA.Tests
 					d.Answers.Enqueue(f => { f.DialogResult = DialogResult.No; f.Close(); });
 					d.Form.Close();
 				}
-			});
+			}, before);
 		}
 
 		/// <summary>Types the percents into the strategy grid from row k = 0 on, moving with Tab and
@@ -79,7 +80,7 @@ namespace FormEIA.Tests
 		}
 
 		[Fact]
-		public void Job5_ModeAndPerYearAmountsReachDataIn()
+		public void ModeAndPerYearAmountsReachDataIn()
 		{
 			string[] first_rows = new string[3];
 			Packet data_in = null;
@@ -150,16 +151,14 @@ namespace FormEIA.Tests
 			Run(d => {
 				// Home office (Ctrl+F1 and its password) offers the inherited stretch RMD, which needs the
 				// client's date of birth.
-				typeof(FormEIA).GetField("IsHomeOffice", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(d.Form, true);
-				d.Call("ResolveHomeOffice");
+				HomeOffice(d, UserFolder.Type("TextPassword", "own", "OK"), UserFolder.Press("OK"));
 				d.Get<RadioButton>("RadioType1").Checked = true;
 				CheckBox stretch = d.Get<CheckBox>("CheckStretchRMD");
 				stretch.Checked = true;
 				Assert.False(d.Get<Panel>("PanelWithdrawal").Enabled);
 				Fails(d, "The client's date of birth is required for Inherited", "CheckStretchRMD");
 				stretch.Checked = false;
-				typeof(FormEIA).GetField("IsHomeOffice", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(d.Form, false);
-				d.Call("ResolveHomeOffice");
+				HomeOffice(d, UserFolder.Press("OK"));
 				d.Get<RadioButton>("RadioType0").Checked = true;
 				Percents(d, "50", "40");
 				Fails(d, "Percent(s) must total 100%", "GridStrategy");
@@ -183,7 +182,15 @@ namespace FormEIA.Tests
 				d.Get<TextBox>("TextFeeRate").Text = "1.25";
 				Assert.True((bool)d.Call("DoValue"));
 				Assert.Equal(1.25m, d.Get<Packet>("DataIn").GetDecimal("FeeRate"));
-			});
+			}, d => typeof(FormEIA).GetField("UnlockPass", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(d.Form, "own"));
+		}
+
+		/// <summary>Ctrl+F1, answering its dialogs, then back to the Outlay page.</summary>
+		private static void HomeOffice(FormDriver d, params Action<Form>[] answers)
+		{
+			foreach (Action<Form> answer in answers) d.Answers.Enqueue(answer);
+			d.Call("FormEIA_KeyDown", d.Form, new KeyEventArgs(Keys.F1 | Keys.Control));
+			d.Get<TabControl>("TabMain").SelectedTab = d.Get<TabPage>("PageOutlay");
 		}
 
 		[Fact]

@@ -5,8 +5,8 @@ using Xunit;
 
 namespace FormEIA.Tests
 {
-	/// <summary>The Agent page (job 2), the Client page and the FireLight Owner and Insured pages
-	/// (job 3), and the age and name rules they rest on.</summary>
+	/// <summary>The Agent page, the Client page and the FireLight Owner and Insured pages, and the
+	/// age and name rules they rest on.</summary>
 	public class PersonTests : UserFolder
 	{
 		private static void Leave(FormDriver d, string control)

@@ -10,22 +10,12 @@ using Xunit;
 
 namespace FormEIA.Tests
 {
-	/// <summary>Jobs 9 and 10: the Preview page, Export PDF and Print.</summary>
+	/// <summary>The Preview page, Export PDF and Print.</summary>
 	public class PreviewTests : UserFolder
 	{
-		/// <summary>The names, and Contoso Index 7 with 60% and 40% in two indexed strategies.</summary>
+		/// <summary>The names of the agent and the client, all that a new case needs to be illustrated.</summary>
 		private static void Names(FormDriver d, string agent)
 		{
-			if (d.Get<ComboBox>("DropProduct").Text != "Contoso Index 7") {
-				IncomeTests.Product(d, "Contoso Index 7");
-				decimal[] percents = new decimal[] { 0m, 60m, 0m, 40m };
-				for (int k = 0; k < percents.Length; k++) {
-					d.Call("GridInputOpen", k);
-					Control box = d.Get<CtrlLedger>("GridStrategy").Controls["input"];
-					box.Text = percents[k].ToString();
-					d.Call("GridInput_Leave", box, EventArgs.Empty);
-				}
-			}
 			d.Get<TextBox>("TextAgentNameFirst").Text = agent;
 			d.Get<TextBox>("TextAgentNameLast").Text = agent.Length > 0 ? "Agent" : string.Empty;
 			d.Get<TextBox>("TextClientNameFirst").Text = "Carl";

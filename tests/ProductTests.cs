@@ -6,7 +6,7 @@ using Xunit;
 
 namespace FormEIA.Tests
 {
-	/// <summary>The Product page: the products that pass the screens and the comparison grid (job 4),
+	/// <summary>The Product page: the products that pass the screens and the comparison grid,
 	/// and the profile's group, state and strategy rules.</summary>
 	public class ProductTests : UserFolder
 	{
@@ -25,6 +25,13 @@ namespace FormEIA.Tests
 		{
 			d.Get<TextBox>("TextClientAge").Text = age.ToString();
 			d.Call("TextClientAge_Leave", d.Form, EventArgs.Empty);
+		}
+
+		/// <summary>Types the agency, as the user does on the Agent page.</summary>
+		internal static void Agency(FormDriver d, string agency)
+		{
+			d.Get<TextBox>("TextAgentAgency").Text = agency;
+			d.Call("TextAgentAgency_Leave", d.Form, EventArgs.Empty);
 		}
 
 		internal static void ClientState(FormDriver d, string code)
@@ -67,7 +74,7 @@ namespace FormEIA.Tests
 				Assert.False((bool)d.Call("DoProdList"));
 				NoSave(d);
 			});
-			Assert.Equal(new[] { "Contoso Index Bonus 10", "Contoso Index 7" }, at60);
+			Assert.Equal(new[] { "Contoso Index 7", "Contoso Index Bonus 10" }, at60);
 			Assert.Equal("6.25%", cap7);
 			Assert.Equal("7.00%", cap10);
 			Assert.Equal("7 Years", surr7);
@@ -77,6 +84,27 @@ namespace FormEIA.Tests
 			Assert.Equal(new[] { "Contoso Index 7" }, at82);
 			Assert.Empty(at90);
 			Assert.Contains(run.Shown, s => s.Contains("There are no products available for this client."));
+		}
+
+		/// <summary>An agency that a profile screens out loses the product; a product with an agency
+		/// screen is illustrated only with an agency name.</summary>
+		[Fact]
+		public void AgencyScreen()
+		{
+			string[] screened = null;
+			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
+				d.Get<TextBox>("TextAgentNameFirst").Text = "Ann";
+				d.Get<TextBox>("TextClientNameFirst").Text = "Carl";
+				Agency(d, "Fabrikam Brokerage");
+				screened = Listed(d);
+				Agency(d, string.Empty);
+				IncomeTests.Product(d, "Contoso Index Bonus 10");
+				Assert.False((bool)d.Call("DoValue"));
+				Assert.Same(d.Get<TabPage>("PageAgent"), d.Get<TabControl>("TabMain").SelectedTab);
+				NoSave(d);
+			});
+			Assert.Equal(new[] { "Contoso Index 7" }, screened);
+			Assert.Contains("The selected product requires an agency name.", run.Shown[0]);
 		}
 
 		/// <summary>Agent groups limit the products; the state decides the declared rate and which

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace FormEIA.Tests
 {
-	/// <summary>The start: settings, states and profiles load and a new case shows (job 1).</summary>
+	/// <summary>The start: settings, states and profiles load and a new case shows.</summary>
 	public class StartTests : UserFolder
 	{
 		internal static List<string> Items(ComboBox drop)
@@ -20,7 +20,7 @@ namespace FormEIA.Tests
 		public void FullMode_NewCaseWithDefaults()
 		{
 			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
-				Assert.Equal(new[] { "Contoso Index Bonus 10", "Contoso Index 7" }, Items(d.Get<ComboBox>("DropProduct")));
+				Assert.Equal(new[] { "Contoso Index 7", "Contoso Index Bonus 10" }, Items(d.Get<ComboBox>("DropProduct")));
 				Assert.Equal("60", d.Get<TextBox>("TextClientAge").Text);
 				Assert.False(d.Get<CheckBox>("CheckClientDOB").Checked);
 				Assert.Equal("$100,000.00", d.Get<TextBox>("TextPremSingle").Text);

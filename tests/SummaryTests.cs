@@ -6,7 +6,7 @@ using Xunit;
 
 namespace FormEIA.Tests
 {
-	/// <summary>The Summary page (job 8), Find (job 6), and the engine's crediting, withdrawal and
+	/// <summary>The Summary page, Find, and the engine's crediting, withdrawal and
 	/// surrender rules as the form shows them.</summary>
 	public class SummaryTests : UserFolder
 	{
@@ -106,7 +106,8 @@ namespace FormEIA.Tests
 				// Index 7: declared 50%, S&P 500 participation (45%, uncapped) 50%.
 				Case(d, "Contoso Index 7", 100000m, 50m, 0m, 50m);
 				one = Values(d);
-				// Bonus 10 (5% premium bonus): declared 50%, two-year participation (55%) 50%.
+				// Bonus 10 (5% premium bonus, an agency screen): declared 50%, two-year participation (55%) 50%.
+				ProductTests.Agency(d, "North Agency");
 				Case(d, "Contoso Index Bonus 10", 100000m, 50m, 0m, 50m);
 				two = Values(d);
 				ProductTests.NoSave(d);

@@ -1,4 +1,4 @@
-// Stand-in for the maker's annuitization engine (the profile's Annuitize().ObjCalc), loaded by the
+// Replacement of the maker's annuitization engine (the profile's Annuitize().ObjCalc), loaded by the
 // form through BaseCalcLoad. Action "Valid": is one settlement option open at the annuitization
 // age, for the contract type? The option rules below are invented but plausible: a life option
 // must start while the annuitant is young enough that its certain period ends by age 100, refund

@@ -1,4 +1,4 @@
-// Stand-in for the maker's e-application engine AppCalc, loaded by the form through ProdCalcLoad.
+// Replacement of the maker's e-application engine AppCalc, loaded by the form through ProdCalcLoad.
 // "GetTaxList": the tax types the FireLight tax drop offers, screened by the product's Type()
 // section. "GetParameters": the launch address and the fields posted to the e-application
 // service. That service is a server that can't be had here: its address is a setting, AppUrl in

@@ -1,4 +1,4 @@
-// Stand-in for the calculation engine the profile names in ObjCalc (EIACalc.dll): a year-by-year model of a
+// Replacement of the calculation engine the profile names in ObjCalc (EIACalc.dll): a year-by-year model of a
 // fixed indexed annuity read from the product profile and the form's input packets. Actions: GetInfo,
 // StrategyAnalysis, Values, Find.
 using System;
@@ -211,21 +211,15 @@ namespace EIACalc
 			ill.Series("ADP", data_out, ill.DP);
 			ill.Series("IDR", data_out, ill.DR);
 			ill.Series("IDAV", data_out, ill.DAV);
-			ill.Series("IP", data_out, ill.P);
-			ill.Series("IBonus", data_out, ill.Bonus);
 			ill.Series("IW", data_out, ill.W);
-			ill.Series("IFee", data_out, ill.Fee);
 			ill.Series("IRB", data_out, ill.RB);
 			ill.Series("ICR", data_out, ill.RC);
-			ill.Series("IBB", data_out, ill.BB);
-			ill.Series("ISC", data_out, ill.SC);
 			ill.Series("ITRV", data_out, ill.AV);
 			ill.Series("ITSV", data_out, ill.SV);
 			ill.Series("ITDB", data_out, ill.DB);
 			guar.Series("GTRV", data_out, guar.AV);
 			guar.Series("GTSV", data_out, guar.SV);
 			guar.Series("GTDB", data_out, guar.DB);
-			guar.Series("GRB", data_out, guar.RB);
 			data_out["Debug"] = string.Empty;
 			if (data_in.GetBoolean("Debug")) data_out["Debug"] = WriteDebug(m, ill, guar);
 		}
@@ -530,7 +524,8 @@ namespace EIACalc
 					r.SP[j][i] = Money(prem * Sleeves[j].Percent / 100);
 					sv[j] += Money((prem + bonus) * Sleeves[j].Percent / 100);
 				}
-				if (HasRider && !income) {
+				// the benefit base takes the premiums paid before income starts, and the first year's also when it starts at once
+				if (HasRider && (!income || y == 0)) {
 					base_sum += Money(prem * (1 + BaseBonus / 100));
 					roll_basis += Money(prem * (1 + BaseBonus / 100));
 				}

@@ -1,4 +1,4 @@
-// Stand-in for the print engine that the product profile names by ObjPrint (EIAPrint.dll): draws the
+// Replacement of the print engine that the product profile names by ObjPrint (EIAPrint.dll): draws the
 // illustration on the form's Canvas from the packets it is handed (cover, ledger, option and income pages
 // as DataOptPrint asks). Page sizes and positions are in twips (1/1440 inch).
 using System;
@@ -130,8 +130,6 @@ namespace EIAPrint
 		private void DrawLedger(int first_age)
 		{
 			int y = StartPage("Annual Values");
-			bool efficient = data_out.GetInt32("Class") == 2;
-			string av = efficient ? "AV" : "TRV", sv = efficient ? "SV" : "TSV", db = efficient ? "DB" : "TDB";
 
 			canvas.Rect(LedgerX[3] + 120, y, LedgerX[6] - LedgerX[3] - 60, RowHeight, Color.Gainsboro, true);
 			canvas.Rect(LedgerX[6] + 120, y, LedgerX[9] - LedgerX[6] - 60, RowHeight, Color.Gainsboro, true);
@@ -155,8 +153,8 @@ namespace EIAPrint
 				decimal with = data_out.GetDecimal("IW", age) + data_out.GetDecimal("IRB", age);
 				string[] cell = new string[] {
 					(age - age_start + 1).ToString(), age.ToString(), Money(premium), Money(with),
-					Money(data_out.GetDecimal("G" + av, age)), Money(data_out.GetDecimal("G" + sv, age)), Money(data_out.GetDecimal("G" + db, age)),
-					Money(data_out.GetDecimal("I" + av, age)), Money(data_out.GetDecimal("I" + sv, age)), Money(data_out.GetDecimal("I" + db, age)) };
+					Money(data_out.GetDecimal("GTRV", age)), Money(data_out.GetDecimal("GTSV", age)), Money(data_out.GetDecimal("GTDB", age)),
+					Money(data_out.GetDecimal("ITRV", age)), Money(data_out.GetDecimal("ITSV", age)), Money(data_out.GetDecimal("ITDB", age)) };
 				for (int c = 0; c < cell.Length; c++) {
 					canvas.Text(LedgerX[c], y + 15, cell[c], FontName, 8f, false, StringAlignment.Far);
 				}
@@ -200,11 +198,9 @@ namespace EIAPrint
 			}
 			if (data_in.TestValue("JointAnnAge")) y = Field(y, "Joint annuitant age", data_in.GetInt32("JointAnnAge").ToString());
 			y += 240;
-			bool efficient = data_out.GetInt32("Class") == 2;
-			string av = efficient ? "AV" : "TRV";
 			int at = Math.Max(age_start, Math.Min(age_expire - 1, ann_age - 1));
-			y = Field(y, "Guaranteed account value", Money(data_out.GetDecimal("G" + av, at)));
-			y = Field(y, "Illustrated account value", Money(data_out.GetDecimal("I" + av, at)));
+			y = Field(y, "Guaranteed account value", Money(data_out.GetDecimal("GTRV", at)));
+			y = Field(y, "Illustrated account value", Money(data_out.GetDecimal("ITRV", at)));
 			y += 240;
 			canvas.TextBlock(Margin, y, Right - Margin, "The account value at the annuitization age is applied to the settlement options "
 				+ "chosen. Payments depend on the rates in effect when the contract is annuitized.", FontName, 9f, false);
@@ -231,7 +227,6 @@ namespace EIAPrint
 			y += RowHeight;
 			canvas.Line(Margin, y, Right, y, 15, Color.Black);
 			y += 40;
-			bool efficient = data_out.GetInt32("Class") == 2;
 			decimal total = 0;
 			int first = Math.Max(age_start, data_in.GetInt32("LIBRAge"));
 			for (int age = first; age < age_expire && y < PageHeight - Margin - 600; age++) {
@@ -239,10 +234,8 @@ namespace EIAPrint
 				total += income;
 				string[] cell = charges
 					? new string[] { (age - age_start + 1).ToString(), age.ToString(), Money(income),
-						Money(efficient ? data_out.GetDecimal("IRC", age) : data_out.GetDecimal("ICR", age)),
-						Money(data_out.GetDecimal(efficient ? "IAV" : "ITRV", age)) }
-					: new string[] { (age - age_start + 1).ToString(), age.ToString(), Money(income), Money(total),
-						Money(data_out.GetDecimal(efficient ? "IAV" : "ITRV", age)) };
+						Money(data_out.GetDecimal("ICR", age)), Money(data_out.GetDecimal("ITRV", age)) }
+					: new string[] { (age - age_start + 1).ToString(), age.ToString(), Money(income), Money(total), Money(data_out.GetDecimal("ITRV", age)) };
 				for (int c = 0; c < cell.Length; c++) canvas.Text(x[c], y + 15, cell[c], FontName, 8f, false, StringAlignment.Far);
 				y += RowHeight;
 			}

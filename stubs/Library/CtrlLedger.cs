@@ -1,4 +1,4 @@
-// Stand-in for the maker's Library.CtrlLedger: a drawn grid (GDI+, double-buffered) for the product,
+// Replacement of the maker's Library.CtrlLedger: a drawn grid (GDI+, double-buffered) for the product,
 // strategy and summary grids. Cells are [x = column, y = row], 1-based; the Font*/CellAlign*/CellPad*/
 // ColorOfBack properties are the style given to the cells written after them. Rows 1..HeadingSize stay
 // at the top while the other rows scroll. SetSpan(x, y, width in columns, height in rows).

@@ -1,4 +1,4 @@
-// Stand-in for the maker's Library.FormFindOutlay: the per-year dialog of FormViewOutlay, where the
+// Replacement of the maker's Library.FormFindOutlay: the per-year dialog of FormViewOutlay, where the
 // years to be solved hold the "Find" choice, with the goal of the find (see OutlayGoal).
 using System;
 using System.Windows.Forms;
@@ -8,9 +8,11 @@ namespace Library
 	public class FormFindOutlay : FormViewOutlay
 	{
 		private OutlayGoal goal;
+		private float font_factor;
 
 		public FormFindOutlay(float font_factor, int age_start, int age_expire) : base(font_factor)
 		{
+			this.font_factor = font_factor;
 			this.Name = "FormFindOutlay";
 			this.Text = "Find Amounts";
 			goal = new OutlayGoal(font_factor, age_start, age_expire);
@@ -31,7 +33,7 @@ namespace Library
 		protected override bool Valid()
 		{
 			if (Count(0, -1m) == 0) {
-				MessageBox.Show(this, "Choose Find for the years whose amount is to be found.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				MyMessageBox.Show(this, "Choose Find for the years whose amount is to be found.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning, font_factor, null);
 				return false;
 			}
 			return goal.Valid(this);

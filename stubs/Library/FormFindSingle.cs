@@ -1,4 +1,4 @@
-// Stand-in for the maker's Library.FormFindSingle: the goal of a single-premium find (basis, target
+// Replacement of the maker's Library.FormFindSingle: the goal of a single-premium find (basis, target
 // age, target amount), see OutlayGoal.
 using System;
 using System.Drawing;

@@ -126,6 +126,7 @@ namespace Library
 			stroke.Add(e.Location);
 			strokes.Add(stroke);
 			PushOK.Enabled = true;
+			ActiveControl = PushOK;
 			PanelPad.Invalidate();
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the maker's Library.FormViewOutlay: the per-year dialog of flexible premiums or
+// Replacement of the maker's Library.FormViewOutlay: the per-year dialog of flexible premiums or
 // withdrawals. Rows are the ages i_start..i_stop; each Add makes a value column of a type (0 = the
 // choices only, 1 = an amount, 2 = a rate) whose cells may also hold one of the prepended choices
 // ("text\tvalue", e.g. "Find\t-1"). A cell is edited in place; OK keeps the values.

@@ -50,11 +50,11 @@ namespace Library
 		/// <summary>
 		/// Takes an entered age, dropping the date of birth from use (DOB keeps the last one, for a
 		/// page that shows it again); true when the age changed or the date of birth was dropped. An
-		/// age below 1 is no age (an empty box reads as 0): it changes nothing.
+		/// emptied box gives 0, taken as it is; an age below 0 is no age: it changes nothing.
 		/// </summary>
 		public bool Changed(int age)
 		{
-			if ( age < 1 ) {
+			if ( age < 0 ) {
 				return false;
 				}
 			bool changed = has_dob || age_last != age || age_nearest != age;

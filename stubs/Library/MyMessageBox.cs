@@ -70,11 +70,12 @@ namespace Library
 					}
 				Label label = new Label();
 				label.Text = text;
-				label.AutoSize = true;
-				label.MaximumSize = new Size( (int)(400 * font_factor), 0 );
+				label.AutoSize = false;
 				label.Location = new Point( left, pad );
 				box.Controls.Add( label );
-				Size text_size = label.PreferredSize;
+				// Sized from the text wrapped at the box's width (a Label's PreferredSize keeps one line's height under Mono).
+				Size text_size = TextRenderer.MeasureText( text, box.Font, new Size( (int)(400 * font_factor), 0 ), TextFormatFlags.WordBreak );
+				label.Size = text_size;
 
 				Size button_size = new Size( (int)(75 * font_factor), (int)(25 * font_factor) );
 				int row = Math.Max( label.Top + text_size.Height, image != null ? pad + 32 : 0 ) + pad;

@@ -181,6 +181,10 @@ namespace Library
 				ok.Click += (s, e) => {
 					if (warn.Text.Length == 0 && File.Exists(FileStore.FileName(PathToStore, name.Text))) {
 						warn.Text = "A case named \"" + name.Text.Trim() + "\" is already saved. Press OK again to replace it.";
+						// The label, and the dialog with it, grow to the height of the wrapped text.
+						int height = TextRenderer.MeasureText(warn.Text, warn.Font, new Size(warn.Width - warn.Padding.Horizontal, 0), TextFormatFlags.WordBreak).Height + warn.Padding.Vertical;
+						form.Height += Math.Max(0, height - warn.Height);
+						warn.Height = Math.Max(warn.Height, height);
 						return;
 					}
 					form.DialogResult = DialogResult.OK;

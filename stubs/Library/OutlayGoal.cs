@@ -1,4 +1,4 @@
-// Stand-in part of the maker's Library find dialogs (FormFindSingle, FormFindOutlay): the goal of a
+// Part of the replacement of the maker's Library find dialogs (FormFindSingle, FormFindOutlay): the goal of a
 // find, that is the basis (0 = Guaranteed, 1 = Illustrated), the age at which the value is aimed at
 // (the attained ages age_start + 1 .. age_expire, the age at the end of a contract year) and the amount.
 using System;
@@ -12,10 +12,12 @@ namespace Library
 		public ComboBox DropTargetAge = new ComboBox();
 		public TextBox TextTargetAmount = new TextBox();
 		private int age_start;
+		private float font_factor;
 
 		public OutlayGoal(float font_factor, int age_start, int age_expire)
 		{
 			this.age_start = age_start;
+			this.font_factor = font_factor;
 			this.Name = "PanelGoal";
 			this.ColumnCount = 2;
 			this.AutoSize = true;
@@ -60,7 +62,7 @@ namespace Library
 		public bool Valid(Form owner)
 		{
 			if (DropTargetAge.SelectedIndex < 0 || TextTargetAmount.Text.Trim().Length == 0) {
-				MessageBox.Show(owner, "Enter the target amount and the age at which it is to be reached.", owner.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				MyMessageBox.Show(owner, "Enter the target amount and the age at which it is to be reached.", owner.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning, font_factor, null);
 				TextTargetAmount.Focus();
 				return false;
 			}

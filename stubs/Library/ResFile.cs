@@ -1,4 +1,5 @@
 // Replacement of the Library ResFile: lists the entries of a .NETRes archive (a zip file).
+using System;
 using System.IO;
 using System.IO.Compression;
 
@@ -11,6 +12,8 @@ namespace Library
 			using (ZipArchive zip = new ZipArchive(File.OpenRead(FindFile(file_name)), ZipArchiveMode.Read)) {
 				ResFileDirEntry[] list = new ResFileDirEntry[zip.Entries.Count];
 				for (int i = 0; i < list.Length; i++) {list[i] = new ResFileDirEntry(zip.Entries[i].FullName);}
+				// In name order: the archive holds its files in the order the build's folder listed them.
+				Array.Sort(list, (a, b) => string.Compare(a.Name, b.Name, StringComparison.OrdinalIgnoreCase));
 				return new ResFileDir(list);
 			}
 		}

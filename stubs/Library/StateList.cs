@@ -51,7 +51,8 @@ namespace Library
 				}
 		}
 
-		/// <summary>Fills the combo with the states, in the same order every time.</summary>
+		/// <summary>Fills the combo with the states, in the same order every time, and selects the
+		/// default state.</summary>
 		public void DropFill(ComboBox drop)
 		{
 			drop.BeginUpdate();
@@ -60,6 +61,7 @@ namespace Library
 				drop.Items.Add( item );
 				}
 			drop.EndUpdate();
+			drop.SelectedItem = Find( default_code );
 		}
 
 		private StateItem Find(string code)

@@ -1,4 +1,4 @@
-// Stand-in for the maker's rolling-returns engine RollRetCalc, loaded by the form through
+// Replacement of the maker's rolling-returns engine RollRetCalc, loaded by the form through
 // ProdCalcLoad with action "Values". It credits the chosen allocation over every rolling period of
 // the index history that ships beside this dll (RollRetCalc.History.txt: annual closes, invented
 // but plausible levels, one column per FundType) with each strategy's crediting rules from the

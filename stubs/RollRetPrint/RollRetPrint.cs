@@ -1,8 +1,8 @@
-// Stand-in for the rolling-returns print engine (RollRetPrint.dll): draws the "Indexed Strategy Rolling
+// Replacement of the rolling-returns print engine (RollRetPrint.dll): draws the "Indexed Strategy Rolling
 // Returns" page from the packets the form hands it (PushRollRet_Click) and the results of RollRetCalc.
 // Reads the result keys of RollRetCalc from calc_data: Years, Periods, HistoryFrom, HistoryTo, PeriodFrom[k],
 // PeriodTo[k], Return[k], BlendLow, BlendAverage, BlendHigh, and Result[s] {Name, FundIndex, MethodName, Percent,
-// Cap, Part, Term, Return[k], Low, Average, High} (returns in percent a year).
+// Cap, Part, Spread, Trigger, Term, Return[k], Low, Average, High} (returns in percent a year).
 using System;
 using System.Collections;
 using System.Drawing;
@@ -41,8 +41,8 @@ namespace RollRetPrint
 			y += 240;
 
 			// The strategies: their crediting and the worst, average and best annual return of a period.
-			int[] x = new int[] { Margin, 6500, 7300, 8500, 9400, 10300, Right };
-			string[] head = new string[] { "Strategy", "Allocation", "Cap", "Participation", "Lowest", "Average", "Highest" };
+			int[] x = new int[] { Margin, 6000, 8500, 9400, 10300, Right };
+			string[] head = new string[] { "Strategy", "Allocation", "Crediting", "Lowest", "Average", "Highest" };
 			y = Header(c, x, y, head);
 			for (int s = 0; s < strategies; s++) {
 				Packet r = data_out.GetPacket("Result", s);
@@ -51,12 +51,12 @@ namespace RollRetPrint
 				c.Text(Margin + 240, y + 20, Join(r.GetString("MethodName"), r.GetString("FundIndex"), r.GetInt32("Term") + "-year term"),
 					FontName, 7f, false, StringAlignment.Near);
 				string[] cell = new string[] { string.Empty,
-					Percent(r.GetDecimal("Percent")), r.GetDecimal("Cap") > 0 ? Percent(r.GetDecimal("Cap")) : "none", Percent(r.GetDecimal("Part")),
+					Percent(r.GetDecimal("Percent")), Terms(r),
 					Percent(r.GetDecimal("Low")), Percent(r.GetDecimal("Average")), Percent(r.GetDecimal("High")) };
 				y = Row(c, x, y, cell, false) + 60;
 			}
 			c.Line(Margin, y, Right, y, 10, Color.Gray);
-			y = Row(c, x, y + 60, new string[] { "Allocation", "100%", string.Empty, string.Empty,
+			y = Row(c, x, y + 60, new string[] { "Allocation", "100%", string.Empty,
 				Percent(data_out.GetDecimal("BlendLow")), Percent(data_out.GetDecimal("BlendAverage")), Percent(data_out.GetDecimal("BlendHigh")) }, true);
 			c.Line(Margin, y, Right, y, 15, Color.Black);
 			y += 400;
@@ -86,7 +86,7 @@ namespace RollRetPrint
 			c.Line(Margin, y, Right, y, 15, Color.Black);
 			y += 200;
 			c.TextBlock(Margin, y, Right - Margin, "Each return is the annual rate credited over a " + years + "-year period of the index "
-				+ "history with the strategy's current cap, participation and spread. Past index performance does not predict "
+				+ "history with each strategy's current crediting terms. Past index performance does not predict "
 				+ "future credits; these figures are not guaranteed.", FontName, 8f, false);
 		}
 
@@ -105,6 +105,16 @@ namespace RollRetPrint
 				c.Text(x[k], y, cell[k], FontName, 8.5f, bold, k == 0 ? StringAlignment.Near : StringAlignment.Far);
 			}
 			return y + 240;
+		}
+
+		// The strategy's own crediting terms: its trigger rate, or the cap, participation and spread it has.
+		private static string Terms(Packet r)
+		{
+			if (r.GetDecimal("Trigger") > 0) return "Trigger " + Percent(r.GetDecimal("Trigger"));
+			string terms = Join(r.GetDecimal("Cap") > 0 ? "Cap " + Percent(r.GetDecimal("Cap")) : string.Empty,
+				r.GetDecimal("Part") != 100 ? "Participation " + Percent(r.GetDecimal("Part")) : string.Empty,
+				r.GetDecimal("Spread") > 0 ? "Spread " + Percent(r.GetDecimal("Spread")) : string.Empty);
+			return terms.Length > 0 ? terms : "Participation " + Percent(100);
 		}
 
 		private static string Join(params string[] part)
