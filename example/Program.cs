@@ -24,8 +24,8 @@ namespace FormEIAHost
 			Packet data_in = new Packet();
 			Packet data_out = new Packet();
 			Packet optprint = new Packet();
-			// The host's case: Demo and Compact have no person pages, so the agent and the client
-			// come from here.
+			// The host's case, which only Compact uses: it has no person pages, so the agent and
+			// the client come from here.
 			product["ProductIndex"] = "EIA7";
 			person["AgentName"] = "Sam Agent";
 			person["ClientName"] = "Ann Lee";
@@ -52,7 +52,8 @@ namespace FormEIAHost
 					Console.WriteLine("Product: " + product.GetString("ProductName"));
 					Console.WriteLine("Client: " + person.GetString("ClientName"));
 					Console.WriteLine("Premium: " + data_in.GetString("TextPremium"));
-					Console.WriteLine("Description: " + data_in.GetString("TextDescription"));
+					Console.WriteLine("Summary: " + data_in.GetString("TextDescription"));
+					Console.WriteLine("Description: " + describe.GetString("Description"));
 				}
 				return result == DialogResult.OK ? 0 : 1;
 			}

@@ -48,10 +48,12 @@ namespace FormEIA.Tests
 			d.Get<CheckBox>("CheckJointSpouse").Checked = spouse;
 		}
 
+		/// <summary>The rider's charge is taken on the benefit base, which rolls up until income starts; the
+		/// income is the payout rate of the starting age on that base, also when it starts at once.</summary>
 		[Fact]
 		public void RiderChosen_ValuesReachDataOut()
 		{
-			Packet data_in = null, data_out = null;
+			Packet data_in = null, data_out = null, now = null;
 			Full(d => {
 				Product(d, "Contoso Index 7");
 				d.Get<RadioButton>("RadioIncRider").Checked = true;
@@ -60,16 +62,25 @@ namespace FormEIA.Tests
 				Assert.Equal(11, d.Get<ComboBox>("DropRiderYear").SelectedItem);
 				d.Get<RadioButton>("RadioRiderOpt0").Checked = true;
 				Assert.True((bool)d.Call("DoValue"));
-				data_in = d.Get<Packet>("DataIn");
-				data_out = d.Get<Packet>("DataOut");
+				data_in = PersonTests.Copy(d, "DataIn");
+				data_out = PersonTests.Copy(d, "DataOut");
+				d.Get<CheckBox>("CheckRiderNow").Checked = true;
+				Assert.True((bool)d.Call("DoValue"));
+				now = PersonTests.Copy(d, "DataOut");
 			});
 			Assert.Equal("LIR", data_in.GetString("LIBRCode"));
 			Assert.Equal(70, data_in.GetInt32("LIBRAge"));
 			Assert.Equal("LifeOwner", data_in.GetString("LIBROption"));
 			Assert.Equal("Lifetime Income Rider age 70", data_in.GetString("TextRider"));
-			Assert.True(data_out.GetDecimal("ICR", 60) > 0m, "the rider charge");
+			// Contoso Index 7: 1.10% charge, 7% simple roll-up for ten years, 5.50% payout at 70.
+			Assert.Equal(1100m, data_out.GetDecimal("ICR", 60));
+			Assert.Equal(1177m, data_out.GetDecimal("ICR", 61));
 			Assert.Equal(0m, data_out.GetDecimal("IRB", 69));
-			Assert.True(data_out.GetDecimal("IRB", 70) > 0m, "the lifetime income from 70");
+			Assert.Equal(9350m, data_out.GetDecimal("IRB", 70));
+			// Started at once: no roll-up, 4.50% payout at 60.
+			Assert.Equal(1100m, now.GetDecimal("ICR", 60));
+			Assert.Equal(4500m, now.GetDecimal("IRB", 60));
+			Assert.Equal(4500m, now.GetDecimal("IRB", 61));
 		}
 
 		[Fact]

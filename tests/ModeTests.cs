@@ -25,25 +25,43 @@ namespace FormEIA.Tests
 			d.Call(handler, d.Form, EventArgs.Empty);
 		}
 
+		/// <summary>The texts drawn on a canvas, in the order they were drawn.</summary>
+		private static List<string> Texts(Canvas canvas)
+		{
+			BindingFlags any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+			List<string> texts = new List<string>();
+			foreach (object page in (System.Collections.ArrayList)typeof(Canvas).GetField("pages", any).GetValue(canvas)) {
+				foreach (object op in (System.Collections.ArrayList)page.GetType().GetField("ops", any).GetValue(page)) {
+					texts.Add((string)op.GetType().GetField("text", any).GetValue(op));
+				}
+			}
+			return texts;
+		}
+
 		[Fact]
 		public void RollingReturns_ReportPagesForTheAllocation()
 		{
-			int pages = 0;
 			string title = null;
+			List<string> texts = null;
 			IncomeTests.Full(d => {
 				IncomeTests.Product(d, "Contoso Index 7");
 				Assert.True(d.Get<Button>("PushRollRet").Enabled);
 				Percent(d, "SPCAP1", 60m);
-				Percent(d, "CBPAR1", 40m);
+				Percent(d, "SPTRG1", 40m);
 				d.Answers.Enqueue(f => {
 					title = f.Text;
-					pages = ((FormOutput)f).TheCanvas.PageTotal;
+					texts = Texts(((FormOutput)f).TheCanvas);
 					f.Close();
 				});
 				Click(d, "PushRollRet_Click");
 			});
 			Assert.Equal("Indexed Strategy Rolling Returns", title);
-			Assert.True(pages > 0);
+			// Each strategy's own terms: the cap, and the trigger rate.
+			Assert.Contains("Cap 6.25%", texts);
+			Assert.Contains("Trigger 5.00%", texts);
+			// 1994 to 2004 under the 6.25% cap: seven capped years and three at the 0% floor,
+			// 1.0625^(7/10) - 1 = 4.34% a year.
+			Assert.Equal("4.34%", texts[texts.IndexOf("1994 - 2004") + 1]);
 		}
 
 		[Fact]
@@ -98,6 +116,7 @@ namespace FormEIA.Tests
 			Assert.Contains("name=\"OwnerLastName\" value=\"Lee\"", html);
 			Assert.Contains("name=\"AgentNumber\" value=\"A-17\"", html);
 			Assert.Contains("name=\"InitialPremium\" value=\"100000.00\"", html);
+			Assert.Contains("name=\"FormNumber\" value=\"CAG-FIA7-APP\"", html);
 			Assert.Contains("document.forms[0].submit()", html);
 		}
 
@@ -125,9 +144,8 @@ namespace FormEIA.Tests
 				remote_name = d.Get<Label>("TextRemoteName").Text;
 				Assert.Equal(d.Get<TabPage>("PageDescription"), d.Get<TabControl>("TabMain").SelectedTab);
 				d.Get<TextBox>("TextDescription").Text = "Compact case";
-				// The proposal state is the user's to pick on this page in Compact mode.
-				ComboBox state = d.Get<ComboBox>("DropPropState");
-				foreach (StateItem item in state.Items) if (item.StateCode == "MA") state.SelectedItem = item;
+				// The proposal state starts on the default state.
+				Assert.Equal("Massachusetts", d.Get<ComboBox>("DropPropState").Text);
 				d.Get<Button>("PushOK").PerformClick();
 				// Mono ends the dialog on its next loop; hidden now, the driver leaves the OK alone.
 				if (d.Form.DialogResult == DialogResult.OK) d.Form.Hide();

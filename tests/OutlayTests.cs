@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Library;
@@ -14,15 +15,15 @@ namespace FormEIA.Tests
 		private const string Flexible = "Contoso Index Bonus 10";
 
 		/// <summary>Posts a window message to a control and lets the form handle it, as the X server's
-		/// key presses and mouse moves reach it.</summary>
-		private static void Post(Control c, int msg, int wparam, int lparam)
+		/// key presses and mouse moves reach it; without pump, a dialog's own loop handles it.</summary>
+		internal static void Post(Control c, int msg, int wparam, int lparam, bool pump = true)
 		{
 			Type xplat = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUI");
 			Type type = typeof(Form).Assembly.GetType("System.Windows.Forms.Msg");
 			xplat.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null,
 				new Type[] { typeof(IntPtr), type, typeof(IntPtr), typeof(IntPtr) }, null)
 				.Invoke(null, new object[] { c.Handle, Enum.ToObject(type, msg), (IntPtr)wparam, (IntPtr)lparam });
-			Application.DoEvents();
+			if (pump) Application.DoEvents();
 		}
 
 		private static void Key(Control c, Keys key) { Post(c, 0x100, (int)key, 0); }
@@ -130,12 +131,20 @@ namespace FormEIA.Tests
 			Assert.Equal(-1m, data_in.GetDecimal("MW", 61));
 		}
 
-		/// <summary>DoValue stops at the first failed rule with its message, on the Outlay page with the
-		/// focus on the control to mend.</summary>
+		/// <summary>DoValue stops at the first failed rule with its message, shown whole, on the Outlay
+		/// page with the focus on the control to mend.</summary>
 		private static void Fails(FormDriver d, string message, string control)
 		{
 			int shown = d.Shown.Count;
+			bool whole = false;
+			d.Answers.Enqueue(f => {
+				Label label = UserFolder.All(f).OfType<Label>().First();
+				int lines = TextRenderer.MeasureText(label.Text, label.Font, new Size(label.Width, 0), TextFormatFlags.WordBreak).Height;
+				whole = label.Height >= lines && label.Bottom <= UserFolder.All(f).OfType<Button>().Min(b => b.Top);
+				f.Close();
+			});
 			Assert.False((bool)d.Call("DoValue"));
+			Assert.True(whole, "the message is cut");
 			Assert.StartsWith("Error\n", d.Shown[shown]);
 			Assert.Contains("\n" + message + "\n", d.Shown[shown] + "\n");
 			Assert.Same(d.Get<TabPage>("PageOutlay"), d.Get<TabControl>("TabMain").SelectedTab);

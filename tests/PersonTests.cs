@@ -165,6 +165,13 @@ namespace FormEIA.Tests
 				d.Call("PullDataPerson", false);
 				Assert.Equal(86, d.Get<Packet>("DataPerson").GetInt32("ClientAge"));
 				Assert.False(d.Get<Packet>("DataPerson").TestValue("ClientDOB"));
+				// An emptied age is 0, and 0 is the age the products are screened by.
+				age.Text = string.Empty;
+				Leave(d, "TextClientAge");
+				Assert.Equal("0", age.Text);
+				Assert.Equal(new[] { "Contoso Index 7" }, StartTests.Items(products));
+				age.Text = "86";
+				Leave(d, "TextClientAge");
 				// No product for that age: the Product page sends the user back to the client.
 				TabControl tabs = d.Get<TabControl>("TabMain");
 				tabs.SelectedTab = d.Get<TabPage>("PageProduct");

@@ -91,7 +91,8 @@ namespace FormEIA.Tests
 					Mouse(panel, "Down", 20, 40);
 					for (int x = 20; x < 400; x += 20) Mouse(panel, "Move", x, 40 + (x % 60));
 					Mouse(panel, "Up", 400, 60);
-					((Button)pad.Controls["PushOK"]).PerformClick();
+					// Return, as the user presses it after signing, reaches the control with the focus.
+					OutlayTests.Post(pad.ActiveControl, 0x100, (int)Keys.Return, 0, false);
 				});
 				ClickSignature(preview);
 				Assert.True(kept.GetBoolean("IsSigned"));

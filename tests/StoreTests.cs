@@ -206,6 +206,7 @@ namespace FormEIA.Tests
 		[Fact]
 		public void SaveAsOntoASavedNameWarnsBeforeReplacing()
 		{
+			bool whole = false;
 			FormDriver d = Run(f => {
 				Fill(f, "Black");
 				f.Answers.Enqueue(Type("TextName", "Black", "OK"));
@@ -216,9 +217,16 @@ namespace FormEIA.Tests
 				Menu(f, "MainFileSaveAs");
 				Assert.Equal("Black", FileStore.Load(Store, "Black").Cast<Packet>().First(p => (string)p.Tag == "Person").GetString("ClientNameLast"));
 				f.Answers.Enqueue(Type("TextName", "black", "OK"));
-				f.Answers.Enqueue(Press("OK"));
+				f.Answers.Enqueue(dialog => {
+					// The warning shows whole.
+					Label warn = (Label)All(dialog).First(c => c.Name == "LabelReplace");
+					whole = warn.Height - warn.Padding.Vertical >= TextRenderer.MeasureText(warn.Text, warn.Font,
+						new System.Drawing.Size(warn.Width - warn.Padding.Horizontal, 0), TextFormatFlags.WordBreak).Height;
+					Press("OK")(dialog);
+				});
 				Menu(f, "MainFileSaveAs");
 			});
+			Assert.True(whole, "the warning is cut");
 			Assert.Contains(d.Shown, s => s.Contains("is already saved. Press OK again to replace it."));
 			Assert.Single(Directory.GetFiles(Store));
 			Assert.Equal("Gray", FileStore.Load(Store, "Black").Cast<Packet>().First(p => (string)p.Tag == "Person").GetString("ClientNameLast"));

@@ -96,6 +96,37 @@ namespace FormEIA.Tests
 			Assert.InRange(o.GetDecimal("ITRV", 69), 200000m, 200000.02m);
 		}
 
+		/// <summary>The years marked Find, past the illustration's last year too, get the largest level
+		/// withdrawal that keeps the target; a Find without marked years is refused with a warning
+		/// that takes typed keys.</summary>
+		[Fact]
+		public void Find_WithdrawalsInEveryMarkedYear()
+		{
+			decimal[] mw = null;
+			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
+				// The dialog's OK runs after this answer, so that the driver can answer its warning.
+				d.Answers.Enqueue(f => f.BeginInvoke((Action)(() => Press("OK")(f))));
+				d.Answers.Enqueue(f => { });
+				d.Answers.Enqueue(warning => OutlayTests.Post(warning.ActiveControl, 0x102, 'x', 0, false));
+				d.Answers.Enqueue(f => { });
+				d.Answers.Enqueue(Press("OK"));
+				d.Answers.Enqueue(f => {
+					FormFindOutlay find = (FormFindOutlay)f;
+					for (int age = 70; age < 100; age++) find[0, age] = -1m;
+					All(f).OfType<ComboBox>().First(c => c.Name == "DropTargetAge").SelectedItem = "100";
+					All(f).First(c => c.Name == "TextTargetAmount").Text = "10000";
+					Press("OK")(f);
+				});
+				d.Call("PushFindWith_Click", d.Form, EventArgs.Empty);
+				mw = (decimal[])d.Get<decimal[]>("MW").Clone();
+				ProductTests.NoSave(d);
+			});
+			Assert.Contains(run.Shown, s => s.Contains("Choose Find for the years whose amount is to be found."));
+			Assert.Equal(0m, mw[69]);
+			Assert.True(mw[70] > 0m);
+			Assert.All(Enumerable.Range(70, 30), age => Assert.Equal(mw[70], mw[age]));
+		}
+
 		/// <summary>The declared rate credits every year; indexed strategies credit the capped or
 		/// participating index change, never below the floor, at the end of their term.</summary>
 		[Fact]
