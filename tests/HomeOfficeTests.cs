@@ -12,12 +12,12 @@ namespace FormEIA.Tests
 	public class HomeOfficeTests : UserFolder
 	{
 		/// <summary>No password ships; a test gives the form its own, as a deployer's settings would.</summary>
-		private static Action<FormDriver> Password(string pass)
+		internal static Action<FormDriver> Password(string pass)
 		{
 			return d => typeof(FormEIA).GetField("UnlockPass", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(d.Form, pass);
 		}
 
-		private static void Key(FormDriver d, Keys key)
+		internal static void Key(FormDriver d, Keys key)
 		{
 			d.Call("FormEIA_KeyDown", d.Form, new KeyEventArgs(key | Keys.Control));
 		}

@@ -139,8 +139,7 @@ namespace FormEIA.Tests
 			bool whole = false;
 			d.Answers.Enqueue(f => {
 				Label label = UserFolder.All(f).OfType<Label>().First();
-				int lines = TextRenderer.MeasureText(label.Text, label.Font, new Size(label.Width, 0), TextFormatFlags.WordBreak).Height;
-				whole = label.Height >= lines && label.Bottom <= UserFolder.All(f).OfType<Button>().Min(b => b.Top);
+				whole = UserFolder.Whole(label) && label.Bottom <= UserFolder.All(f).OfType<Button>().Min(b => b.Top);
 				f.Close();
 			});
 			Assert.False((bool)d.Call("DoValue"));
@@ -191,14 +190,14 @@ namespace FormEIA.Tests
 				d.Get<TextBox>("TextFeeRate").Text = "1.25";
 				Assert.True((bool)d.Call("DoValue"));
 				Assert.Equal(1.25m, d.Get<Packet>("DataIn").GetDecimal("FeeRate"));
-			}, d => typeof(FormEIA).GetField("UnlockPass", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(d.Form, "own"));
+			}, HomeOfficeTests.Password("own"));
 		}
 
 		/// <summary>Ctrl+F1, answering its dialogs, then back to the Outlay page.</summary>
 		private static void HomeOffice(FormDriver d, params Action<Form>[] answers)
 		{
 			foreach (Action<Form> answer in answers) d.Answers.Enqueue(answer);
-			d.Call("FormEIA_KeyDown", d.Form, new KeyEventArgs(Keys.F1 | Keys.Control));
+			HomeOfficeTests.Key(d, Keys.F1);
 			d.Get<TabControl>("TabMain").SelectedTab = d.Get<TabPage>("PageOutlay");
 		}
 

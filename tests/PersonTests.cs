@@ -223,7 +223,7 @@ namespace FormEIA.Tests
 			FormDriver run = FormDriver.Run(ProdFormMode.Full, d => {
 				d.Answers.Enqueue(Type("TextPassword", "own", "OK"));
 				d.Answers.Enqueue(Press("OK"));
-				d.Call("FormEIA_KeyDown", d.Form, new KeyEventArgs(Keys.F1 | Keys.Control));
+				HomeOfficeTests.Key(d, Keys.F1);
 				IncomeTests.Product(d, "Contoso Index 7");
 				d.Get<CheckBox>("CheckClientDOB").Checked = true;
 				d.Get<CtrlDate>("DateClientDOB").Value = new DateTime(1960, 5, 1);
@@ -240,7 +240,7 @@ namespace FormEIA.Tests
 				Assert.True((bool)d.Call("DoValue"));
 				Assert.Equal(new DateTime(2021, 6, 1), d.Get<Packet>("DataIn").GetDateTime("DeceasedDOD"));
 				d.Answers.Enqueue(Press("No"));
-			}, d => typeof(FormEIA).GetField("UnlockPass", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(d.Form, "own"));
+			}, HomeOfficeTests.Password("own"));
 			Assert.Contains("Enter a deceased owner's date of birth", run.Shown[2]);
 			Assert.Contains("Enter a deceased owner's date of death", run.Shown[3]);
 		}

@@ -52,6 +52,13 @@ namespace FormEIA.Tests
 			return f => { All(f).First(c => c.Name == box).Text = text; Press(button)(f); };
 		}
 
+		/// <summary>The label is as tall as its text wrapped inside it: none of the text is cut.</summary>
+		public static bool Whole(Label label)
+		{
+			return label.Height - label.Padding.Vertical >= TextRenderer.MeasureText(label.Text, label.Font,
+				new System.Drawing.Size(label.Width - label.Padding.Horizontal, 0), TextFormatFlags.WordBreak).Height;
+		}
+
 		/// <summary>Picks a case in the Open dialog and presses a button.</summary>
 		public static Action<Form> Pick(string name, string button)
 		{
@@ -218,10 +225,7 @@ namespace FormEIA.Tests
 				Assert.Equal("Black", FileStore.Load(Store, "Black").Cast<Packet>().First(p => (string)p.Tag == "Person").GetString("ClientNameLast"));
 				f.Answers.Enqueue(Type("TextName", "black", "OK"));
 				f.Answers.Enqueue(dialog => {
-					// The warning shows whole.
-					Label warn = (Label)All(dialog).First(c => c.Name == "LabelReplace");
-					whole = warn.Height - warn.Padding.Vertical >= TextRenderer.MeasureText(warn.Text, warn.Font,
-						new System.Drawing.Size(warn.Width - warn.Padding.Horizontal, 0), TextFormatFlags.WordBreak).Height;
+					whole = Whole((Label)All(dialog).First(c => c.Name == "LabelReplace"));
 					Press("OK")(dialog);
 				});
 				Menu(f, "MainFileSaveAs");
