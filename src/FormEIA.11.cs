@@ -749,11 +749,12 @@ namespace FormEIA {
                                         DropFind(DropWithType, string.Empty);
                                         ResolveWithType();
                                         // Withdrawals are cleared both on the form and in DataIn,
-                                        // so the run below sees none. Answering No keeps them.
+                                        // so the run below and the rebuilt texts see none. Answering No keeps them.
                                         for (int i = 0; i < 100; i++) MW[i] = 0;
                                         ShowArrayMW();
                                         DataIn["WithType"] = DropPull(DropWithType);
                                         for (int i = 0; i < 100; i++) DataIn["MW", i] = 0;
+                                        ConstructTextDescription();
                                     }
                                 }
                             }

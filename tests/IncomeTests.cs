@@ -61,6 +61,11 @@ namespace FormEIA.Tests
 				d.Get<ComboBox>("DropRiderAge").SelectedItem = 70;
 				Assert.Equal(11, d.Get<ComboBox>("DropRiderYear").SelectedItem);
 				d.Get<RadioButton>("RadioRiderOpt0").Checked = true;
+				// Withdrawals beside the rider: answering Yes removes them, from the texts too.
+				OutlayTests.Pick(d.Get<ComboBox>("DropWithType"), "Amount");
+				d.Get<TextBox>("TextWithAmount").Text = "5000";
+				d.Call("TextWithAmount_Leave", d.Form, EventArgs.Empty);
+				d.Answers.Enqueue(Press("Yes"));
 				Assert.True((bool)d.Call("DoValue"));
 				data_in = PersonTests.Copy(d, "DataIn");
 				data_out = PersonTests.Copy(d, "DataOut");
@@ -72,6 +77,9 @@ namespace FormEIA.Tests
 			Assert.Equal(70, data_in.GetInt32("LIBRAge"));
 			Assert.Equal("LifeOwner", data_in.GetString("LIBROption"));
 			Assert.Equal("Lifetime Income Rider age 70", data_in.GetString("TextRider"));
+			Assert.Equal(0m, data_in.GetDecimal("MW", 61));
+			Assert.Equal(string.Empty, data_in.GetString("TextWithdrawal"));
+			Assert.DoesNotContain("Withdraw", data_in.GetString("TextDescription"));
 			// Contoso Index 7: 1.10% charge, 7% simple roll-up for ten years, 5.50% payout at 70.
 			Assert.Equal(1100m, data_out.GetDecimal("ICR", 60));
 			Assert.Equal(1177m, data_out.GetDecimal("ICR", 61));

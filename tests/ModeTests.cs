@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -25,14 +26,38 @@ namespace FormEIA.Tests
 			d.Call(handler, d.Form, EventArgs.Empty);
 		}
 
-		/// <summary>The texts drawn on a canvas, in the order they were drawn.</summary>
-		private static List<string> Texts(Canvas canvas)
+		/// <summary>The texts drawn on a canvas, in the order they were drawn; overlaps gets each pair of
+		/// texts on a page whose boxes, measured as the canvas draws them in the preview, cross.</summary>
+		private static List<string> Texts(Canvas canvas, List<string> overlaps)
 		{
 			BindingFlags any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 			List<string> texts = new List<string>();
-			foreach (object page in (System.Collections.ArrayList)typeof(Canvas).GetField("pages", any).GetValue(canvas)) {
-				foreach (object op in (System.Collections.ArrayList)page.GetType().GetField("ops", any).GetValue(page)) {
-					texts.Add((string)op.GetType().GetField("text", any).GetValue(op));
+			float ppi = canvas.DrawResolution;
+			using (Bitmap image = new Bitmap(1, 1))
+			using (Graphics g = Graphics.FromImage(image)) {
+				foreach (object page in (System.Collections.ArrayList)typeof(Canvas).GetField("pages", any).GetValue(canvas)) {
+					List<KeyValuePair<string, RectangleF>> boxes = new List<KeyValuePair<string, RectangleF>>();
+					foreach (object op in (System.Collections.ArrayList)page.GetType().GetField("ops", any).GetValue(page)) {
+						Func<string, object> field = name => op.GetType().GetField(name, any).GetValue(op);
+						string text = (string)field("text");
+						texts.Add(text);
+						int kind = (int)field("kind");
+						if (kind > 1 || text.Length == 0) continue;
+						// Text is drawn from its left, centre or right edge; a block fills its own box.
+						using (Font font = new Font((string)field("font"), (float)field("size") * ppi / 72f,
+							(bool)field("bold") ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel)) {
+							SizeF size = kind == 1 ? new SizeF((int)field("w"), (int)field("h")) : g.MeasureString(text, font);
+							if (kind == 0) size = new SizeF(size.Width * 1440f / ppi, size.Height * 1440f / ppi);
+							float x = (int)field("x");
+							if (kind == 0 && (int)field("align") == (int)StringAlignment.Center) x -= size.Width / 2;
+							else if (kind == 0 && (int)field("align") == (int)StringAlignment.Far) x -= size.Width;
+							RectangleF box = new RectangleF(x, (int)field("y"), size.Width, size.Height);
+							foreach (KeyValuePair<string, RectangleF> other in boxes) {
+								if (other.Value.IntersectsWith(box)) overlaps.Add(other.Key + " / " + text);
+							}
+							boxes.Add(new KeyValuePair<string, RectangleF>(text, box));
+						}
+					}
 				}
 			}
 			return texts;
@@ -42,23 +67,30 @@ namespace FormEIA.Tests
 		public void RollingReturns_ReportPagesForTheAllocation()
 		{
 			string title = null;
-			List<string> texts = null;
+			List<string> texts = null, overlaps = new List<string>();
 			IncomeTests.Full(d => {
 				IncomeTests.Product(d, "Contoso Index 7");
 				Assert.True(d.Get<Button>("PushRollRet").Enabled);
-				Percent(d, "SPCAP1", 60m);
-				Percent(d, "SPTRG1", 40m);
+				// 20% stays declared, which the report leaves out.
+				Percent(d, "SPCAP1", 40m);
+				Percent(d, "CBPAR1", 20m);
+				Percent(d, "SPTRG1", 20m);
 				d.Answers.Enqueue(f => {
 					title = f.Text;
-					texts = Texts(((FormOutput)f).TheCanvas);
+					texts = Texts(((FormOutput)f).TheCanvas, overlaps);
 					f.Close();
 				});
 				Click(d, "PushRollRet_Click");
 			});
 			Assert.Equal("Indexed Strategy Rolling Returns", title);
-			// Each strategy's own terms: the cap, and the trigger rate.
+			// Each strategy's own terms: the cap, the participation and the trigger rate, clear of the
+			// descriptions and the allocations.
 			Assert.Contains("Cap 6.25%", texts);
+			Assert.Contains("Participation 120.00%", texts);
 			Assert.Contains("Trigger 5.00%", texts);
+			Assert.Empty(overlaps);
+			// The allocation row: the total of the strategies listed.
+			Assert.Equal("80.00%", texts[texts.IndexOf("Allocation", texts.IndexOf("Allocation") + 1) + 1]);
 			// 1994 to 2004 under the 6.25% cap: seven capped years and three at the 0% floor,
 			// 1.0625^(7/10) - 1 = 4.34% a year.
 			Assert.Equal("4.34%", texts[texts.IndexOf("1994 - 2004") + 1]);

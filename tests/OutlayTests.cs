@@ -74,7 +74,7 @@ namespace FormEIA.Tests
 
 		private static CtrlLedger Grid(Form f) { return (CtrlLedger)f.Controls.Find("GridOutlay", true)[0]; }
 
-		private static void Pick(ComboBox drop, string text)
+		internal static void Pick(ComboBox drop, string text)
 		{
 			for (int i = 0; i < drop.Items.Count; i++) if (drop.Items[i].ToString() == text) drop.SelectedIndex = i;
 			Assert.Equal(text, drop.Text);

@@ -41,11 +41,13 @@ namespace RollRetPrint
 			y += 240;
 
 			// The strategies: their crediting and the worst, average and best annual return of a period.
-			int[] x = new int[] { Margin, 6000, 8500, 9400, 10300, Right };
+			int[] x = new int[] { Margin, 6500, 8500, 9400, 10300, Right };
 			string[] head = new string[] { "Strategy", "Allocation", "Crediting", "Lowest", "Average", "Highest" };
 			y = Header(c, x, y, head);
+			decimal allocated = 0m;
 			for (int s = 0; s < strategies; s++) {
 				Packet r = data_out.GetPacket("Result", s);
+				allocated += r.GetDecimal("Percent");
 				c.Text(Margin, y, (s + 1) + ". " + r.GetString("Name"), FontName, 8.5f, false, StringAlignment.Near);
 				y += 220;
 				c.Text(Margin + 240, y + 20, Join(r.GetString("MethodName"), r.GetString("FundIndex"), r.GetInt32("Term") + "-year term"),
@@ -56,7 +58,8 @@ namespace RollRetPrint
 				y = Row(c, x, y, cell, false) + 60;
 			}
 			c.Line(Margin, y, Right, y, 10, Color.Gray);
-			y = Row(c, x, y + 60, new string[] { "Allocation", "100%", string.Empty,
+			// The blended returns stand for the strategies listed, so the row shows their total.
+			y = Row(c, x, y + 60, new string[] { "Allocation", Percent(allocated), string.Empty,
 				Percent(data_out.GetDecimal("BlendLow")), Percent(data_out.GetDecimal("BlendAverage")), Percent(data_out.GetDecimal("BlendHigh")) }, true);
 			c.Line(Margin, y, Right, y, 15, Color.Black);
 			y += 400;
