@@ -43,20 +43,23 @@ namespace FormEIA.Tests
 						texts.Add(text);
 						int kind = (int)field("kind");
 						if (kind > 1 || text.Length == 0) continue;
-						// Text is drawn from its left, centre or right edge; a block fills its own box.
-						using (Font font = new Font((string)field("font"), (float)field("size") * ppi / 72f,
-							(bool)field("bold") ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel)) {
-							SizeF size = kind == 1 ? new SizeF((int)field("w"), (int)field("h")) : g.MeasureString(text, font);
-							if (kind == 0) size = new SizeF(size.Width * 1440f / ppi, size.Height * 1440f / ppi);
-							float x = (int)field("x");
-							if (kind == 0 && (int)field("align") == (int)StringAlignment.Center) x -= size.Width / 2;
-							else if (kind == 0 && (int)field("align") == (int)StringAlignment.Far) x -= size.Width;
-							RectangleF box = new RectangleF(x, (int)field("y"), size.Width, size.Height);
-							foreach (KeyValuePair<string, RectangleF> other in boxes) {
-								if (other.Value.IntersectsWith(box)) overlaps.Add(other.Key + " / " + text);
+						// A block fills its own box; text is measured at the preview's resolution and drawn
+						// from its left, centre or right edge.
+						RectangleF box = new RectangleF((int)field("x"), (int)field("y"), (int)field("w"), (int)field("h"));
+						if (kind == 0) {
+							using (Font font = new Font((string)field("font"), (float)field("size") * ppi / 72f,
+								(bool)field("bold") ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Pixel)) {
+								SizeF size = g.MeasureString(text, font);
+								box.Width = size.Width * 1440f / ppi;
+								box.Height = size.Height * 1440f / ppi;
 							}
-							boxes.Add(new KeyValuePair<string, RectangleF>(text, box));
+							if ((int)field("align") == (int)StringAlignment.Center) box.X -= box.Width / 2;
+							else if ((int)field("align") == (int)StringAlignment.Far) box.X -= box.Width;
 						}
+						foreach (KeyValuePair<string, RectangleF> other in boxes) {
+							if (other.Value.IntersectsWith(box)) overlaps.Add(other.Key + " / " + text);
+						}
+						boxes.Add(new KeyValuePair<string, RectangleF>(text, box));
 					}
 				}
 			}
