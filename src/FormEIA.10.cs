@@ -186,9 +186,8 @@ namespace FormEIA
 					// used.
 					if ( String.Compare( TheGroup, p.GetString( "GroupCode" ), true ) == 0 ) {
 						if ( p.GetBoolean( "Mute" ) ) {
-							break;
+							mute = true;
 							}
-						mute = true;
 						break;
 						}
 					}

@@ -817,8 +817,10 @@ namespace FormEIA
         Control xControl = GridStrategy.Controls[i];
         if (string.Compare(xControl.Name, "input", true) == 0)
         {
+          System.Drawing.Font inputFont = xControl.Font;
           xControl.Hide();
           xControl.Dispose();
+          inputFont.Dispose();
           GridStrategy.Controls.Remove(xControl);
           return;
         }
@@ -844,7 +846,9 @@ namespace FormEIA
       {
         textInput.Parent.Controls.Remove(textInput);
       }
+      System.Drawing.Font inputFont = textInput.Font;
       textInput.Dispose();
+      inputFont.Dispose();
     }
 
     private void GridInput_KeyDown(object sender, KeyEventArgs e)

@@ -810,13 +810,13 @@ NoValue();
 }
 
 /// <summary>
-/// Age text is normalized, and the birth date is reset from the age only when the text changed, so
-/// an age left alone does not move an exact birth date.
+/// Age text is normalized, and the birth date is reset from the age only when the birth date gives
+/// another age, so an age left alone does not move an exact birth date.
 /// </summary>
 private void TextOwnerAge_Leave(object sender, System.EventArgs e) {
 int age_years = TextForm.GetInt32(TextOwnerAge.Text);
 string age_text = TextForm.SetInteger(age_years);
-if (TextOwnerAge.Text != age_text) {
+if (TextOwnerAge.Text != age_text || PersonAge.CalcAgeLast(DateOwnerDOB.Value) != age_years) {
   TextOwnerAge.Text = age_text;
   DateTime dob_date = PersonAge.CalcDateOfBirth(age_years);
   if (DateOwnerDOB.Value != dob_date) {

@@ -50,9 +50,9 @@ namespace FormEIA
         {
 			int age = TextForm.GetInt32(TextOwn2Age.Text);
 			string val = TextForm.SetInteger(age);
-			// The DOB is recalculated only when normalising changed the typed text. Leaving the
-			// box with an already tidy value keeps the existing date.
-			if (TextOwn2Age.Text != val)
+			// The DOB is recalculated only when it gives another age than the typed one. Leaving
+			// the box with the age left alone keeps the existing date.
+			if (TextOwn2Age.Text != val || PersonAge.CalcAgeLast(DateOwn2DOB.Value) != age)
 			{
 				TextOwn2Age.Text = val;
 				DateTime dob = PersonAge.CalcDateOfBirth(age);
@@ -213,7 +213,7 @@ namespace FormEIA
         {
 			int age = TextForm.GetInt32(TextIns2Age.Text);
 			string val = TextForm.SetInteger(age);
-			if (TextIns2Age.Text != val)
+			if (TextIns2Age.Text != val || PersonAge.CalcAgeLast(DateIns2DOB.Value) != age)
 			{
 				TextIns2Age.Text = val;
 				DateTime dob = PersonAge.CalcDateOfBirth(age);

@@ -133,6 +133,7 @@ namespace FormEIA {
                         }
                     }
                 }
+                System.IO.File.Delete(temp_file);
                 string[] graph_name = new string[0];
                 // Splitting an empty string yields one empty name, so the empty case keeps a
                 // zero-length array. With no names every graph radio is disabled.

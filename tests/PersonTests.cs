@@ -41,7 +41,7 @@ namespace FormEIA.Tests
 				// The Home Office group is listed only in home-office mode.
 				Assert.Equal(new[] { "All Agents", "Bank Channel", "Independent Marketing" }, StartTests.Items(group));
 				Select(group, "Bank Channel");
-				// The bank channel sells Contoso Index 7 only, and takes no agency.
+				// The bank channel, muted in the profile, sells Contoso Index 7 only and takes no agency.
 				Assert.Equal(new[] { "Contoso Index 7" }, StartTests.Items(d.Get<ComboBox>("DropProduct")));
 				Assert.False(d.Get<TextBox>("TextAgentAgency").Enabled);
 				Assert.Equal("", d.Get<TextBox>("TextAgentAgency").Text);
@@ -99,9 +99,17 @@ namespace FormEIA.Tests
 				d.Get<CtrlDate>("DateOwnerDOB").Value = DateTime.Today.AddYears(-55).AddDays(-1);
 				Leave(d, "DateOwnerDOB");
 				Assert.Equal("55", d.Get<TextBox>("TextOwnerAge").Text);
+				// A plainly typed age moves the birth date with it, on every person box.
+				d.Get<CheckBox>("CheckOwnerDOB").Checked = false;
+				d.Get<TextBox>("TextOwnerAge").Text = "58";
+				Leave(d, "TextOwnerAge");
+				Assert.Equal(58, PersonAge.CalcAgeLast(d.Get<CtrlDate>("DateOwnerDOB").Value));
 				// Joint owner and joint annuitant start at the client's age.
 				d.Get<CheckBox>("CheckHasOwn2").Checked = true;
 				Assert.Equal("70", d.Get<TextBox>("TextOwn2Age").Text);
+				d.Get<TextBox>("TextOwn2Age").Text = "64";
+				Leave(d, "TextOwn2Age");
+				Assert.Equal(64, PersonAge.CalcAgeLast(d.Get<CtrlDate>("DateOwn2DOB").Value));
 				d.Get<TextBox>("TextOwn2NameFirst").Text = "Jo";
 				d.Get<TextBox>("TextOwn2NameLast").Text = "Owner";
 				d.Get<CheckBox>("CheckHasIns2").Checked = true;
@@ -111,6 +119,9 @@ namespace FormEIA.Tests
 				Leave(d, "TextIns2Age");
 				Assert.Equal("66", d.Get<TextBox>("TextIns2Age").Text);
 				Assert.Equal(66, PersonAge.CalcAgeLast(d.Get<CtrlDate>("DateIns2DOB").Value));
+				d.Get<TextBox>("TextIns2Age").Text = "67";
+				Leave(d, "TextIns2Age");
+				Assert.Equal(67, PersonAge.CalcAgeLast(d.Get<CtrlDate>("DateIns2DOB").Value));
 				d.Call("PullDataPerson", false);
 				d.Call("PullDataIn", false);
 				person = Copy(d, "DataPerson");
@@ -131,11 +142,11 @@ namespace FormEIA.Tests
 			Assert.Equal("OH", person.GetString("ClientStateCode"));
 			Assert.Equal("Olga Owner", data_in.GetString("OwnerName"));
 			Assert.Equal("OH", data_in.GetString("OwnerStateCode"));
-			Assert.Equal(55, data_in.GetInt32("OwnerAge"));
+			Assert.Equal(58, data_in.GetInt32("OwnerAge"));
 			Assert.Equal("Jo Owner", data_in.GetString("Own2Name"));
-			Assert.Equal(70, data_in.GetInt32("Own2Age"));
+			Assert.Equal(64, data_in.GetInt32("Own2Age"));
 			Assert.Equal("Jan Client", data_in.GetString("Ins2Name"));
-			Assert.Equal(66, data_in.GetInt32("Ins2Age"));
+			Assert.Equal(67, data_in.GetInt32("Ins2Age"));
 		}
 		[Fact]
 		public void ClientAge_FollowsDateOfBirthAndScreensProducts()
