@@ -109,14 +109,14 @@ namespace FormEIA
 			TheStore = new MyStore();
 			StoreName = string.Empty;
 
-			ResLoad Data = new ResLoad();
+			ResLoad loader = new ResLoad();
 			// Config file
 			InitFile Config = new InitFile();
 			try {
 				// If the resource cannot be loaded or parsed, the exception is swallowed and
 				// Config stays empty. Every Config.Exists check below then fails and the
 				// hard-coded defaults stand.
-				Config.FileText( Data.LoadString( RName + "|Initialize.Init" ) );
+				Config.FileText( loader.LoadString( RName + "|Initialize.Init" ) );
 			} catch {
 			}
 
@@ -200,11 +200,11 @@ namespace FormEIA
 			CompanyLink = new ArrayList();
 			if ( Config.Exists( "CompanyLink" ) ) {
 				CompanyLink.Clear();
-				string w = Config.GetString( "CompanyLink" ).Trim();
-				if ( w.Length > 0 ) {
-					string[] s = w.Split( '|' );
-					foreach ( string t in s ) {
-						CompanyLink.Add( t.Trim() );
+				string link_text = Config.GetString( "CompanyLink" ).Trim();
+				if ( link_text.Length > 0 ) {
+					string[] links = link_text.Split( '|' );
+					foreach ( string link in links ) {
+						CompanyLink.Add( link.Trim() );
 					}
 				}
 			}
