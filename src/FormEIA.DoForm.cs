@@ -292,21 +292,21 @@ TheStore.Columns.Add("Description");
 
 //Load Product Profiles
 this.Cursor = Cursors.WaitCursor;
-string swap_name = "Product";
+string profile_name = "Product";
 // Profiles come from the service in server mode; otherwise only entries in Product.NETRes whose
 // names start with "_" and end in ".XML" are read.
 if (p_mode == ProxyMode.Server) {
   Profile.LoadService(the_parent, p_setup, ServiceURL,
 	ServiceTimeout, ServiceGate, ServiceKey);
 } else {
-  ResFile swap_file = new ResFile();
-  ResFileDir swap_dir = swap_file.GetDir(RPath + swap_name + ".NetRes");
-  foreach (ResFileDirEntry swap in swap_dir.Directory) {
-	string entry_name = swap.Name.ToUpper();
+  ResFile profile_file = new ResFile();
+  ResFileDir profile_dir = profile_file.GetDir(RPath + profile_name + ".NETRes");
+  foreach (ResFileDirEntry entry in profile_dir.Directory) {
+	string entry_name = entry.Name.ToUpper();
 	if (entry_name.StartsWith("_") && entry_name.EndsWith(".XML")) {
-	  ResLoad swap_load = new ResLoad();
-	  Profile.MarkupIn(swap_load.LoadString(
-		RPath + swap_name + ".NETRes" + "|" + entry_name), "Profile");
+	  ResLoad profile_load = new ResLoad();
+	  Profile.MarkupIn(profile_load.LoadString(
+		RPath + profile_name + ".NETRes" + "|" + entry_name), "Profile");
 	  }
 	}
   }
@@ -314,8 +314,8 @@ this.Cursor = null;
 // ListIndex keeps only the profiles it names, split on commas; the ProductEnable list then narrows
 // them further, split on tabs.
 if (ListIndex.Length > 0) {
-  string[] swap = ListIndex.Split(new char[] {','});
-  FilterByList(swap);
+  string[] list_index = ListIndex.Split(new char[] {','});
+  FilterByList(list_index);
   }
 if (data_product.TestValue("ProductEnable")) {
   string enable_data = data_product.GetString("ProductEnable");
@@ -332,11 +332,11 @@ if (company.Length <= 0) {
   string product = data_product.GetString("ProductIndex").Trim();
   if (product.Length > 0) {
     string[] profiles = Profile.ListRecord(string.Empty);
-	int uu = profiles.Length;
-	for (int s = 0; s < uu; s++) {
-	  if (String.Compare(Profile.GetString(profiles[s] + ".Index"),
+	int count = profiles.Length;
+	for (int i = 0; i < count; i++) {
+	  if (String.Compare(Profile.GetString(profiles[i] + ".Index"),
 	     product, true) == 0) {
-	    company = Profile.GetString(profiles[s] + ".Company").Trim();
+	    company = Profile.GetString(profiles[i] + ".Company").Trim();
 		break;
 		}
 	  }
@@ -344,10 +344,10 @@ if (company.Length <= 0) {
   }
 if (company.Length > 0) {
   string[] profiles = Profile.ListRecord(string.Empty);
-  int uu = profiles.Length;
-  for (int s = 0; s < uu; s++) {
-	if (String.Compare(Profile.GetString(profiles[s] + ".Company"), company, true) != 0) {
-	  Profile.DropRecord(profiles[s]);
+  int count = profiles.Length;
+  for (int i = 0; i < count; i++) {
+	if (String.Compare(Profile.GetString(profiles[i] + ".Company"), company, true) != 0) {
+	  Profile.DropRecord(profiles[i]);
 	  }
 	}
   }
@@ -478,12 +478,12 @@ switch (e.KeyCode) {
 		  break;
 	    }
       NoValue();
-	  Library.StringTable data = GetStringTable();
+	  Library.StringTable table = GetStringTable();
       if (IsHomeOffice == true) {
 	    IsDebug = false; ResolveDebug();
 		IsHomeOffice = false; ResolveHomeOffice();
-	    string home_heading = data["HomeHeading"];
-	    string home_locked = data["HomeLocked"];
+	    string home_heading = table["HomeHeading"];
+	    string home_locked = table["HomeLocked"];
 		MyMessageBox.Show(this, home_locked, home_heading,
 		  MessageBoxButtons.OK, MessageBoxIcon.Exclamation,
 		  GetFontFactor(GetFontSize()), GetLangElement());
@@ -497,8 +497,8 @@ switch (e.KeyCode) {
 		  }
 		if (form_unlock.ShowDialog(this) == DialogResult.OK) {
 		  IsHomeOffice = true; ResolveHomeOffice();
-		  string home_heading = data["HomeHeading"];
-		  string home_unlocked = data["HomeUnlocked"];
+		  string home_heading = table["HomeHeading"];
+		  string home_unlocked = table["HomeUnlocked"];
 		  MyMessageBox.Show(this, home_unlocked, home_heading,
 		    MessageBoxButtons.OK, MessageBoxIcon.Exclamation,
 		    GetFontFactor(GetFontSize()), GetLangElement());
@@ -520,15 +520,15 @@ switch (e.KeyCode) {
 		  break;
 	    }
       NoValue();
-	  Library.StringTable data = GetStringTable();
+	  Library.StringTable table = GetStringTable();
 	  if (IsDebug == true) {IsDebug = false;} else {IsDebug = true;}
       ResolveDebug();
-      string mess_heading = data["InternalHeading"];
+      string mess_heading = table["InternalHeading"];
 	  string mess_text = string.Empty;
       if (IsDebug == true) {
-        mess_text = data["DebugOn"];
+        mess_text = table["DebugOn"];
 	    } else {
-        mess_text = data["DebugOff"];
+        mess_text = table["DebugOff"];
 	    }
       MyMessageBox.Show(this, mess_text, mess_heading,
         MessageBoxButtons.OK, MessageBoxIcon.Exclamation,
@@ -578,9 +578,9 @@ TheStore.Restore(this, Init, GetLangElement(),
 private void MainFileUpdate_Click(object sender, System.EventArgs e) {
 // An Upgrade beta build refuses a manual update.
 if	(String.Compare(BetaRelease.GetString("BetaType"), "Upgrade", true) == 0) {
-  Library.StringTable data = GetStringTable();
-  string mess_heading = data["MessHeading"];
-  string mess_text = data["MessBeta"];
+  Library.StringTable table = GetStringTable();
+  string mess_heading = table["MessHeading"];
+  string mess_text = table["MessBeta"];
   MyMessageBox.Show(this, mess_text, mess_heading,
     MessageBoxButtons.OK, MessageBoxIcon.Information,
     GetFontFactor(GetFontSize()), GetLangElement());
