@@ -417,7 +417,7 @@ namespace FormEIA
 						iSize = pdata.SizeArray("DataResult");
 						for (i = 0; i < iSize; i++)
 						{
-							Packet item = (Packet)pdata.GetPacket("DataResult", i);
+							Packet item = pdata.GetPacket("DataResult", i);
 							if (String.Compare(prod_index, item.GetString("ID"), true) == 0)
 							{
 								setup = item;
@@ -448,12 +448,12 @@ namespace FormEIA
 					// An empty strategy tag falls back to "FR". "FR" puts 100% in the declared
 					// account. Any other tag puts 100% in the indexed strategy with the same tag
 					// and 0% in the rest.
-					string with_tag = "FR";
+					string strategy_tag = "FR";
 					if (setup.GetString("StrategyTag").Length > 0)
 					{
-						with_tag = setup.GetString("StrategyTag");
+						strategy_tag = setup.GetString("StrategyTag");
 					}
-					if (String.Compare(with_tag, "FR", true) == 0)
+					if (String.Compare(strategy_tag, "FR", true) == 0)
 					{
 						DataIn["PercDeclared"] = 100m;
 					}
@@ -466,7 +466,7 @@ namespace FormEIA
 					for (i = 0; i < iSize; i++)
 					{
 						Packet strat = (Packet)ListIndexed[i];
-						if (String.Compare(with_tag, strat.GetString("StrategyTag"), true) == 0)
+						if (String.Compare(strategy_tag, strat.GetString("StrategyTag"), true) == 0)
 						{
 							// PercIndexed is indexed by position in ListIndexed, so the two must
 							// stay in the same order.
@@ -639,15 +639,15 @@ namespace FormEIA
         private void PushFindPremSingle_Click(object sender, System.EventArgs e)
         {
 			FormFindSingle find;
-			XmlElement menu_item;
+			XmlElement lang_element;
 
 			find = new FormFindSingle(GetFontFactor (GetFontSize()), this.AgeStart, this.AgeExpire);
 			
 			// *** Form Find Setup ***
-			menu_item = GetLangElement();
-			if (menu_item != null)
+			lang_element = GetLangElement();
+			if (lang_element != null)
 			{
-				LangManager.PullControl (menu_item, find);
+				LangManager.PullControl (lang_element, find);
 			}
 			find.Init.Parent = this.Init;
 
@@ -698,13 +698,13 @@ namespace FormEIA
 			int i;
 			StringTable strtab = GetStringTable();
 			FormViewOutlay view;
-			XmlElement menu_item;
+			XmlElement lang_element;
 			
 			view = new FormViewOutlay(GetFontFactor(GetFontSize()));
-			menu_item = GetLangElement();
-			if (menu_item != null)
+			lang_element = GetLangElement();
+			if (lang_element != null)
 			{
-				LangManager.PullControl (menu_item, view);
+				LangManager.PullControl (lang_element, view);
 			}
 			view.Text = strtab["ViewMPCaption"];
 			view.Init.Parent = this.Init;
@@ -750,13 +750,13 @@ namespace FormEIA
 
 			StringTable strtab = GetStringTable();
 			FormFindOutlay find;
-			XmlElement menu_item;
+			XmlElement lang_element;
 			
 			find = new FormFindOutlay(GetFontFactor(GetFontSize()), this.AgeStart, this.AgeExpire);
-			menu_item = GetLangElement();
-			if (menu_item != null)
+			lang_element = GetLangElement();
+			if (lang_element != null)
 			{
-				LangManager.PullControl (menu_item, find);
+				LangManager.PullControl (lang_element, find);
 			}
 			find.Text = strtab["FindMPCaption"];
 			find.Init.Parent = this.Init;
@@ -793,17 +793,17 @@ namespace FormEIA
 				// Each year's entry is flagged by age, so every age in the range must be below
 				// 100. A negative entry means the "FindKey" choice (value -1) was picked in the
 				// dialog, and those years are passed to DoFind as flagged.
-				bool[] skip_mask = new bool[100];
+				bool[] find_age = new bool[MP.Length];
 				for (i = i_start; i <= i_stop; i++)
 				{
 					if (find[0, i] < 0)
 					{
-						skip_mask[i] = true;
+						find_age[i] = true;
 					}
 				}
 				// The first DoFind argument picks what is solved for: 0 from the single-premium
 				// button, 1 here for flexible premiums, 2 for withdrawals.
-				DoFind(1, basis, 0, target_age, target_val, skip_mask);
+				DoFind(1, basis, 0, target_age, target_val, find_age);
 			}
         }
 
@@ -886,10 +886,10 @@ namespace FormEIA
 
 				this.Cursor = null;
 				FormOutput output = new FormOutput(FormOutputMode.ModalDLL);
-				XmlElement menu_item = GetLangElement();
-				if (menu_item != null)
+				XmlElement lang_element = GetLangElement();
+				if (lang_element != null)
 				{
-					LangManager.PullControl (menu_item, output);
+					LangManager.PullControl (lang_element, output);
 				}
 				output.Text = "Indexed Strategy Rolling Returns";
 				output.Init.Parent = this.Init;
@@ -975,10 +975,10 @@ namespace FormEIA
 			decimal view_max = 0m;
 
 			// Setup prepend based on withdrawal type.
-			object item = DropPull(DropWithType);
-			if (item != null)
+			object with_type = DropPull(DropWithType);
+			if (with_type != null)
 			{
-				switch (item.ToString())
+				switch (with_type.ToString())
 				{
 					case "Amount":
 						view_type = 1;
@@ -1007,13 +1007,13 @@ namespace FormEIA
 			}
 
 			FormViewOutlay view;
-			XmlElement menu_item;
+			XmlElement lang_element;
 			
 			view = new FormViewOutlay(GetFontFactor(GetFontSize()));
-			menu_item = GetLangElement();
-			if (menu_item != null)
+			lang_element = GetLangElement();
+			if (lang_element != null)
 			{
-				LangManager.PullControl (menu_item, view);
+				LangManager.PullControl (lang_element, view);
 			}
 			view.Text = strtab["ViewMWCaption"];
 			view.Init.Parent = this.Init;
@@ -1047,13 +1047,13 @@ namespace FormEIA
 				
 			StringTable strtab = GetStringTable();
 			FormFindOutlay find;
-			XmlElement menu_item;
+			XmlElement lang_element;
 			
 			find = new FormFindOutlay(GetFontFactor(GetFontSize()), this.AgeStart, this.AgeExpire);
-			menu_item = GetLangElement();
-			if (menu_item != null)
+			lang_element = GetLangElement();
+			if (lang_element != null)
 			{
-				LangManager.PullControl (menu_item, find);
+				LangManager.PullControl (lang_element, find);
 			}
 			find.Text = strtab["FindMWCaption"];
 			find.Init.Parent = this.Init;
@@ -1080,15 +1080,15 @@ namespace FormEIA
 				decimal target_val = find.TargetAmount;
 				// Years left at the "FindKey" choice (value -1) are flagged, indexed by age, for
 				// DoFind.
-				bool[] skip_mask = new bool[100];
+				bool[] find_age = new bool[MW.Length];
 				for (i = this.AgeStart; i < this.AgeExpire; i++)
 				{
 					if (find[0, i] < 0)
 					{
-						skip_mask[i] = true;
+						find_age[i] = true;
 					}
 				}
-				DoFind (2, basis, 0, target_age, target_val, skip_mask);
+				DoFind (2, basis, 0, target_age, target_val, find_age);
 			}
         }
 
