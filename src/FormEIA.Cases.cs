@@ -420,26 +420,24 @@ namespace FormEIA
 		{
 			// Get the launch parameters for the application service and
 			// open them through a temporary page.
-			Packet packet = DataPerson;
-
-			Packet dataIn  = new Packet();
+			Packet calc_parm  = new Packet();
 			Packet output  = new Packet();
 
-			dataIn["DataIn"]  = DataIn;
-			dataIn["DataOut"] = DataOut;
+			calc_parm["DataIn"]  = DataIn;
+			calc_parm["DataOut"] = DataOut;
 
 			// The calculation module fills output with AppUrl and AppData for the current person
 			// and illustration data. The POST page is written to a fixed file in the temp folder
 			// and opened with the default handler, so each launch overwrites the last.
-			ProdCalcLoad.Invoke(RPath,"AppCalc",Profile,packet,dataIn,output,"GetParameters");
+			ProdCalcLoad.Invoke(RPath,"AppCalc",Profile,DataPerson,calc_parm,output,"GetParameters");
 
-			string     url = output.GetString("AppUrl");
-			Packet     sub = output.GetPacket("AppData");
-			string  target = HtmlLaunchData.POST(url,sub);
-			string tempath = Path.GetTempPath()+ "Bridge.html";
+			string url = output.GetString("AppUrl");
+			Packet app_data = output.GetPacket("AppData");
+			string page = HtmlLaunchData.POST(url,app_data);
+			string page_path = Path.GetTempPath()+ "Bridge.html";
 
-			TextFile.Write(tempath,target);
-			Process.Start(tempath);	
+			TextFile.Write(page_path,page);
+			Process.Start(page_path);	
 			return;
 		}
 
@@ -490,7 +488,7 @@ namespace FormEIA
 
 				// Certify tags never toggle. A signed line asks before clearing, and an unsigned
 				// one opens the signature pad. The page is redrawn only when something changed.
-				bool dropped = false;
+				bool changed = false;
 				if(sigtag.certify == false)
 				{
 					if(capture.signed == true)
@@ -503,7 +501,7 @@ namespace FormEIA
 						{ 
 							capture.signed = false;
 							capture.bitmap = null;
-							dropped = true;
+							changed = true;
 						}
 					}
 					else
@@ -519,12 +517,12 @@ namespace FormEIA
 						{
 							capture.signed = true;
 							capture.bitmap = form.Signature;
-							dropped = true;
+							changed = true;
 						}
 					}
 				}
 
-				if(dropped == true)
+				if(changed == true)
 				{
 					TheCanvas.SetSigCap(sigtag.name,capture); 
 					// Pages are 1-based on the canvas and 0-based in the preview.
@@ -898,21 +896,21 @@ namespace FormEIA
 				string agent_group = DataPerson.GetString("AgentGroup");
 				string chosen = string.Empty;
 
-				int end = DropAgentGroup.Items.Count;
-				for(int i = 0; i < end; i++)
+				int count = DropAgentGroup.Items.Count;
+				for(int i = 0; i < count; i++)
 				{
 					// The first group in the list is the fallback; a later case-insensitive match
 					// overrides it. With an empty list, chosen stays empty.
-					string test = MyConvert.ToString(((ProfileItem)DropAgentGroup.Items[i]).ItemData);
+					string group_code = MyConvert.ToString(((ProfileItem)DropAgentGroup.Items[i]).ItemData);
 
 					if(i == 0)
 					{
-						chosen = test; // Use first item by default.
+						chosen = group_code; // Use first item by default.
 					}
 
-					if(string.Compare(agent_group,test,true) == 0)
+					if(string.Compare(agent_group,group_code,true) == 0)
 					{
-						chosen = test; // Use match, if any.
+						chosen = group_code; // Use match, if any.
 					}
 				}
 				TheGroup = chosen;
@@ -938,7 +936,7 @@ namespace FormEIA
 
 			// The stored flag only counts when the checkbox is enabled, so a saved true is dropped
 			// for a profile that does not offer the service.
-			HasFireLight = (CheckFireLight.Enabled && DataIn.GetBoolean("HasFireLight") ? true : false);
+			HasFireLight = CheckFireLight.Enabled && DataIn.GetBoolean("HasFireLight");
 
 
 			// Resolve Age
@@ -1301,8 +1299,6 @@ namespace FormEIA
 			{
 				case ProdFormMode.Full:
 				case ProdFormMode.Fast:
-					StringTable table = GetStringTable();
-
 					// The person packet is rebuilt from scratch on every pull, so keys from a
 					// loaded quote that no pane writes are lost. SystemCode is set before the
 					// agent and client imports.
