@@ -198,7 +198,7 @@ namespace FormEIA
                     // An older case holds a single declared percent, so the first indexed fund
                     // takes the rest of 100; for example Percent 30 gives 70 to the first fund and
                     // 0 to the others.
-                    IndexedValue[0] = new decimal(100) - DeclaredValue;
+                    IndexedValue[0] = 100m - DeclaredValue;
                 }
             }
             else
@@ -207,7 +207,6 @@ namespace FormEIA
                 i = 0;
                 while (i < n)
                 {
-                    packet = (Packet)ListIndexed[i];
                     // Newer cases store PercIndexed as an array; older ones use numbered keys such
                     // as PercIndexed0 and PercIndexed1.
                     if (DataIn.TestArray("PercIndexed"))
@@ -216,8 +215,7 @@ namespace FormEIA
                     }
                     else
                     {
-                        s = i.ToString();
-                        IndexedValue[i] = DataIn.GetDecimal("PercIndexed" + s);
+                        IndexedValue[i] = DataIn.GetDecimal("PercIndexed" + i.ToString());
                     }
                     i += 1;
                 }
@@ -355,16 +353,16 @@ namespace FormEIA
                     CheckRiderNow.Checked = DataIn.GetBoolean("LIBRNow");
                 }
                 RiderAgeFind(DataIn.GetInt32("LIBRAge"));
-                ArrayList ListRider = RiderControl();
+                ArrayList rider_options = RiderControl();
                 // All rider option radios are cleared first, so only the saved option, if any,
                 // ends up checked.
-                foreach (RadioButton radObjectThis in ListRider)
-                    radObjectThis.Checked = false;
+                foreach (RadioButton radio in rider_options)
+                    radio.Checked = false;
                 if (DataIn.TestArray("LIBROption"))
                 {
                     // Only the first LIBROption entry is used, because a single radio button can
                     // be chosen.
-                    RadioNameTagSet(ListRider, DataIn.GetString("LIBROption", 0));
+                    RadioNameTagSet(rider_options, DataIn.GetString("LIBROption", 0));
                 }
                 if (GroupRiderSpouse.Enabled)
                 {
@@ -408,17 +406,17 @@ namespace FormEIA
             if (PanelAnn.Enabled)
             {
                 AnnAgeFind(DataIn.GetInt32("ClientAnnAge"));
-                ArrayList ListAnn = AnnControl();
+                ArrayList ann_options = AnnControl();
                 // Annuity options are checkboxes, so every one is cleared and then each saved
                 // option is checked.
-                foreach (CheckBox chkThis in ListAnn)
-                    chkThis.Checked = false;
+                foreach (CheckBox check in ann_options)
+                    check.Checked = false;
                 if (DataIn.TestArray("AnnOption"))
                 {
                     n = DataIn.SizeArray("AnnOption");
                     for (i = 0; i < n; i++)
                     {
-                        CheckNameTagSet(ListAnn, DataIn.GetString("AnnOption", i));
+                        CheckNameTagSet(ann_options, DataIn.GetString("AnnOption", i));
                     }
                 }
                 if (GroupAnnPeriod.Enabled)
