@@ -22,7 +22,7 @@ namespace FormEIA
     private void PullDataIn(bool mute)
     {
       int i, n, j, k;
-      decimal premin, premax;
+      decimal valMin, valMax;
 
       Library.StringTable lang = GetStringTable();
 
@@ -53,26 +53,26 @@ namespace FormEIA
         DataIn["HasOwner"] = hasOwner;
         if (hasOwner)
         {
-          string n1 = TextOwnerNameFirst.Text.Trim();
-          string n2 = TextOwnerNameMiddle.Text.Trim();
-          string n3 = TextOwnerNameLast.Text.Trim();
+          string first = TextOwnerNameFirst.Text.Trim();
+          string middle = TextOwnerNameMiddle.Text.Trim();
+          string last = TextOwnerNameLast.Text.Trim();
           // Each person's name is stored in three forms: the raw parts, the full name and the
           // reversed full name.
-          string nn = PersonName.NameFull(n1, n2, n3);
-          string nr = PersonName.NameFullReverse(n1, n2, n3);
+          string full = PersonName.NameFull(first, middle, last);
+          string reverse = PersonName.NameFullReverse(first, middle, last);
 
-          DataIn["OwnerNameFirst"] = n1;
-          DataIn["OwnerNameMiddle"] = n2;
-          DataIn["OwnerNameLast"] = n3;
-          DataIn["OwnerName"] = nn;
-          DataIn["OwnerNameReverse"] = nr;
+          DataIn["OwnerNameFirst"] = first;
+          DataIn["OwnerNameMiddle"] = middle;
+          DataIn["OwnerNameLast"] = last;
+          DataIn["OwnerName"] = full;
+          DataIn["OwnerNameReverse"] = reverse;
 
           DataIn["OwnerAddress"] = TextOwnerAddress.Text.Trim();
           DataIn["OwnerCity"] = TextOwnerCity.Text.Trim();
 
-          StateItem s = (StateItem)DropOwnerState.SelectedItem;
-          DataIn["OwnerStateCode"] = s.StateCode;
-          DataIn["OwnerStateName"] = s.StateName;
+          StateItem ownerState = (StateItem)DropOwnerState.SelectedItem;
+          DataIn["OwnerStateCode"] = ownerState.StateCode;
+          DataIn["OwnerStateName"] = ownerState.StateName;
 
           DataIn["OwnerZip"] = TextOwnerZip.Text.Trim();
           // The date of birth is stored only when its box is checked, while the age is always
@@ -87,17 +87,17 @@ namespace FormEIA
         DataIn["HasOwn2"] = hasOwn2;
         if (hasOwn2)
         {
-          string n1 = TextOwn2NameFirst.Text.Trim();
-          string n2 = TextOwn2NameMiddle.Text.Trim();
-          string n3 = TextOwn2NameLast.Text.Trim();
-          string nn = PersonName.NameFull(n1, n2, n3);
-          string nr = PersonName.NameFullReverse(n1, n2, n3);
+          string first = TextOwn2NameFirst.Text.Trim();
+          string middle = TextOwn2NameMiddle.Text.Trim();
+          string last = TextOwn2NameLast.Text.Trim();
+          string full = PersonName.NameFull(first, middle, last);
+          string reverse = PersonName.NameFullReverse(first, middle, last);
 
-          DataIn["Own2NameFirst"] = n1;
-          DataIn["Own2NameMiddle"] = n2;
-          DataIn["Own2NameLast"] = n3;
-          DataIn["Own2Name"] = nn;
-          DataIn["Own2NameReverse"] = nr;
+          DataIn["Own2NameFirst"] = first;
+          DataIn["Own2NameMiddle"] = middle;
+          DataIn["Own2NameLast"] = last;
+          DataIn["Own2Name"] = full;
+          DataIn["Own2NameReverse"] = reverse;
 
           if (CheckOwn2DOB.Checked) DataIn["Own2DOB"] = DateOwn2DOB.Value;
           DataIn["Own2Age"] = TextForm.GetInt32(TextOwn2Age.Text);
@@ -112,17 +112,17 @@ namespace FormEIA
         DataIn["HasIns2"] = hasIns2;
         if (hasIns2)
         {
-          string n1 = TextIns2NameFirst.Text.Trim();
-          string n2 = TextIns2NameMiddle.Text.Trim();
-          string n3 = TextIns2NameLast.Text.Trim();
-          string nn = PersonName.NameFull(n1, n2, n3);
-          string nr = PersonName.NameFullReverse(n1, n2, n3);
+          string first = TextIns2NameFirst.Text.Trim();
+          string middle = TextIns2NameMiddle.Text.Trim();
+          string last = TextIns2NameLast.Text.Trim();
+          string full = PersonName.NameFull(first, middle, last);
+          string reverse = PersonName.NameFullReverse(first, middle, last);
 
-          DataIn["Ins2NameFirst"] = n1;
-          DataIn["Ins2NameMiddle"] = n2;
-          DataIn["Ins2NameLast"] = n3;
-          DataIn["Ins2Name"] = nn;
-          DataIn["Ins2NameReverse"] = nr;
+          DataIn["Ins2NameFirst"] = first;
+          DataIn["Ins2NameMiddle"] = middle;
+          DataIn["Ins2NameLast"] = last;
+          DataIn["Ins2Name"] = full;
+          DataIn["Ins2NameReverse"] = reverse;
 
           if (CheckIns2DOB.Checked) DataIn["Ins2DOB"] = DateIns2DOB.Value;
           DataIn["Ins2Age"] = TextForm.GetInt32(TextIns2Age.Text);
@@ -138,11 +138,11 @@ namespace FormEIA
       // GetString gives for a missing key.
       if (PanelTax.Enabled)
       {
-        Packet p;
-        if (DropTax.SelectedItem != null) p = (Packet)((ProfileItem)DropTax.SelectedItem).ItemData;
-        else p = new Packet();
-        DataIn["TaxName"] = p.GetString("Name");
-        DataIn["TaxCode"] = p.GetString("Code");
+        Packet tax;
+        if (DropTax.SelectedItem != null) tax = (Packet)((ProfileItem)DropTax.SelectedItem).ItemData;
+        else tax = new Packet();
+        DataIn["TaxName"] = tax.GetString("Name");
+        DataIn["TaxCode"] = tax.GetString("Code");
       }
 
       DataIn["HasStretchRMD"] = CheckStretchRMD.Checked;
@@ -152,7 +152,7 @@ namespace FormEIA
         // even when muted.
         if (DataPerson.TestValue("ClientDOB"))
         {
-          DateTime dtDOBClient = DataPerson.GetDateTime("ClientDOB");
+          DateTime clientDOB = DataPerson.GetDateTime("ClientDOB");
 
           if (TextDeceasedName.Text.Trim().Length == 0) throw new Validation(lang["ValidDeceasedName"], TextDeceasedName);
           DataIn["DeceasedName"] = TextDeceasedName.Text.Trim();
@@ -164,7 +164,7 @@ namespace FormEIA
           // The date of death must fall on or after both the deceased's and the client's date of
           // birth, and on or after the fixed cut-off date.
           if (DateDeceasedDOD.Value < DateDeceasedDOB.Value) throw new Validation(lang["ValidDeceasedDODSelf"], DateDeceasedDOD);
-          if (DateDeceasedDOD.Value < dtDOBClient) throw new Validation(lang["ValidDeceasedDODClient"], DateDeceasedDOD);
+          if (DateDeceasedDOD.Value < clientDOB) throw new Validation(lang["ValidDeceasedDODClient"], DateDeceasedDOD);
           if (DateDeceasedDOD.Value < new DateTime(2020, 01, 01)) throw new Validation(lang["ValidDeceasedDODSecure"], DateDeceasedDOD);
           DataIn["DeceasedDOD"] = DateDeceasedDOD.Value;
         }
@@ -174,27 +174,27 @@ namespace FormEIA
         }
       }
 
-      // count1 counts a used declared strategy and count2 counts used indexed strategies.
-      // accumulate must total exactly 100, for example 40 declared plus 35 and 25 indexed.
-      int count1 = 0;
-      int count2 = 0;
-      decimal accumulate = 0;
+      // countDeclared counts a used declared strategy and countIndexed counts used indexed
+      // strategies. total must be exactly 100, for example 40 declared plus 35 and 25 indexed.
+      int countDeclared = 0;
+      int countIndexed = 0;
+      decimal total = 0;
 
       decimal declared = DataDeclared.GetDecimal("Percent");
-      if (declared > 0) count1++;
-      accumulate = accumulate + declared;
+      if (declared > 0) countDeclared++;
+      total = total + declared;
 
       n = ListIndexed.Count;
       decimal[] indexed = new decimal[n];
       for (i = 0; i < n; i++)
       {
-        Packet p = (Packet)ListIndexed[i];
-        indexed[i] = p.GetDecimal("Percent");
-        if (indexed[i] > 0) count2++;
-        accumulate = accumulate + indexed[i];
+        Packet strategy = (Packet)ListIndexed[i];
+        indexed[i] = strategy.GetDecimal("Percent");
+        if (indexed[i] > 0) countIndexed++;
+        total = total + indexed[i];
       }
 
-      if (accumulate != 100 && !mute)
+      if (total != 100 && !mute)
       {
         string fmtX = lang["ValidPercent"];
 
@@ -203,25 +203,25 @@ namespace FormEIA
 
       // The declared-rate cap applies only when the profile both has the key and holds a non-null
       // value for it.
-      string profilex1 = "Outlay(" + IndexerType[itype] + ").MaxPercentDR";
-      if (Profile.Exists(profilex1) && Profile.GetData(profilex1) != null)
+      string keyMaxPercentDR = "Outlay(" + IndexerType[itype] + ").MaxPercentDR";
+      if (Profile.Exists(keyMaxPercentDR) && Profile.GetData(keyMaxPercentDR) != null)
       {
-        decimal percentmax = Profile.GetDecimal(profilex1);
-        if (declared > percentmax && !mute)
+        decimal maxPercentDR = Profile.GetDecimal(keyMaxPercentDR);
+        if (declared > maxPercentDR && !mute)
         {
           string fmtX = lang["ValidMaxPercentDR"];
-          fmtX = fmtX.Replace("$Max", TextForm.SetPercent(percentmax, 0));
+          fmtX = fmtX.Replace("$Max", TextForm.SetPercent(maxPercentDR, 0));
 
           throw new Validation(fmtX, GridStrategy);
         }
       }
 
       // A strategy maximum of 0 means no limit. Only indexed strategies count against it.
-      int strategymax = Profile.GetInt32("Outlay(" + IndexerType[itype] + ").MaxStrategy");
-      if (strategymax > 0 && count2 > strategymax && !mute)
+      int maxStrategy = Profile.GetInt32("Outlay(" + IndexerType[itype] + ").MaxStrategy");
+      if (maxStrategy > 0 && countIndexed > maxStrategy && !mute)
       {
         string fmtX = lang["ValidMaxStrategy"];
-        fmtX = fmtX.Replace("$Max", strategymax.ToString());
+        fmtX = fmtX.Replace("$Max", maxStrategy.ToString());
 
         throw new Validation(fmtX, GridStrategy);
       }
@@ -229,63 +229,60 @@ namespace FormEIA
       DataIn["PercDeclared"] = declared;
       for (i = 0; i < n; i++)
       {
-        string stri = i.ToString();
         // Each indexed percent is written twice, once as a numbered key and once as an array
         // element. ConstructTextDescription reads the array form.
-        DataIn["PercIndexed" + stri] = indexed[i];
+        DataIn["PercIndexed" + i.ToString()] = indexed[i];
         DataIn["PercIndexed", i] = indexed[i];
       }
 
       DataIn["StratDeclared"] = DataDeclared;
       for (i = 0; i < n; i++)
       {
-        DataIn["StratIndexed", i] = (Packet)ListIndexed[i];
+        DataIn["StratIndexed", i] = ListIndexed[i];
       }
 
-      premin = Profile.GetDecimal("Outlay(" + IndexerType[itype] + ").PremSingleMin");
-      premax = Profile.GetDecimal("Outlay(" + IndexerType[itype] + ").PremSingleMax");
+      valMin = Profile.GetDecimal("Outlay(" + IndexerType[itype] + ").PremSingleMin");
+      valMax = Profile.GetDecimal("Outlay(" + IndexerType[itype] + ").PremSingleMax");
       // A missing or zero single-premium maximum falls back to 1,000,000.
-      if (premax == 0) premax = 1000000;
+      if (valMax == 0) valMax = 1000000;
       // Age-banded overrides are scanned for ages 1 through AgeStart, and the last one present
       // wins. For example, with AgeStart 70 and keys _60 and _65, the _65 value applies.
       for (i = 0; i < AgeStart; i++)
       {
-        string stri = (i + 1).ToString();
-        string profilei1 = "Outlay(" + IndexerType[itype] + ").PremSingleMax_" + stri;
-        if (Profile.Exists(profilei1) && Profile.GetData(profilei1) != null) premax = Profile.GetDecimal(profilei1);
+        string key = "Outlay(" + IndexerType[itype] + ").PremSingleMax_" + (i + 1).ToString();
+        if (Profile.Exists(key) && Profile.GetData(key) != null) valMax = Profile.GetDecimal(key);
       }
 
       // In income mode 1 the rider single-premium limits replace the base limits where present,
       // and their age-banded overrides apply the same way.
       if (GetIncomeMode() == 1)
       {
-        string profiled1 = "Outlay(" + IndexerType[itype] + ").RiderSingleMin";
-        if (Profile.GetData(profiled1) != null) premin = Profile.GetDecimal(profiled1);
-        string profilex2 = "Outlay(" + IndexerType[itype] + ").RiderSingleMax";
-        if (Profile.GetData(profilex2) != null) premax = Profile.GetDecimal(profilex2);
+        string keyMin = "Outlay(" + IndexerType[itype] + ").RiderSingleMin";
+        if (Profile.GetData(keyMin) != null) valMin = Profile.GetDecimal(keyMin);
+        string keyMax = "Outlay(" + IndexerType[itype] + ").RiderSingleMax";
+        if (Profile.GetData(keyMax) != null) valMax = Profile.GetDecimal(keyMax);
         for (i = 0; i < AgeStart; i++)
         {
-          string stri = (i + 1).ToString();
-          string profilei2 = "Outlay(" + IndexerType[itype] + ").RiderSingleMax_" + stri;
-          if (Profile.Exists(profilei2) && Profile.GetData(profilei2) != null) premax = Profile.GetDecimal(profilei2);
+          string key = "Outlay(" + IndexerType[itype] + ").RiderSingleMax_" + (i + 1).ToString();
+          if (Profile.Exists(key) && Profile.GetData(key) != null) valMax = Profile.GetDecimal(key);
         }
       }
 
       decimal prem = TextForm.GetDecimal(TextPremSingle.Text);
       if (!IsHomeOffice)
       {
-        bool premrequired = Profile.GetBoolean("Outlay(" + IndexerType[itype] + ").PremSingleRequired");
+        bool premRequired = Profile.GetBoolean("Outlay(" + IndexerType[itype] + ").PremSingleRequired");
         // The premium range is enforced only when the profile requires a premium or one was
         // entered. Home office skips it entirely.
-        if (premrequired || prem > 0)
+        if (premRequired || prem > 0)
         {
-          if (prem < premin || prem > premax)
+          if (prem < valMin || prem > valMax)
           {
             if (!mute)
             {
               string fmtX = lang["ValidPremium"];
-              fmtX = fmtX.Replace("$Min", TextForm.SetDollar(premin, 2));
-              fmtX = fmtX.Replace("$Max", TextForm.SetDollar(premax, 2));
+              fmtX = fmtX.Replace("$Min", TextForm.SetDollar(valMin, 2));
+              fmtX = fmtX.Replace("$Max", TextForm.SetDollar(valMax, 2));
 
               throw new Validation(fmtX, TextPremSingle);
             }
@@ -297,7 +294,7 @@ namespace FormEIA
 
       // All 100 modal premium slots are zeroed first, so the modal premium array is always
       // populated even when the flexible panel is off.
-      for (i = 0; i < 100; i++) DataIn["MP", i] = 0;
+      for (i = 0; i < MP.Length; i++) DataIn["MP", i] = 0;
 
       if (PanelPremFlexible.Enabled)
       {
@@ -306,14 +303,13 @@ namespace FormEIA
         DataIn["ModePrem"] = k;
         // The flexible minimum is an annual figure split by the mode frequency. For example, an
         // annual minimum of 1,200 with a frequency of 12 gives 100 per payment.
-        premin = Profile.GetDecimal("Outlay(" + IndexerType[itype] + ").PremFlexMin") / (decimal)ModeFreq[k];
-        premax = Profile.GetDecimal("Outlay(" + IndexerType[itype] + ").PremFlexMax");
-        if (premax == 0) premax = 1000000;
+        valMin = Profile.GetDecimal("Outlay(" + IndexerType[itype] + ").PremFlexMin") / ModeFreq[k];
+        valMax = Profile.GetDecimal("Outlay(" + IndexerType[itype] + ").PremFlexMax");
+        if (valMax == 0) valMax = 1000000;
         for (i = 0; i < AgeStart; i++)
         {
-          string stri = (i + 1).ToString();
-          string profilei1 = "Outlay(" + IndexerType[itype] + ").PremFlexMax_" + stri;
-          if (Profile.Exists(profilei1) && Profile.GetData(profilei1) != null) premax = Profile.GetDecimal(profilei1);
+          string key = "Outlay(" + IndexerType[itype] + ").PremFlexMax_" + (i + 1).ToString();
+          if (Profile.Exists(key) && Profile.GetData(key) != null) valMax = Profile.GetDecimal(key);
         }
 
         n = AgeExpire;
@@ -324,13 +320,13 @@ namespace FormEIA
         {
           if (!IsHomeOffice && MP[i] > 0)
           {
-            if (MP[i] < premin || MP[i] > premax)
+            if (MP[i] < valMin || MP[i] > valMax)
             {
               if (!mute)
               {
                 string fmtX = lang["ValidMP"];
-                fmtX = fmtX.Replace("$Min", TextForm.SetDollar(premin, 2));
-                fmtX = fmtX.Replace("$Max", TextForm.SetDollar(premax, 2));
+                fmtX = fmtX.Replace("$Min", TextForm.SetDollar(valMin, 2));
+                fmtX = fmtX.Replace("$Max", TextForm.SetDollar(valMax, 2));
 
                 throw new Validation(fmtX, TextPremFlexible);
               }
@@ -363,10 +359,10 @@ namespace FormEIA
         n = ListIndexed.Count;
         for (i = 0; i < n; i++)
         {
-          Packet p = (Packet)ListIndexed[i];
-          if (p.GetDecimal("Percent") > 0)
+          Packet strategy = (Packet)ListIndexed[i];
+          if (strategy.GetDecimal("Percent") > 0)
           {
-            yearMax = System.Math.Max(yearMax, p.GetInt32("WithAfterYear"));
+            yearMax = System.Math.Max(yearMax, strategy.GetInt32("WithAfterYear"));
           }
         }
         if (string.Compare(withType, "RMD", true) == 0) yearMax = 0;
@@ -389,19 +385,19 @@ namespace FormEIA
 
         // Bounds stay 0 for types other than Amount and Rate. That means any positive value of
         // those types is rejected unless the caller is home office or mute.
-        premin = 0;
-        premax = 0;
+        valMin = 0;
+        valMax = 0;
         if (string.Compare(withType, "Amount", true) == 0)
         {
-          premin = Profile.GetDecimal("Outlay(" + IndexerType[itype] + ").WithMin");
-          premax = Profile.GetDecimal("Outlay(" + IndexerType[itype] + ").WithMax");
+          valMin = Profile.GetDecimal("Outlay(" + IndexerType[itype] + ").WithMin");
+          valMax = Profile.GetDecimal("Outlay(" + IndexerType[itype] + ").WithMax");
           // A zero withdrawal maximum falls back to 100,000,000.
-          if (premax == 0) premax = 100000000;
+          if (valMax == 0) valMax = 100000000;
         }
         if (string.Compare(withType, "Rate", true) == 0)
         {
-          premin = 1;
-          premax = 100;
+          valMin = 1;
+          valMax = 100;
         }
 
         yearMax = Profile.GetInt32("Outlay(" + IndexerType[itype] + ").WithAfterYear");
@@ -422,20 +418,20 @@ namespace FormEIA
             // the withdrawal text below) and bypass the bounds.
             if (MW[i] > 0)
             {
-              if (MW[i] < premin || MW[i] > premax)
+              if (MW[i] < valMin || MW[i] > valMax)
               {
                 if (!mute)
                 {
                   string fmtX = lang["ValidMW"];
                   if (string.Compare(withType, "Amount", true) == 0)
                   {
-                    fmtX = fmtX.Replace("$Min", TextForm.SetDollar(premin, 0));
-                    fmtX = fmtX.Replace("$Max", TextForm.SetDollar(premax, 0));
+                    fmtX = fmtX.Replace("$Min", TextForm.SetDollar(valMin, 0));
+                    fmtX = fmtX.Replace("$Max", TextForm.SetDollar(valMax, 0));
                   }
                   if (string.Compare(withType, "Rate", true) == 0)
                   {
-                    fmtX = fmtX.Replace("$Min", TextForm.SetPercent(premin, 2));
-                    fmtX = fmtX.Replace("$Max", TextForm.SetPercent(premax, 2));
+                    fmtX = fmtX.Replace("$Min", TextForm.SetPercent(valMin, 2));
+                    fmtX = fmtX.Replace("$Max", TextForm.SetPercent(valMax, 2));
                   }
 
                   throw new Validation(fmtX, DropWithType);
@@ -453,21 +449,21 @@ namespace FormEIA
 
           if (PanelFeeRate.Enabled)
           {
-            decimal ratemax = TextForm.GetDecimal(TextFeeRate.Text);
-            premin = 0;
-            premax = GetFeeRateGuar();
+            decimal feeRate = TextForm.GetDecimal(TextFeeRate.Text);
+            valMin = 0;
+            valMax = GetFeeRateGuar();
             // A fee rate of 0 is rejected as well as one above the guaranteed rate.
-            if (ratemax == 0 || ratemax > premax)
+            if (feeRate == 0 || feeRate > valMax)
             {
               if (!mute)
               {
                 string fmtX = lang["ValidFeeRate"];
-                fmtX = fmtX.Replace("$Max", TextForm.SetPercent(premax, 2));
+                fmtX = fmtX.Replace("$Max", TextForm.SetPercent(valMax, 2));
 
                 throw new Validation(fmtX, TextFeeRate);
               }
             }
-            DataIn["FeeRate"] = ratemax;
+            DataIn["FeeRate"] = feeRate;
           }
         }
       }
@@ -476,69 +472,69 @@ namespace FormEIA
 
       if (PanelRider.Enabled && DropRiderItem.SelectedIndex != -1)
       {
-        Packet pr = (Packet)ListRider[DropRiderItem.SelectedIndex];
+        Packet rider = (Packet)ListRider[DropRiderItem.SelectedIndex];
 
         DataIn["LIBRName"] = ((ProfileItem)DropRiderItem.SelectedItem).ItemName;
         DataIn["LIBRCode"] = ((ProfileItem)DropRiderItem.SelectedItem).ItemData;
 
-        bool begnow = false;
-        int beglife = 0;
+        bool riderNow = false;
+        int riderAge = 0;
         if (CheckRiderNow.Checked)
         {
-          begnow = true;
-          beglife = AgeStart;
+          riderNow = true;
+          riderAge = AgeStart;
         }
         else
         {
           // With no rider age picked, the rider defaults to one year below the rider's AgeTo.
-          if (DropRiderAge.SelectedItem == null) beglife = pr.GetInt32("AgeTo") - 1;
-          else beglife = (int)DropRiderAge.SelectedItem;
+          if (DropRiderAge.SelectedItem == null) riderAge = rider.GetInt32("AgeTo") - 1;
+          else riderAge = (int)DropRiderAge.SelectedItem;
         }
-        DataIn["LIBRNow"] = begnow;
-        DataIn["LIBRAge"] = beglife;
+        DataIn["LIBRNow"] = riderNow;
+        DataIn["LIBRAge"] = riderAge;
 
         DataIn["LIBRMode"] = 0;
 
-        ArrayList rlist = RiderControl();
-        string rname = RadioNameTagGet(rlist);
+        ArrayList riderOptions = RiderControl();
+        string riderOption = RadioNameTagGet(riderOptions);
         // When no option radio is selected, the option is inferred from the rider's flags. HasFree
         // takes precedence over HasInsured when both are set.
-        if (rname.Length == 0)
+        if (riderOption.Length == 0)
         {
-          if (pr.GetBoolean("HasInsured")) rname = "DeathBenefit";
-          if (pr.GetBoolean("HasFree")) rname = "FreeWithdrawal";
+          if (rider.GetBoolean("HasInsured")) riderOption = "DeathBenefit";
+          if (rider.GetBoolean("HasFree")) riderOption = "FreeWithdrawal";
         }
-        DataIn["LIBROption", 0] = rname;
-        DataIn["LIBROption"] = rname;
+        DataIn["LIBROption", 0] = riderOption;
+        DataIn["LIBROption"] = riderOption;
 
         if (GroupRiderSpouse.Enabled)
         {
           if (CheckSpouseDOB.Checked) DataIn["LIBRSpouseDOB"] = DateSpouseDOB.Value;
           DataIn["LIBRSpouseAge"] = TextForm.GetInt32(TextSpouseAge.Text);
 
-          int sLVBRYearSpan = 25;
+          int yearSpan = 25;
           // The spouse's age may differ from the client's start age by at most 25 years.
-          if (Math.Abs(DataIn.GetInt32("AgeStart") - DataIn.GetInt32("LIBRSpouseAge")) > sLVBRYearSpan && !mute)
+          if (Math.Abs(DataIn.GetInt32("AgeStart") - DataIn.GetInt32("LIBRSpouseAge")) > yearSpan && !mute)
           {
-            Control cx = (CheckSpouseDOB.Checked) ? DateSpouseDOB : (Control)TextSpouseAge;
+            Control control = (CheckSpouseDOB.Checked) ? DateSpouseDOB : (Control)TextSpouseAge;
             string fmtX = lang["ValidRiderAgeSpan"];
 
-            fmtX = fmtX.Replace("$Span", TextForm.SetInteger(sLVBRYearSpan));
-            throw new Validation(fmtX, cx);
+            fmtX = fmtX.Replace("$Span", TextForm.SetInteger(yearSpan));
+            throw new Validation(fmtX, control);
           }
 
           // The spouse's age is projected to the rider start. For example, with a spouse aged 60,
           // a rider age of 68 and AgeStart 65, the result is 63.
-          int liAgeSpouseCurrent = DataIn.GetInt32("LIBRSpouseAge") + (DataIn.GetInt32("LIBRAge") - DataIn.GetInt32("AgeStart"));
-          DataIn["LIBRSpouseAgeInc"] = liAgeSpouseCurrent;
+          int spouseAgeInc = DataIn.GetInt32("LIBRSpouseAge") + (DataIn.GetInt32("LIBRAge") - DataIn.GetInt32("AgeStart"));
+          DataIn["LIBRSpouseAgeInc"] = spouseAgeInc;
 
           // The younger of the two lives at rider start must be at least 55.
-          int liAgeYounger = System.Math.Min(beglife, liAgeSpouseCurrent);
-          int liAgeMinimum = 55;
-          if (liAgeYounger < liAgeMinimum && !mute)
+          int ageYounger = System.Math.Min(riderAge, spouseAgeInc);
+          int ageMinimum = 55;
+          if (ageYounger < ageMinimum && !mute)
           {
             string fmtX = lang["ValidRiderAgeMinimum"];
-            fmtX = fmtX.Replace("$Min", TextForm.SetInteger(liAgeMinimum));
+            fmtX = fmtX.Replace("$Min", TextForm.SetInteger(ageMinimum));
 
             throw new Validation(fmtX, DropRiderYear);
           }
@@ -553,16 +549,16 @@ namespace FormEIA
           DataIn["LIBRInsuredAge"] = TextForm.GetInt32(TextLifeAge.Text);
 
           // The insured's age check uses the older of the client and the named insured.
-          int agelife = Math.Max(DataPerson.GetInt32("ClientAge"), DataIn.GetInt32("LIBRInsuredAge"));
-          int agemin = pr.GetInt32("InsuredMin");
-          int agemax = pr.GetInt32("InsuredMax");
-          if (agelife < agemin || agelife > agemax)
+          int ageLife = Math.Max(DataPerson.GetInt32("ClientAge"), DataIn.GetInt32("LIBRInsuredAge"));
+          int ageMin = rider.GetInt32("InsuredMin");
+          int ageMax = rider.GetInt32("InsuredMax");
+          if (ageLife < ageMin || ageLife > ageMax)
           {
             if (!mute)
             {
               string fmtX = lang["ValidLifeAge"];
-              fmtX = fmtX.Replace("$Min", TextForm.SetInteger(agemin));
-              fmtX = fmtX.Replace("$Max", TextForm.SetInteger(agemax));
+              fmtX = fmtX.Replace("$Min", TextForm.SetInteger(ageMin));
+              fmtX = fmtX.Replace("$Max", TextForm.SetInteger(ageMax));
 
               throw new Validation(fmtX, DropRiderItem);
             }
@@ -572,22 +568,22 @@ namespace FormEIA
 
       if (PanelAnn.Enabled)
       {
-        int clientmax = 0;
-        if (DropAnnAge.SelectedItem == null) clientmax = AgeStop;
-        else clientmax = (int)DropAnnAge.SelectedItem;
-        DataIn["ClientAnnAge"] = clientmax;
+        int clientAnnAge = 0;
+        if (DropAnnAge.SelectedItem == null) clientAnnAge = AgeStop;
+        else clientAnnAge = (int)DropAnnAge.SelectedItem;
+        DataIn["ClientAnnAge"] = clientAnnAge;
 
         // The payout mode is fixed at 3.
         DataIn["ModePay"] = 3;
 
         j = 0;
-        ArrayList blist = AnnControl();
-        n = blist.Count;
+        ArrayList annOptions = AnnControl();
+        n = annOptions.Count;
         for (i = 0; i < n; i++)
         {
-          CheckBox b = (CheckBox)blist[i];
+          CheckBox check = (CheckBox)annOptions[i];
           // Checked option tags are packed into consecutive AnnOption slots from index 0.
-          if (b.Checked) DataIn["AnnOption", j++] = (string)b.Tag;
+          if (check.Checked) DataIn["AnnOption", j++] = (string)check.Tag;
         }
         // At least one annuity option must be chosen. This check runs even when muted.
         if (j == 0) throw new Validation(lang["ValidAnnOption"], RadioIncAnn);
@@ -608,23 +604,23 @@ namespace FormEIA
           // payout year 5 gives 64.
           DataIn["JointAnnAge"] = TextForm.GetInt32(TextJointAge.Text) + (int)DropAnnYear.SelectedItem - 1;
 
-          int agejoint = DataIn.GetInt32("JointAnnAge");
-          int agejmin = 45;
-          int agejmax = 95;
+          int jointAge = DataIn.GetInt32("JointAnnAge");
+          int jointMin = 45;
+          int jointMax = 95;
           // For type 1 with a non-spouse joint, the joint annuitant may be at most 10 years
           // younger than the client's payout age.
-          if (itype == 1 && !CheckJointSpouse.Checked) agejmin = Math.Max(agejmin, clientmax - 10);
+          if (itype == 1 && !CheckJointSpouse.Checked) jointMin = Math.Max(jointMin, clientAnnAge - 10);
 
-          if (agejoint < agejmin || agejoint > agejmax)
+          if (jointAge < jointMin || jointAge > jointMax)
           {
             if (!mute)
             {
-              Control cx = (TextJointAge.Enabled) ? TextJointAge : (Control)DateJointDOB;
+              Control control = (TextJointAge.Enabled) ? TextJointAge : (Control)DateJointDOB;
               string fmtX = lang["ValidAnnJointAge"];
-              fmtX = fmtX.Replace("$Min", TextForm.SetInteger(agejmin));
-              fmtX = fmtX.Replace("$Max", TextForm.SetInteger(agejmax));
+              fmtX = fmtX.Replace("$Min", TextForm.SetInteger(jointMin));
+              fmtX = fmtX.Replace("$Max", TextForm.SetInteger(jointMax));
 
-              throw new Validation(fmtX, cx);
+              throw new Validation(fmtX, control);
             }
           }
         }
@@ -643,151 +639,148 @@ namespace FormEIA
     {
       int i, j, k;
 
-      // ModePrem and ModeWith index this array directly, so they must be in the range 0 to 3.
-      string[] strMode4 = { "Annually", "Semiannually", "Quarterly", "Monthly" };
+      Hashtable withTypes = new Hashtable();
+      withTypes.Add("Amount", "Amount");
+      withTypes.Add("Rate", "Rate");
+      withTypes.Add("Interest", "Interest");
+      withTypes.Add("Free", "Free");
+      withTypes.Add("RMD", "RMD");
 
-      Hashtable hashType = new Hashtable();
-      hashType.Add("Amount", "Amount");
-      hashType.Add("Rate", "Rate");
-      hashType.Add("Interest", "Interest");
-      hashType.Add("Free", "Free");
-      hashType.Add("RMD", "RMD");
-
-      int yAgeStart = DataIn.GetInt32("AgeStart");
-      int yAgeExpire = DataIn.GetInt32("AgeExpire");
+      int ageStart = DataIn.GetInt32("AgeStart");
+      int ageExpire = DataIn.GetInt32("AgeExpire");
 
       // Premium
 
-      string strP1 = string.Empty;
-      decimal dec3 = DataIn.GetDecimal("Premium");
-      if (dec3 > 0) strP1 = strP1 + TextForm.SetDollar(dec3, 0);
+      string textPremium = string.Empty;
+      decimal premium = DataIn.GetDecimal("Premium");
+      if (premium > 0) textPremium = textPremium + TextForm.SetDollar(premium, 0);
 
-      decimal dmp = DataIn.GetDecimal("MP", yAgeStart);
-      if (dmp > 0)
+      decimal amount = DataIn.GetDecimal("MP", ageStart);
+      if (amount > 0)
       {
-        if (strP1.Length > 0) strP1 += ", ";
-        strP1 = strP1 + TextForm.SetDollar(dmp, 0) + " " + strMode4[DataIn.GetInt32("ModePrem")];
+        if (textPremium.Length > 0) textPremium += ", ";
+        textPremium = textPremium + TextForm.SetDollar(amount, 0) + " " + IndexerMode[DataIn.GetInt32("ModePrem")];
       }
 
-      DataIn["TextPremium"] = strP1;
+      DataIn["TextPremium"] = textPremium;
 
       // Withdrawal
 
-      string strW2 = string.Empty;
-      decimal dmw = 0;
-      int ibgn = 0;
-      int iend = 0;
+      string textWithdrawal = string.Empty;
+      decimal withAmount = 0;
+      int ageBegin = 0;
+      int ageEnd = 0;
       // Only the first run of equal non-zero withdrawals is described. For example, 5,000 from age
       // 66 to 70 followed by 6,000 gives "age 66 to 70".
-      for (i = yAgeStart; i < yAgeExpire; i++)
+      for (i = ageStart; i < ageExpire; i++)
       {
-        dmp = DataIn.GetDecimal("MW", i);
-        if (dmp != 0)
+        amount = DataIn.GetDecimal("MW", i);
+        if (amount != 0)
         {
-          dmw = dmp;
-          ibgn = i;
-          iend = i;
-          for (j = i + 1; j < yAgeExpire; j++)
+          withAmount = amount;
+          ageBegin = i;
+          ageEnd = i;
+          for (j = i + 1; j < ageExpire; j++)
           {
-            dmp = DataIn.GetDecimal("MW", j);
-            if (dmp != dmw) break;
-            else iend++;
+            amount = DataIn.GetDecimal("MW", j);
+            if (amount != withAmount) break;
+            else ageEnd++;
           }
           break;
         }
       }
-      if (dmw != 0)
+      if (withAmount != 0)
       {
-        strW2 += "Withdraw";
+        textWithdrawal += "Withdraw";
         // A negative value marks a type-driven withdrawal, described by its type name instead of
         // an amount.
-        if (dmw < 0)
+        if (withAmount < 0)
         {
-          string strT = MyConvert.ToString(hashType[DataIn.GetString("WithType")]);
-          if (strT.Length > 0) strW2 = strW2 + " " + strT;
+          string typeName = MyConvert.ToString(withTypes[DataIn.GetString("WithType")]);
+          if (typeName.Length > 0) textWithdrawal = textWithdrawal + " " + typeName;
         }
         else
         {
           switch (DataIn.GetString("WithType"))
           {
             case "Amount":
-              strW2 = strW2 + " " + TextForm.SetDollar(dmw, 0);
+              textWithdrawal = textWithdrawal + " " + TextForm.SetDollar(withAmount, 0);
               break;
             case "Rate":
-              strW2 = strW2 + " " + TextForm.SetPercent(dmw, 2);
+              textWithdrawal = textWithdrawal + " " + TextForm.SetPercent(withAmount, 2);
               break;
             default: break;
           }
         }
-        strW2 = strW2 + " " + strMode4[DataIn.GetInt32("ModeWith")];
-        strW2 += " age " + ibgn.ToString() + " to " + iend.ToString();
+        textWithdrawal = textWithdrawal + " " + IndexerMode[DataIn.GetInt32("ModeWith")];
+        textWithdrawal += " age " + ageBegin.ToString() + " to " + ageEnd.ToString();
       }
-      DataIn["TextWithdrawal"] = strW2;
+      DataIn["TextWithdrawal"] = textWithdrawal;
 
       // Strategy
 
-      string strC3 = string.Empty;
-      int count3 = 0;
-      if (DataIn.GetDecimal("PercDeclared") > 0) count3++;
+      string textStratCount = string.Empty;
+      int count = 0;
+      if (DataIn.GetDecimal("PercDeclared") > 0) count++;
       k = DataIn.SizeArray("PercIndexed");
       for (i = 0; i < k; i++)
       {
-        if (DataIn.GetDecimal("PercIndexed", i) > 0) count3++;
+        if (DataIn.GetDecimal("PercIndexed", i) > 0) count++;
       }
-      if (count3 == 1)
+      if (count == 1)
       {
-        strC3 = strC3 + count3.ToString() + " Strategy";
+        textStratCount = textStratCount + count.ToString() + " Strategy";
       }
       else
       {
-        strC3 = strC3 + count3.ToString() + " Strategies";
+        textStratCount = textStratCount + count.ToString() + " Strategies";
       }
-      DataIn["TextStratCount"] = strC3;
+      DataIn["TextStratCount"] = textStratCount;
 
-      string strS1 = string.Empty;
+      string textStratList = string.Empty;
       if (DataIn.GetDecimal("PercDeclared") > 0)
       {
-        Packet pd = DataIn.GetPacket("StratDeclared");
-        decimal decd = pd.GetDecimal("Percent");
-        string strd = pd.GetString("StrategyTag");
-        if (strS1.Length > 0) strS1 += ", ";
-        strS1 = strS1 + TextForm.SetPercent(decd, 0) + " " + strd;
+        Packet declared = DataIn.GetPacket("StratDeclared");
+        decimal percent = declared.GetDecimal("Percent");
+        string tag = declared.GetString("StrategyTag");
+        if (textStratList.Length > 0) textStratList += ", ";
+        textStratList = textStratList + TextForm.SetPercent(percent, 0) + " " + tag;
       }
       k = DataIn.SizeArray("PercIndexed");
       for (i = 0; i < k; i++)
       {
         if (DataIn.GetDecimal("PercIndexed", i) > 0)
         {
-          Packet pi = DataIn.GetPacket("StratIndexed", i);
-          decimal deci = pi.GetDecimal("Percent");
-          string stri = pi.GetString("StrategyTag");
-          if (strS1.Length > 0) strS1 += ", ";
-          strS1 = strS1 + TextForm.SetPercent(deci, 0) + " " + stri;
+          Packet indexed = DataIn.GetPacket("StratIndexed", i);
+          decimal percent = indexed.GetDecimal("Percent");
+          string tag = indexed.GetString("StrategyTag");
+          if (textStratList.Length > 0) textStratList += ", ";
+          textStratList = textStratList + TextForm.SetPercent(percent, 0) + " " + tag;
         }
       }
-      DataIn["TextStratList"] = strS1;
+      DataIn["TextStratList"] = textStratList;
 
       // Rider
 
-      string strR1 = string.Empty;
+      string textRider = string.Empty;
       // The rider text is built only when a rider age was stored, which happens only when a rider
       // was selected.
       if (DataIn.TestValue("LIBRAge"))
       {
-        strR1 += DataIn.GetString("LIBRName");
-        strR1 = strR1 + " age " + DataIn.GetInt32("LIBRAge").ToString();
+        textRider += DataIn.GetString("LIBRName");
+        textRider = textRider + " age " + DataIn.GetInt32("LIBRAge").ToString();
       }
-      DataIn["TextRider"] = strR1;
+      DataIn["TextRider"] = textRider;
 
       // Overall Description
 
-      string strT2 = string.Empty;
-      strT2 += strP1;
+      string textDescription = string.Empty;
+      textDescription += textPremium;
       // The strategy list is always appended after a comma, even when the premium text is empty.
-      strT2 = strT2 + ", " + strS1;
-      if (strW2.Length > 0) strT2 = strT2 + ", " + strW2;
-      if (strR1.Length > 0) strT2 = strT2 + ", " + strR1;
-      DataIn["TextDescription"] = strT2;
+      textDescription = textDescription + ", " + textStratList;
+      if (textWithdrawal.Length > 0) textDescription = textDescription + ", " + textWithdrawal;
+      if (textRider.Length > 0) textDescription = textDescription + ", " + textRider;
+      DataIn["TextDescription"] = textDescription;
     }
 
     #endregion Construct
