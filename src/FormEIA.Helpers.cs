@@ -168,7 +168,7 @@ namespace FormEIA {
                 //home office requires image validation
                 DataPreview["IsSigned"] = IsSigned(TheCanvas);
                 //save the graphs
-                for (int i = GraphList.Count, k = 0; k < i; k++) {
+                for (int count = GraphList.Count, k = 0; k < count; k++) {
                     Library.Graph one_graph = (Library.Graph)GraphList[k];
                     one_graph.FileOut(temp_file);
                     // Graphs are stored in GraphList order, which is the order PushDataPreview
@@ -197,7 +197,7 @@ namespace FormEIA {
         /// <param name="control">RadioButton control set.</param>
         void RiderClear(ArrayList control) {
             // Every entry must be a RadioButton, or the cast throws.
-            for (int i = 0, k = control.Count; i < k; i++) {
+            for (int i = 0, count = control.Count; i < count; i++) {
                 RadioButton one_radio = (RadioButton)control[i];
                 one_radio.Checked = false;
                 one_radio.Enabled = false;
@@ -223,7 +223,7 @@ namespace FormEIA {
         /// <param name="control">CheckBox control set.</param>
         void AnnClear(ArrayList control) {
             //uncheck all
-            for (int i = 0, k = control.Count; i < k; i++) {
+            for (int i = 0, count = control.Count; i < count; i++) {
                 // Every entry must be a CheckBox, or the cast throws.
                 CheckBox one_check = (CheckBox)control[i];
                 one_check.Checked = false;
@@ -233,11 +233,11 @@ namespace FormEIA {
 
         /// <summary>Find check control by name and check it.</summary>
         /// <param name="control">CheckBox control set.</param>
-        /// <param name="n">Control name to find.</param>
-        void CheckNameTagSet(ArrayList control, string n) {
-            for (int i = 0, k = control.Count; i < k; i++) {
+        /// <param name="tag">Control tag to find.</param>
+        void CheckNameTagSet(ArrayList control, string tag) {
+            for (int i = 0, count = control.Count; i < count; i++) {
                 CheckBox one_check = (CheckBox)control[i];
-                if (string.Compare(n, (string)one_check.Tag, true) == 0) {
+                if (string.Compare(tag, (string)one_check.Tag, true) == 0) {
                     // Only the first tag match, ignoring case, is considered, and it is left
                     // unchecked if disabled.
                     if (one_check.Enabled == false) {
@@ -252,7 +252,7 @@ namespace FormEIA {
         /// <summary>Locate the first enabled control and check it.</summary>
         /// <param name="control">RadioButton control set.</param>
         void RadioSelectFirst(ArrayList control) {
-            for (int i = 0, k = control.Count; i < k; i++) {
+            for (int i = 0, count = control.Count; i < count; i++) {
                 RadioButton one_radio = (RadioButton)control[i];
                 if (one_radio.Enabled == true) {
                     one_radio.Checked = true;
@@ -263,18 +263,18 @@ namespace FormEIA {
 
         /// <summary>Transfer radio control value from string.</summary>
         /// <param name="control">RadioButton control set.</param>
-        /// <param name="n">The control's name that serves as the input value.</param>
-        void RadioNameTagSet(ArrayList control, string n) {
+        /// <param name="tag">The control's tag that serves as the input value.</param>
+        void RadioNameTagSet(ArrayList control, string tag) {
             bool mark_default = true;
             int count, i;
             count = control.Count;
             // An empty value skips the search and selects the first enabled radio. If none is
             // enabled, nothing is checked.
-            if (n.Length > 0) {
+            if (tag.Length > 0) {
                 for (i = 0; i < count; i++) {
                     RadioButton one_radio = (RadioButton)control[i];
                     if (one_radio.Tag is string) {
-                        if (string.Compare((string)one_radio.Tag, n, true) == 0) {
+                        if (string.Compare((string)one_radio.Tag, tag, true) == 0) {
                             // A matching but disabled radio is not checked. Because mark_default
                             // stays true, the first enabled radio gets the selection.
                             if (one_radio.Enabled == false) {
@@ -407,23 +407,23 @@ namespace FormEIA {
             for (i = 0; i < AgeStart; i++) {
                 MP[i] = MP[AgeStart];
             }
-            for (i = last; i < 100; i++) {
+            for (i = last; i < MP.Length; i++) {
                 MP[i] = MP[last - 1];
             }
             //test for constants
-            bool all_same = false;
+            bool varies = false;
             decimal probe = MP[0];
             // The flag is set as soon as any age differs from age 0, and in that case the field
             // shows the "MustView" text and is disabled; the single value is shown only when all
             // 100 entries match.
-            for (i = 0; i < 100; i++) {
+            for (i = 0; i < MP.Length; i++) {
                 if (probe != MP[i]) {
-                    all_same = true;
+                    varies = true;
                     break;
                 }
             }
             //display
-            if (all_same == true) {
+            if (varies == true) {
                 TextPremFlexible.Text = GetStringTable()["MustView"];
                 TextPremFlexible.Enabled = false;
             } else {
@@ -445,49 +445,49 @@ namespace FormEIA {
             }
             // Ages from expiry to 99 repeat the value at AgeExpire - 1, so AgeExpire must be
             // between 1 and 100.
-            for (i = AgeExpire; i < 100; i++) {
+            for (i = AgeExpire; i < MW.Length; i++) {
                 MW[i] = MW[AgeExpire - 1];
             }
-            object status = DropPull(DropWithType);
-            if (status != null) {
-                switch (status.ToString()) {
+            object with_type = DropPull(DropWithType);
+            if (with_type != null) {
+                switch (with_type.ToString()) {
                 case "Interest":
                 case "Free":
                 case "RMD":
                     break;
                 case "Amount":
-                    bool all_same = false;
-                    decimal probe = MW[0];
+                    bool amount_varies = false;
+                    decimal amount = MW[0];
                     // As in ShowArrayMP, the flag is set when any entry differs from MW[0], and
                     // then the field keeps the "MustView" text and stays disabled.
-                    for (i = 0; i < 100; i++) {
-                        if (probe != MW[i]) {
-                            all_same = true;
+                    for (i = 0; i < MW.Length; i++) {
+                        if (amount != MW[i]) {
+                            amount_varies = true;
                             break;
                         }
                     }
-                    if (all_same == true) {
+                    if (amount_varies == true) {
                         TextWithAmount.Text = GetStringTable()["MustView"];
                         break;
                     }
                     TextWithAmount.Enabled = true;
-                    TextWithAmount.Text = TextForm.SetDollar(probe, 2);
+                    TextWithAmount.Text = TextForm.SetDollar(amount, 2);
                     break;
                 case "Rate":
-                    bool all_same_two = false;
-                    decimal probe_two = MW[0];
-                    for (i = 0; i < 100; i++) {
-                        if (probe_two != MW[i]) {
-                            all_same_two = true;
+                    bool rate_varies = false;
+                    decimal rate = MW[0];
+                    for (i = 0; i < MW.Length; i++) {
+                        if (rate != MW[i]) {
+                            rate_varies = true;
                             break;
                         }
                     }
-                    if (all_same_two == true) {
+                    if (rate_varies == true) {
                         TextWithRate.Text = GetStringTable()["MustView"];
                         break;
                     }
                     TextWithRate.Enabled = true;
-                    TextWithRate.Text = TextForm.SetPercent(probe_two, 2);
+                    TextWithRate.Text = TextForm.SetPercent(rate, 2);
                     break;
                 default:
                     break;
@@ -510,8 +510,7 @@ namespace FormEIA {
         }
 
         System.Xml.XmlElement GetLangElement() {
-            System.Xml.XmlElement result = lang_document.DocumentElement;
-            return result;
+            return lang_document.DocumentElement;
         }
 
         /// <summary>Set and update the font size.</summary>
@@ -527,7 +526,7 @@ namespace FormEIA {
 
         /// <summary>Display the font size menu.</summary>
         void FontSizeMenu() {
-            for (int i = MainViewSize.DropDown.Items.Count, k = 0; k < i; k++) {
+            for (int count = MainViewSize.DropDown.Items.Count, k = 0; k < count; k++) {
                 bool check = false;
                 // Menu item positions are font size indexes, so the drop-down items must be
                 // ToolStripMenuItem entries in size order.
@@ -594,8 +593,8 @@ namespace FormEIA {
                 CheckFireLight.Visible = false;
             }
             if (this.IsHomeOffice == true) {
-                string prod_sigcab = "SolutionForm";
-                if (File.Exists(RPath + prod_sigcab + ".dll") == true) {
+                string form_name = "SolutionForm";
+                if (File.Exists(RPath + form_name + ".dll") == true) {
                     PanelSolution.Enabled = false;
                     PanelSolution.Visible = false;
                 } else {
@@ -627,7 +626,7 @@ namespace FormEIA {
         /// <summary>Populate the strategy grid.</summary>
         void DrawStrategy() {
             GridStrategy.Reset();
-            Library.StringTable str = GetStringTable();
+            Library.StringTable table = GetStringTable();
             GridStrategy.Suspend();
             GridStrategy.CanScrollV = true;
             GridStrategy.CanScrollH = false;
@@ -637,7 +636,7 @@ namespace FormEIA {
             GridStrategy.FontBold = false;
             GridStrategy.CellAlignX = 1;
             GridStrategy.CellAlignY = 1;
-            GridStrategy[1, 1] = str["GridStrategyHead"];
+            GridStrategy[1, 1] = table["GridStrategyHead"];
             GridStrategy.SetSpan(1, 1, 2, 3);
             //column 2 = headers
             GridStrategy.CellAlignY = 0;
@@ -645,8 +644,8 @@ namespace FormEIA {
             GridStrategy.FontSize = (int)(GridStrategy.Font.Size * 1.0F);
             GridStrategy.FontBold = true;
             GridStrategy.CellAlignX = 1;
-            GridStrategy[3, 1] = str["GridStrategyPercent"];
-            GridStrategy[3, 2] = str["GridStrategyTotal"];
+            GridStrategy[3, 1] = table["GridStrategyPercent"];
+            GridStrategy[3, 2] = table["GridStrategyTotal"];
             GridStrategy[3, 3] = TextForm.SetPercent(0, 0);
             GridStrategy.YSize(1, GridStrategy.YAuto(1));
             GridStrategy.YSize(2, GridStrategy.YAuto(2));
@@ -668,7 +667,7 @@ namespace FormEIA {
                 GridStrategy.YSize(row_num, (int)(GridStrategy.YAuto(row_num) * 1.2F));
                 row_num++;
             }
-            for (int i = ListIndexed.Count, k = 0; k < i; k++) {
+            for (int count = ListIndexed.Count, k = 0; k < count; k++) {
                 Packet one_strategy = (Packet)ListIndexed[k];
                 GridStrategy.CellAlignX = 0;
                 GridStrategy[1, row_num] = one_strategy.GetString("GroupName");
@@ -744,9 +743,9 @@ namespace FormEIA {
             bool pass_any = false;
             // The record list is taken before any DropRecord, so dropping during the loop does not
             // disturb the iteration.
-            string[] field = Profile.ListRecord(string.Empty);
-            for (int i = field.Length, k = 0; k < i; k++) {
-                string prod_index = Profile.GetString(field[k] + ".Index");
+            string[] record = Profile.ListRecord(string.Empty);
+            for (int count = record.Length, k = 0; k < count; k++) {
+                string prod_index = Profile.GetString(record[k] + ".Index");
                 bool match = false;
                 foreach (string scan in f_list) {
                     if (string.Compare(scan, prod_index, true) == 0) {
@@ -759,7 +758,7 @@ namespace FormEIA {
                 } else {
                     // Records whose Index is not listed (ignoring case) are removed from Profile.
                     // An empty f_list removes every record and returns false.
-                    Profile.DropRecord(field[k]);
+                    Profile.DropRecord(record[k]);
                 }
             }
             return pass_any;
@@ -769,8 +768,8 @@ namespace FormEIA {
         void ShowProduct() {
             //state-specific refinement, agent group and operating mode
             int j, k;
-            string look_key = "StateSpecific(" + TheState.StateCode + ").";
-            string test;
+            string state_prefix = "StateSpecific(" + TheState.StateCode + ").";
+            string prefix;
             //
             string prod_index = string.Empty;
             // The selected index is read before the list is cleared so FindProduct can reselect
@@ -802,7 +801,7 @@ namespace FormEIA {
             DateTime this_moment = System.DateTime.Today;
             // Each record is made the root in turn, so keys like "Class" and "Age().Mode" resolve
             // inside that record. The caller's root is put back after the loop.
-            string probe = Profile.Root;
+            string old_root = Profile.Root;
             Profile.Root = string.Empty;
             string[] record = Profile.ListRecord(string.Empty);
             j = record.Length;
@@ -836,14 +835,14 @@ namespace FormEIA {
                             pass = false;
                         }
                         //screend by state specific values for filters, etc
-                        test = look_key;
+                        prefix = state_prefix;
                         // The state-specific prefix is used only when that state has its own
                         // Age().Root. Otherwise the generic Age() keys apply.
-                        if (Profile.Exists(test + "Age().Root") == false) {
-                            test = string.Empty;
+                        if (Profile.Exists(prefix + "Age().Root") == false) {
+                            prefix = string.Empty;
                         }
                         //screen by product issue age
-                        int age_sel = Profile.GetInt32(test + "Age().Mode");
+                        int age_sel = Profile.GetInt32(prefix + "Age().Mode");
                         int look_age;
                         switch (age_sel) {
                         case 1:
@@ -855,7 +854,7 @@ namespace FormEIA {
                         }
                         // Issue ages are inclusive at both ends. Mode 1 tests AgeNearest and any
                         // other mode tests AgeLast.
-                        if (look_age < Profile.GetInt32(test + "Age().IssueMin") || look_age > Profile.GetInt32(test + "Age().IssueMax")) {
+                        if (look_age < Profile.GetInt32(prefix + "Age().IssueMin") || look_age > Profile.GetInt32(prefix + "Age().IssueMax")) {
                             pass = false;
                         }
                         //screen by agency number
@@ -961,7 +960,7 @@ namespace FormEIA {
                     }
                 }
             }
-            Profile.Root = probe;
+            Profile.Root = old_root;
             //
             DrawProduct();
             FindProduct(prod_index);
