@@ -34,7 +34,7 @@ namespace FormEIA {
         Packet output;
         Packet strategy;
         KeyFeatureItem key;
-        int l, ll;
+        int n, k;
 
         keys = new KeyFeatureList();
 
@@ -55,15 +55,15 @@ namespace FormEIA {
           option["PropStateCode"] = TheState.StateCode;
           // A fixed premium of 1,000,000 is sent so every product is priced on the same amount,
           // which keeps the grid rates comparable across rows.
-          option["Premium"] = new decimal(1000000);
+          option["Premium"] = 1000000m;
 
           output = new Packet();
 
           ProdCalcLoad.Invoke(RPath, Profile.GetString("ObjCalc"), Profile, input, option, output, "GetInfo");
 
           if (output.TestArray("Strategy")) {
-            for (l = output.SizeArray("Strategy"), ll = 0; ll < l; ll++) {
-              strategy = output.GetPacket("Strategy", ll);
+            for (n = output.SizeArray("Strategy"), k = 0; k < n; k++) {
+              strategy = output.GetPacket("Strategy", k);
               // The declared rate strategy, tagged "FR" and matched without regard to case, gets
               // its own rate column. It is left out of the key feature columns so it does not show
               // twice.
@@ -157,9 +157,9 @@ namespace FormEIA {
         string gint_rate;
         string iint_rate;
         string[] keys_data;
-        int number;
+        int column;
 
-        int index;
+        int row;
 
         for (i = 0; i < count; i++) {
           // This second pass must send the same input and option packets as the key pass above. If
@@ -176,7 +176,7 @@ namespace FormEIA {
           option = new Packet();
           option["HomeOffice"] = IsHomeOffice;
           option["PropStateCode"] = TheState.StateCode;
-          option["Premium"] = new decimal(1000000);
+          option["Premium"] = 1000000m;
 
           output = new Packet();
 
@@ -187,7 +187,7 @@ namespace FormEIA {
           bonus = string.Empty;
           // The bonus is shown only when it is positive. A zero or negative bonus leaves the cell
           // blank.
-          if (output.GetDecimal("BonusPremium") > new decimal(0)) {
+          if (output.GetDecimal("BonusPremium") > 0m) {
             bonus = TextForm.SetPercent(output.GetDecimal("BonusPremium"), 2);
           }
           surr_period = output.GetInt32("SurrYears").ToString() + " " + strings["GridProductYears"];
@@ -197,8 +197,8 @@ namespace FormEIA {
           keys_data = new string[keys.Count];
 
           if (output.TestArray("Strategy")) {
-            for (l = output.SizeArray("Strategy"), ll = 0; ll < l; ll++) {
-              strategy = output.GetPacket("Strategy", ll);
+            for (n = output.SizeArray("Strategy"), k = 0; k < n; k++) {
+              strategy = output.GetPacket("Strategy", k);
               if (string.Compare(strategy.GetString("StrategyTag"), "FR", true) != 0) {
                 key = new KeyFeatureItem(strategy);
                 // keys.Find must return the slot of a matching key collected in the first pass;
@@ -212,49 +212,48 @@ namespace FormEIA {
           GridProduct.FontBold = false;
 
           if (ProdGridLayout == 0) {
-            // With HeadingSize 2, the first product (i = 0) lands in row 3. The leading unary plus
-            // does nothing.
-            index = +GridProduct.HeadingSize + 1 + i;
+            // With HeadingSize 2, the first product (i = 0) lands in row 3.
+            row = GridProduct.HeadingSize + 1 + i;
 
             GridProduct.FontSize = (int) (GridProduct.Font.Size * 1f);
             GridProduct.CellAlignY = 0;
             GridProduct.CellAlignX = 0;
-            GridProduct[1, index] = name;
+            GridProduct[1, row] = name;
 
             GridProduct.FontBold = false;
             GridProduct.CellAlignX = 2;
-            GridProduct[2, index] = bonus;
-            GridProduct[3, index] = surr_period;
-            GridProduct[4, index] = gint_rate;
-            GridProduct[5, index] = iint_rate;
+            GridProduct[2, row] = bonus;
+            GridProduct[3, row] = surr_period;
+            GridProduct[4, row] = gint_rate;
+            GridProduct[5, row] = iint_rate;
 
             for (j = 0; j < keys.Count; j++) {
               // A product that lacks a given strategy leaves that slot null, and null is shown as
               // an empty cell.
-              GridProduct[5 + j + 1, index] = keys_data[j] == null ? string.Empty : keys_data[j];
+              GridProduct[5 + j + 1, row] = keys_data[j] == null ? string.Empty : keys_data[j];
             }
           }
           
           if (ProdGridLayout == 1) {
             // Column 1 holds the headings, so the first product (i = 0) lands in column 1 + 0 + 1
             // = 2.
-            number = +1 + i + 1;
+            column = 1 + i + 1;
 
             GridProduct.FontSize = (int) (GridProduct.Font.Size * 0.85f);
             GridProduct.CellAlignY = 0;
             GridProduct.CellAlignX = 1;
-            GridProduct[number, 1] = caption.Replace("|", "\r\n");
+            GridProduct[column, 1] = caption.Replace("|", "\r\n");
 
             GridProduct.FontSize = (int) (GridProduct.Font.Size * 1f);
             GridProduct.FontBold = false;
             GridProduct.CellAlignX = 2;
-            GridProduct[number, 2] = bonus;
-            GridProduct[number, 3] = surr_period;
-            GridProduct[number, 4] = gint_rate;
-            GridProduct[number, 5] = iint_rate;
+            GridProduct[column, 2] = bonus;
+            GridProduct[column, 3] = surr_period;
+            GridProduct[column, 4] = gint_rate;
+            GridProduct[column, 5] = iint_rate;
 
             for (j = 0; j < keys.Count; j++) {
-              GridProduct[number, 5 + j + 1] = keys_data[j] == null ? string.Empty : keys_data[j];
+              GridProduct[column, 5 + j + 1] = keys_data[j] == null ? string.Empty : keys_data[j];
             }
           }
         }
@@ -369,9 +368,9 @@ namespace FormEIA {
     private void ProductSetup() {
       int count;
       int i;
-      string prefix0;
+      string state_prefix;
 
-      prefix0 = "StateSpecific(" + TheState.StateCode + ").";
+      state_prefix = "StateSpecific(" + TheState.StateCode + ").";
 
       CompIndex = Profile.GetString("Company");
       CompName = Profile.GetString("Company().Name");
@@ -395,13 +394,13 @@ namespace FormEIA {
       decimal TheRate;
       Hashtable OldPercents;
       Packet TheStrategy;
-      bool bol, can_quote, can_sell;
+      bool pass, can_quote, can_sell;
       Packet TheData;
-      bool hoo;
-      string agengy_on, agency_off, agent, word;
-      bool duped;
+      bool home_office_only;
+      string agency_on, agency_off, agency, word;
+      bool agency_match;
       string group_on, group_off, group;
-      bool dupg;
+      bool group_match;
       string key_field;
       int key_precision;
       decimal key_value;
@@ -409,7 +408,7 @@ namespace FormEIA {
 
       // age
 
-      prefix = prefix0;
+      prefix = state_prefix;
       // Each section first looks for a block specific to the client's state and falls back to the
       // product-wide block when that block is absent.
       if (!Profile.Exists(prefix + "Age().Root")) {
@@ -437,7 +436,7 @@ namespace FormEIA {
 
       YearsPrem = 0;
 
-      prefix = prefix0;
+      prefix = state_prefix;
       if (!Profile.Exists(prefix + "MultiplePremium().Root")) {
         prefix = string.Empty;
       }
@@ -482,105 +481,105 @@ namespace FormEIA {
       ListIndexed.Clear();
       ListFiltered.Clear();
 
-      prefix = prefix0;
+      prefix = state_prefix;
       if (!Profile.Exists(prefix + "IndexStrategy(0).Root")) {
         prefix = string.Empty;
       }
 
       // Strategies are numbered from 0 with no gaps; the first missing index ends the list.
       for (i = 0;; i++) {
-        string prefix2 = prefix + "IndexStrategy(" + i.ToString() + ").";
+        string strategy_prefix = prefix + "IndexStrategy(" + i.ToString() + ").";
 
-        if (!Profile.Exists(prefix2 + "Root")) {
+        if (!Profile.Exists(strategy_prefix + "Root")) {
           break;
         }
 
-        // The filters below all run in sequence and only ever clear bol, so a strategy is kept
+        // The filters below all run in sequence and only ever clear pass, so a strategy is kept
         // only if it passes every filter.
-        if (Profile.GetBoolean(prefix2 + "Enabled")) {
-          bol = true;
+        if (Profile.GetBoolean(strategy_prefix + "Enabled")) {
+          pass = true;
 
           // state
 
-          if (Profile.Exists(prefix2 + "State().Root")) {
+          if (Profile.Exists(strategy_prefix + "State().Root")) {
             can_quote = false;
             can_sell = false;
 
-            StateApproval(Profile.GetInt32(prefix2 + "State()." + TheState.StateCode), ref can_quote, ref can_sell);
+            StateApproval(Profile.GetInt32(strategy_prefix + "State()." + TheState.StateCode), ref can_quote, ref can_sell);
 
-            bol = can_quote;
+            pass = can_quote;
             // A strategy that can be sold but not quoted in this state is listed as filtered out,
             // so the note built by GetStrategyNote can mention it.
             if (!can_quote && can_sell) {
               TheData = new Packet();
-              TheData["FundType"] = Profile.GetString(prefix2 + "FundType");
-              TheData["FundDescription"] = Profile.GetString(prefix2 + "FundDescription");
+              TheData["FundType"] = Profile.GetString(strategy_prefix + "FundType");
+              TheData["FundDescription"] = Profile.GetString(strategy_prefix + "FundDescription");
               ListFiltered.Add(TheData);
             }
           }
 
-          hoo = Profile.GetBoolean(prefix2 + "HomeOfficeOnly");
+          home_office_only = Profile.GetBoolean(strategy_prefix + "HomeOfficeOnly");
           if (!IsHomeOffice) {
-            if (hoo) {
-              bol = false;
+            if (home_office_only) {
+              pass = false;
             }
           }
 
           // agency
 
-          agengy_on = Profile.GetString(prefix2 + "FilterAgencyOn");
-          agency_off = Profile.GetString(prefix2 + "FilterAgencyOff");
-          if (agengy_on.Length > 0) {
+          agency_on = Profile.GetString(strategy_prefix + "FilterAgencyOn");
+          agency_off = Profile.GetString(strategy_prefix + "FilterAgencyOff");
+          if (agency_on.Length > 0) {
             // Agency names are reduced to alphabetic characters and matched by prefix, without
             // regard to case. A list entry that is empty after filtering matches any agency.
-            agent = GenNormalize.Filter(TheAgency, GenNormalizeChar.Alpha);
+            agency = GenNormalize.Filter(TheAgency, GenNormalizeChar.Alpha);
 
-            duped = false;
+            agency_match = false;
             string[] words;
-            words = agengy_on.Split(';');
+            words = agency_on.Split(';');
             for (int j = 0; j < words.Length; j++) {
               word = words[j];
               word = GenNormalize.Filter(word, GenNormalizeChar.Alpha);
 
-              if (agent.StartsWith(word, true, System.Globalization.CultureInfo.CurrentCulture)) {
-                duped = true;
+              if (agency.StartsWith(word, true, System.Globalization.CultureInfo.CurrentCulture)) {
+                agency_match = true;
                 break;
               }
             }
 
-            if (!duped) {
-              bol = false;
+            if (!agency_match) {
+              pass = false;
             }
           }
           if (agency_off.Length > 0) {
-            agent = GenNormalize.Filter(TheAgency, GenNormalizeChar.Alpha);
+            agency = GenNormalize.Filter(TheAgency, GenNormalizeChar.Alpha);
 
-            duped = false;
+            agency_match = false;
             string[] words;
             words = agency_off.Split(';');
             for (int j = 0; j < words.Length; j++) {
               word = words[j];
               word = GenNormalize.Filter(word, GenNormalizeChar.Alpha);
 
-              if (agent.StartsWith(word, true, System.Globalization.CultureInfo.CurrentCulture)) {
-                duped = true;
+              if (agency.StartsWith(word, true, System.Globalization.CultureInfo.CurrentCulture)) {
+                agency_match = true;
                 break;
               }
             }
 
-            if (duped) {
-              bol = false;
+            if (agency_match) {
+              pass = false;
             }
           }
 
           // group
 
-          group_on = Profile.GetString(prefix2 + "FilterGroupOn");
-          group_off = Profile.GetString(prefix2 + "FilterGroupOff");
+          group_on = Profile.GetString(strategy_prefix + "FilterGroupOn");
+          group_off = Profile.GetString(strategy_prefix + "FilterGroupOff");
           if (group_on.Length > 0) {
             group = TheGroup;
 
-            dupg = false;
+            group_match = false;
             string[] groups;
             groups = group_on.Split(';');
             for (int j = 0; j < groups.Length; j++) {
@@ -590,19 +589,19 @@ namespace FormEIA {
               // Groups are matched as whole names, without regard to case, after trimming. This
               // differs from the agency prefix match above.
               if (string.Compare(group, word, true) == 0) {
-                dupg = true;
+                group_match = true;
                 break;
               }
             }
 
-            if (!dupg) {
-              bol = false;
+            if (!group_match) {
+              pass = false;
             }
           }
           if (group_off.Length > 0) {
             group = TheGroup;
 
-            dupg = false;
+            group_match = false;
             string[] groups;
             groups = group_off.Split(';');
             for (int j = 0; j < groups.Length; j++) {
@@ -610,43 +609,43 @@ namespace FormEIA {
               word = word.Trim();
 
               if (string.Compare(group, word, true) == 0) {
-                dupg = true;
+                group_match = true;
                 break;
               }
             }
 
-            if (dupg) {
-              bol = false;
+            if (group_match) {
+              pass = false;
             }
           }
 
-          if (bol) {
+          if (pass) {
             TheData = new Packet();
 
-            TheData["TheMethod"] = Profile.GetString(prefix2 + "Method");
-            TheData["TheName"] = Profile.GetString(prefix2 + "Name");
-            TheData["StrategyTag"] = Profile.GetString(prefix2 + "StrategyTag");
+            TheData["TheMethod"] = Profile.GetString(strategy_prefix + "Method");
+            TheData["TheName"] = Profile.GetString(strategy_prefix + "Name");
+            TheData["StrategyTag"] = Profile.GetString(strategy_prefix + "StrategyTag");
 
-            TheData["GroupName"] = Profile.GetString(prefix2 + "GroupName");
+            TheData["GroupName"] = Profile.GetString(strategy_prefix + "GroupName");
 
-            TheData["MethodType"] = Profile.GetString(prefix2 + "MethodType");
-            TheData["MethodName"] = Profile.GetString(prefix2 + "MethodName");
+            TheData["MethodType"] = Profile.GetString(strategy_prefix + "MethodType");
+            TheData["MethodName"] = Profile.GetString(strategy_prefix + "MethodName");
 
-            TheData["FundType"] = Profile.GetString(prefix2 + "FundType");
-            TheData["FundName"] = Profile.GetString(prefix2 + "FundName");
-            TheData["FundSuffix"] = Profile.GetString(prefix2 + "FundSuffix");
-            TheData["FundDescription"] = Profile.GetString(prefix2 + "FundDescription");
-            TheData["FundIndex"] = Profile.GetString(prefix2 + "FundIndex");
+            TheData["FundType"] = Profile.GetString(strategy_prefix + "FundType");
+            TheData["FundName"] = Profile.GetString(strategy_prefix + "FundName");
+            TheData["FundSuffix"] = Profile.GetString(strategy_prefix + "FundSuffix");
+            TheData["FundDescription"] = Profile.GetString(strategy_prefix + "FundDescription");
+            TheData["FundIndex"] = Profile.GetString(strategy_prefix + "FundIndex");
 
-            key_field = Profile.GetString(prefix2 + "KeyRateField");
-            key_precision = Profile.GetInt32(prefix2 + "KeyRatePrecision");
-            key_value = Profile.GetDecimal(prefix2 + "Equity(Illustrated)." + key_field);
+            key_field = Profile.GetString(strategy_prefix + "KeyRateField");
+            key_precision = Profile.GetInt32(strategy_prefix + "KeyRatePrecision");
+            key_value = Profile.GetDecimal(strategy_prefix + "Equity(Illustrated)." + key_field);
             key_caption = TextForm.SetPercent(key_value, key_precision);
             TheData["KeyRateText"] = key_caption;
-            TheData["KeyFeatureSuffix"] = Profile.GetString(prefix2 + "KeyFeatureSuffix").Replace("$Rate", key_caption);
-            TheData["KeyFeatureText"] = Profile.GetString(prefix2 + "KeyFeatureText").Replace("$Rate", key_caption);
+            TheData["KeyFeatureSuffix"] = Profile.GetString(strategy_prefix + "KeyFeatureSuffix").Replace("$Rate", key_caption);
+            TheData["KeyFeatureText"] = Profile.GetString(strategy_prefix + "KeyFeatureText").Replace("$Rate", key_caption);
 
-            TheData["WithAfterYear"] = Profile.GetInt32(prefix2 + "WithAfterYear");
+            TheData["WithAfterYear"] = Profile.GetInt32(strategy_prefix + "WithAfterYear");
 
             // A strategy that had no earlier percent gets whatever MyConvert returns for a missing
             // entry.
@@ -772,14 +771,14 @@ namespace FormEIA {
     private void AppendRider(string prefix) {
       // Riders are offered only when the single premium entered is positive. With a blank or zero
       // premium the rider list stays empty.
-      if (TextForm.GetDecimal(TextPremSingle.Text) > new decimal(0)) {
+      if (TextForm.GetDecimal(TextPremSingle.Text) > 0m) {
         // indicator period
 
-        bool bol;
+        bool pass;
         DateTime today;
         object start_on, stop_on;
 
-        bol = true;
+        pass = true;
         today = DateTime.Today;
         start_on = Profile.GetData(prefix + ".DateOn");
         stop_on = Profile.GetData(prefix + ".DateOff");
@@ -787,7 +786,7 @@ namespace FormEIA {
         // date it is never offered, while a missing stop date leaves it open-ended.
         if (start_on is DateTime && today >= (DateTime) start_on) {
           if (stop_on is DateTime && today >= (DateTime) stop_on) {
-            bol = false;
+            pass = false;
 
             // This flag is set only for a rider whose window has closed, so a notice can show that
             // it is suspended.
@@ -797,81 +796,81 @@ namespace FormEIA {
           }
         }
         else {
-          bol = false;
+          pass = false;
         }
 
-        if (bol) {
+        if (pass) {
           // state
 
           if (Profile.Exists(prefix + ".State().Root") && Profile.GetInt32(prefix + ".State()." + TheState.StateCode) == 0) {
-            bol = false;
+            pass = false;
           }
 
-          if (bol) {
-            int i, j;
+          if (pass) {
+            int age_min, age_max;
 
             if (GetTheType() == 1) {
-              i = Profile.GetInt32(prefix + ".QualifiedMin");
-              j = Profile.GetInt32(prefix + ".QualifiedMax");
+              age_min = Profile.GetInt32(prefix + ".QualifiedMin");
+              age_max = Profile.GetInt32(prefix + ".QualifiedMax");
             }
             else {
-              i = Profile.GetInt32(prefix + ".NonQualifiedMin");
-              j = Profile.GetInt32(prefix + ".NonQualifiedMax");
+              age_min = Profile.GetInt32(prefix + ".NonQualifiedMin");
+              age_max = Profile.GetInt32(prefix + ".NonQualifiedMax");
             }
             // The allowed issue age range depends on whether the contract is qualified, which is
             // the case GetTheType returns 1 for, and both bounds are inclusive.
-            if (AgeStart < i || AgeStart > j) {
-              bol = false;
+            if (AgeStart < age_min || AgeStart > age_max) {
+              pass = false;
             }
 
-            if (bol) {
+            if (pass) {
               // agency
 
-              string agengy_on, agency_off, agent, word;
-              bool duped;
+              string agency_on, agency_off, agency, word;
+              bool agency_match;
               string group_on, group_off, group;
-              bool dupg;
+              bool group_match;
 
-              agengy_on = Profile.GetString(prefix + ".FilterAgencyOn");
+              agency_on = Profile.GetString(prefix + ".FilterAgencyOn");
               agency_off = Profile.GetString(prefix + ".FilterAgencyOff");
-              if (agengy_on.Length > 0) {
-                agent = GenNormalize.Filter(TheAgency, GenNormalizeChar.Alpha);
+              if (agency_on.Length > 0) {
+                agency = GenNormalize.Filter(TheAgency, GenNormalizeChar.Alpha);
 
-                duped = false;
+                agency_match = false;
                 string[] words;
-                words = agengy_on.Split(';');
+                words = agency_on.Split(';');
                 for (int k = 0; k < words.Length; k++) {
                   word = words[k];
                   word = GenNormalize.Filter(word, GenNormalizeChar.Alpha);
 
-                  if (agent.StartsWith(word, true, System.Globalization.CultureInfo.CurrentCulture)) {
-                    duped = true;
+                  if (agency.StartsWith(word, true, System.Globalization.CultureInfo.CurrentCulture)) {
+                    agency_match = true;
                     break;
                   }
                 }
 
-                if (!duped) {
-                  bol = false;
+                if (!agency_match) {
+                  pass = false;
                 }
               }
               if (agency_off.Length > 0) {
-                agent = GenNormalize.Filter(TheAgency, GenNormalizeChar.Alpha);
+                agency = GenNormalize.Filter(TheAgency, GenNormalizeChar.Alpha);
 
-                duped = false;
+                agency_match = false;
                 string[] words;
                 words = agency_off.Split(';');
                 for (int k = 0; k < words.Length; k++) {
                   word = words[k];
                   word = GenNormalize.Filter(word, GenNormalizeChar.Alpha);
 
-                  if (agent.StartsWith(word, true, System.Globalization.CultureInfo.CurrentCulture)) {
-                    duped = true;
+                  if (agency.StartsWith(word, true, System.Globalization.CultureInfo.CurrentCulture)) {
+                    agency_match = true;
                     break;
                   }
                 }
 
-                if (duped) {
-                  bol = false;
+                if (agency_match) {
+                  pass = false;
                 }
               }
 
@@ -882,7 +881,7 @@ namespace FormEIA {
               if (group_on.Length > 0) {
                 group = TheGroup;
 
-                dupg = false;
+                group_match = false;
                 string[] groups;
                 groups = group_on.Split(';');
                 for (int k = 0; k < groups.Length; k++) {
@@ -890,19 +889,19 @@ namespace FormEIA {
                   word = word.Trim();
 
                   if (string.Compare(group, word, true) == 0) {
-                    dupg = true;
+                    group_match = true;
                     break;
                   }
                 }
 
-                if (!dupg) {
-                  bol = false;
+                if (!group_match) {
+                  pass = false;
                 }
               }
               if (group_off.Length > 0) {
                 group = TheGroup;
 
-                dupg = false;
+                group_match = false;
                 string[] groups;
                 groups = group_off.Split(';');
                 for (int k = 0; k < groups.Length; k++) {
@@ -910,49 +909,49 @@ namespace FormEIA {
                   word = word.Trim();
 
                   if (string.Compare(group, word, true) == 0) {
-                    dupg = true;
+                    group_match = true;
                     break;
                   }
                 }
 
-                if (dupg) {
-                  bol = false;
+                if (group_match) {
+                  pass = false;
                 }
               }
 
-              if (bol) {
-                bool any, allq;
+              if (pass) {
+                bool has_prem, has_with;
 
-                any = false;
+                has_prem = false;
                 // These scans cover ages AgeStart through AgeExpire − 1 for scheduled premiums
                 // (MP) and withdrawals (MW). A rider is dropped if either schedule is in use and
                 // the rider does not allow it.
-                for (i = AgeStart; i < AgeExpire; i++) {
+                for (int i = AgeStart; i < AgeExpire; i++) {
                   if (MP[i] != 0) {
-                    any = true;
+                    has_prem = true;
                     break;
                   }
                 }
-                allq = false;
-                for (i = AgeStart; i < AgeExpire; i++) {
+                has_with = false;
+                for (int i = AgeStart; i < AgeExpire; i++) {
                   if (MW[i] != 0) {
-                    allq = true;
+                    has_with = true;
                     break;
                   }
                 }
                 // && binds tighter than ||, so each pair is tested on its own.
-                if (any && Profile.GetInt32(prefix + ".AllowPrem") == 0 || allq && Profile.GetInt32(prefix + ".AllowWith") == 0) {
-                  bol = false;
+                if (has_prem && Profile.GetInt32(prefix + ".AllowPrem") == 0 || has_with && Profile.GetInt32(prefix + ".AllowWith") == 0) {
+                  pass = false;
                 }
 
-                if (bol) {
+                if (pass) {
                   // not approved in Missouri
 
-                  if (System.DateTime.Today > new System.DateTime(2013, 11, 3) && string.Compare(TheState.StateCode, "MO", true) == 0 && DataDeclared.GetDecimal("Percent") > new decimal(0) && string.Compare(Profile.GetString(prefix + ".Code"), "IE") == 0) {
-                    bol = false;
+                  if (System.DateTime.Today > new System.DateTime(2013, 11, 3) && string.Compare(TheState.StateCode, "MO", true) == 0 && DataDeclared.GetDecimal("Percent") > 0m && string.Compare(Profile.GetString(prefix + ".Code"), "IE") == 0) {
+                    pass = false;
                   }
 
-                  if (bol) {
+                  if (pass) {
                     Packet TheData;
                     string[] options;
                     string option_list;
