@@ -96,18 +96,17 @@ namespace FormEIA
 					}
 				}
 			if ( PanelTax.Enabled ) {
-				Library.Packet person = DataPerson;
 				Library.Packet calcParm = new Library.Packet();
-				Library.Packet theList = new Library.Packet();
+				Library.Packet taxList = new Library.Packet();
 				// The tax list comes from the calculation object, so the entries depend on the
 				// profile and on the person data.
-				Library.ProdCalcLoad.Invoke( RPath, "AppCalc", Profile, person, calcParm, theList, "GetTaxList" );
+				Library.ProdCalcLoad.Invoke( RPath, "AppCalc", Profile, DataPerson, calcParm, taxList, "GetTaxList" );
 
 				DropTax.Items.Clear();
-				if ( theList.TestArray( "TaxList" ) ) {
-					int n = theList.SizeArray( "TaxList" );
+				if ( taxList.TestArray( "TaxList" ) ) {
+					int n = taxList.SizeArray( "TaxList" );
 					for ( int i = 0; i < n; i++ ) {
-						Library.Packet p = theList.GetPacket( "TaxList", i );
+						Library.Packet p = taxList.GetPacket( "TaxList", i );
 						DropTax.Items.Add( new Library.ProfileItem( p.GetString( "Name" ), p ) );
 						}
 					}
@@ -123,26 +122,26 @@ namespace FormEIA
 
 			// CanWith 1 allows withdrawals. -1 allows them only for home office. Any other value
 			// disables the panel.
-			int ansType = Profile.GetInt32( "Outlay(" + IndexerType[theType] + ").CanWith" );
-			bool iscertain = CheckStretchRMD.Checked;
+			int canWith = Profile.GetInt32( "Outlay(" + IndexerType[theType] + ").CanWith" );
+			bool hasStretchRMD = CheckStretchRMD.Checked;
 
-			if ( ansType == 1 || ( ansType == -1 && IsHomeOffice ) ) {
+			if ( canWith == 1 || ( canWith == -1 && IsHomeOffice ) ) {
 				// A checked stretch RMD also turns withdrawals off, through the fall-through
 				// below.
-				if ( !iscertain ) {
+				if ( !hasStretchRMD ) {
 					PanelWithdrawal.Enabled = true;
 					DropFillWithType( DropWithType );
-					string arrMode;
+					string modePrefix;
 					if ( Profile.Exists( "Mode(Withdrawal).Root" ) ) {
-						arrMode = "Mode(Withdrawal)";
+						modePrefix = "Mode(Withdrawal)";
 						}
 					else {
-						arrMode = "Mode()";
+						modePrefix = "Mode()";
 						}
-					DropFillMode( DropWithMode, arrMode );
+					DropFillMode( DropWithMode, modePrefix );
 
-					bool ansFee = Profile.GetBoolean( "Outlay(" + IndexerType[theType] + ").CanFee" );
-					if ( ansFee ) {
+					bool canFee = Profile.GetBoolean( "Outlay(" + IndexerType[theType] + ").CanFee" );
+					if ( canFee ) {
 						PanelFee.Visible = true;
 						PanelFee.Enabled = true;
 						ResolveFeeRate();
@@ -614,22 +613,22 @@ namespace FormEIA
 		{
 			int theType = GetTheType();
 
-			Library.StringTable st;
-			st = GetStringTable();
+			Library.StringTable table;
+			table = GetStringTable();
 			// The label is keyed by type, for example "StretchRMD0" or "StretchRMD1".
-			CheckStretchRMD.Text = st["StretchRMD" + theType.ToString()];
+			CheckStretchRMD.Text = table["StretchRMD" + theType.ToString()];
 
-			bool chkYes = false;
+			bool canStretch = false;
 			// Stretch RMD is offered only when the inherited panel is enabled and the product does
 			// not require a rider. Otherwise it is unchecked before being disabled.
 			if ( PanelInherited.Enabled ) {
-				bool rider = Profile.GetBoolean( "Outlay(" + IndexerType[theType] + ").RiderRequired" );
-				if ( !rider ) {
-					chkYes = true;
+				bool riderRequired = Profile.GetBoolean( "Outlay(" + IndexerType[theType] + ").RiderRequired" );
+				if ( !riderRequired ) {
+					canStretch = true;
 					}
 				}
 
-			if ( chkYes ) {
+			if ( canStretch ) {
 				CheckStretchRMD.Enabled = true;
 				}
 			else {
@@ -730,8 +729,8 @@ namespace FormEIA
 
 		private decimal ResolvePercent ( int k )
 		{
-			Library.Packet s = GetStrategy( k );
-			decimal z = s.GetDecimal( "Percent" );
+			Library.Packet strategy = GetStrategy( k );
+			decimal percent = strategy.GetDecimal( "Percent" );
 
 			GridStrategy.FontName = GridStrategy.Font.Name;
 			GridStrategy.FontSize = (int)GridStrategy.Font.Size;
@@ -749,9 +748,9 @@ namespace FormEIA
 			// Strategy rows start one row below the total row. For example, with HeadingSize 1, k
 			// = 0 goes to row 2 and the total goes to row 1.
 			int y = GridStrategy.HeadingSize + 1 + k;
-			GridStrategy[x, y] = Library.TextForm.SetPercent( z, 0 );
+			GridStrategy[x, y] = Library.TextForm.SetPercent( percent, 0 );
 
-			return z;
+			return percent;
 			}
 
 		private decimal ResolveTotal ()
@@ -789,35 +788,35 @@ namespace FormEIA
 
 		private void ResolveWithType ()
 		{
-			bool chkArray = false;
-			bool chkFind = false;
+			bool canView = false;
+			bool canFind = false;
 
-			object theType = DropPull( DropWithType );
-			// MW has 100 entries. Amount and Rate zero them, while Interest, Free and RMD set them
+			object withType = DropPull( DropWithType );
+			// Amount and Rate zero every MW entry, while Interest, Free and RMD set them
 			// to -1. A null or unknown type leaves MW unchanged and disables both buttons.
-			if ( theType != null ) {
-				switch ( theType.ToString() ) {
+			if ( withType != null ) {
+				switch ( withType.ToString() ) {
 					case "Amount":
-						for ( int i = 0; i < 100; i++ ) {
+						for ( int i = 0; i < MW.Length; i++ ) {
 							MW[i] = 0;
 							}
-						chkArray = true;
+						canView = true;
 						// Find is offered only for Amount.
-						chkFind = true;
+						canFind = true;
 						break;
 					case "Rate":
-						for ( int i = 0; i < 100; i++ ) {
+						for ( int i = 0; i < MW.Length; i++ ) {
 							MW[i] = 0;
 							}
-						chkArray = true;
+						canView = true;
 						break;
 					case "Interest":
 					case "Free":
 					case "RMD":
-						for ( int i = 0; i < 100; i++ ) {
-							MW[i] = (-1);
+						for ( int i = 0; i < MW.Length; i++ ) {
+							MW[i] = -1;
 							}
-						chkArray = true;
+						canView = true;
 						break;
 					}
 				}
@@ -826,9 +825,9 @@ namespace FormEIA
 
 			NoValue();
 
-			PushFindWith.Enabled = chkFind;
+			PushFindWith.Enabled = canFind;
 
-			PushViewWith.Enabled = chkArray;
+			PushViewWith.Enabled = canView;
 			}
 
 		private void ResolveFeeRate ()
@@ -855,7 +854,7 @@ namespace FormEIA
 		private void ResolveIncome ()
 		{
 			bool noRider = CheckStretchRMD.Checked;
-			bool riderOK = Profile.GetBoolean( "Outlay(" + IndexerType[GetTheType()] + ").RiderRequired" );
+			bool riderRequired = Profile.GetBoolean( "Outlay(" + IndexerType[GetTheType()] + ").RiderRequired" );
 
 			// The rider choice is unavailable when there are no riders or when stretch RMD is
 			// checked.
@@ -875,7 +874,7 @@ namespace FormEIA
 			else {
 				// When a rider is required, "none" is disabled here and annuitization is disabled
 				// below.
-				if ( riderOK ) {
+				if ( riderRequired ) {
 					// Rider is required
 					RadioIncNone.Checked = false;
 					RadioIncNone.Enabled = false;
@@ -888,7 +887,7 @@ namespace FormEIA
 				RadioIncRider.Text = "Rider";
 				}
 
-			if ( ListAnn.Count == 0 || riderOK ) {
+			if ( ListAnn.Count == 0 || riderRequired ) {
 				RadioIncAnn.Checked = false;
 				RadioIncAnn.Enabled = false;
 				}
@@ -1052,34 +1051,34 @@ namespace FormEIA
 		{
 			string[] options = (string[])p["Option"];
 
-			ArrayList all = RiderControl();
+			ArrayList radios = RiderControl();
 			// The selected tag is saved before unsupported options are disabled and unchecked,
 			// then restored if it is still allowed.
-			string sel = RadioNameTagGet( all );
+			string selected = RadioNameTagGet( radios );
 
-			int j = all.Count;
+			int j = radios.Count;
 			for ( int i = 0; i < j; i++ ) {
-				RadioButton rd = (RadioButton)all[i];
+				RadioButton radio = (RadioButton)radios[i];
 
-				bool good = false;
+				bool allowed = false;
 				for ( int k = 0; k < options.Length; k++ ) {
 					// Tags match option names without regard to case.
-					if ( String.Compare( (string)rd.Tag, options[k], true ) == 0 ) {
-						good = true;
+					if ( String.Compare( (string)radio.Tag, options[k], true ) == 0 ) {
+						allowed = true;
 						break;
 						}
 					}
 
-				if ( good ) {
-					rd.Enabled = true;
+				if ( allowed ) {
+					radio.Enabled = true;
 					}
 				else {
-					rd.Checked = false;
-					rd.Enabled = false;
+					radio.Checked = false;
+					radio.Enabled = false;
 					}
 				}
 
-			RadioNameTagSet( all, sel );
+			RadioNameTagSet( radios, selected );
 			}
 
 		private void ResolveRiderLife ( Library.Packet p )
@@ -1140,21 +1139,21 @@ namespace FormEIA
 		private void ResolveRiderSpouse ()
 		{
 			// Spouse DOB availability
-			bool spouseYes = false;
+			bool hasSpouse = false;
 			// Only option 1 uses the spouse group.
 			if ( RadioRiderOpt1.Checked ) {
-				spouseYes = true;
+				hasSpouse = true;
 				}
 
 			bool change = false;
-			if ( GroupRiderSpouse.Enabled != spouseYes ) {
+			if ( GroupRiderSpouse.Enabled != hasSpouse ) {
 				change = true;
 				}
 
-			GroupRiderSpouse.Enabled = spouseYes;
+			GroupRiderSpouse.Enabled = hasSpouse;
 
 			// Spouse DOB default
-			if ( !spouseYes ) {
+			if ( !hasSpouse ) {
 				CheckSpouseDOB.Checked = false;
 				DateSpouseDOB.Value = DateTime.Today;
 				TextSpouseAge.Text = String.Empty;
@@ -1164,9 +1163,9 @@ namespace FormEIA
 				// If DOB exists in Personal Data, load DOB from Personal Data
 				// Else load age from Personal Data if it exists, otherwise from primary age
 				if ( DataPerson.TestValue( "SpouseDOB" ) ) {
-					DateTime dt = DataPerson.GetDateTime( "SpouseDOB" );
-					DateSpouseDOB.Value = dt;
-					TextSpouseAge.Text = Library.TextForm.SetInteger( Library.PersonAge.CalcAgeLast( dt ) );
+					DateTime dob = DataPerson.GetDateTime( "SpouseDOB" );
+					DateSpouseDOB.Value = dob;
+					TextSpouseAge.Text = Library.TextForm.SetInteger( Library.PersonAge.CalcAgeLast( dob ) );
 
 					CheckSpouseDOB.Checked = true;
 					}
@@ -1234,14 +1233,14 @@ namespace FormEIA
 		private void ResolveAnnOption ()
 		{
 			// Object name
-			string ObjectName = Profile.GetString( "Annuitize().ObjCalc" );
+			string objectName = Profile.GetString( "Annuitize().ObjCalc" );
 
 			// State object code
 			if ( Profile.Exists( "Annuitize().StateText(ObjCalc).Root" ) ) {
 				// A state-specific calculation object replaces the default only when the profile
 				// has an entry for the current state.
 				if ( Profile.GetData( "Annuitize().StateText(ObjCalc)." + TheState.StateCode ) != null ) {
-					ObjectName = Profile.GetString( "Annuitize().StateText(ObjCalc)." + TheState.StateCode );
+					objectName = Profile.GetString( "Annuitize().StateText(ObjCalc)." + TheState.StateCode );
 					}
 				}
 
@@ -1258,69 +1257,69 @@ namespace FormEIA
 
 			// A property state must be selected, because its code and name are read without a null
 			// check.
-			Library.StateItem d = (Library.StateItem)DropPropState.SelectedItem;
+			Library.StateItem state = (Library.StateItem)DropPropState.SelectedItem;
 			int theType = GetTheType();
 			// The pay mode is fixed at 3 for this validity check.
-			int thePayMode = 3;
+			int payMode = 3;
 
 			Library.Packet parm = new Library.Packet();
 			parm["ClientSex"] = sex;
 			Library.Packet calc = new Library.Packet();
 			calc["ClientAnnAge"] = age;
-			calc["PropStateCode"] = d.StateCode;
-			calc["PropStateName"] = d.StateName;
+			calc["PropStateCode"] = state.StateCode;
+			calc["PropStateName"] = state.StateName;
 			calc["Type"] = theType;
-			calc["ModePay"] = thePayMode;
+			calc["ModePay"] = payMode;
 
 			Library.Packet list = new Library.Packet();
 
 			// ListAnn must have at least one entry. ResolveIncome disables annuitization when it
 			// is empty, which keeps PanelAnn disabled.
-			Library.Packet rider = (Library.Packet)ListAnn[0];
-			string[] options = (string[])rider["Option"];
+			Library.Packet ann = (Library.Packet)ListAnn[0];
+			string[] options = (string[])ann["Option"];
 
-			ArrayList all = AnnControl();
-			int j = all.Count;
+			ArrayList checks = AnnControl();
+			int j = checks.Count;
 			for ( int i = 0; i < j; i++ ) {
-				CheckBox ck = (CheckBox)all[i];
-				bool good = false;
+				CheckBox check = (CheckBox)checks[i];
+				bool allowed = false;
 				for ( int k = 0; k < options.Length; k++ ) {
-					if ( String.Compare( (string)ck.Tag, options[k], true ) == 0 ) {
-						good = true;
+					if ( String.Compare( (string)check.Tag, options[k], true ) == 0 ) {
+						allowed = true;
 						break;
 						}
 					}
 
-				if ( good ) {
-					calc["AnnOption", 0] = (string)ck.Tag;
+				if ( allowed ) {
+					calc["AnnOption", 0] = (string)check.Tag;
 					// Each option the profile allows is also checked through the calculation
 					// object's "Valid" call, and it is enabled only if AnnValid comes back true.
-					Library.BaseCalcLoad.Invoke( RPath, ObjectName, parm, calc, list, "Valid" );
-					good = list.GetBoolean( "AnnValid", 0 );
+					Library.BaseCalcLoad.Invoke( RPath, objectName, parm, calc, list, "Valid" );
+					allowed = list.GetBoolean( "AnnValid", 0 );
 					}
 
-				if ( good ) {
-					ck.Enabled = true;
+				if ( allowed ) {
+					check.Enabled = true;
 					}
 				else {
-					ck.Checked = false;
-					ck.Enabled = false;
+					check.Checked = false;
+					check.Enabled = false;
 					}
 				}
 			}
 
 		private void ResolveAnnPeriod ()
 		{
-			bool built = false;
+			bool hasPeriod = false;
 
 			// A period is offered only for option 0.
 			if ( CheckAnnOpt0.Checked ) {
-				built = true;
+				hasPeriod = true;
 				}
 
-			GroupAnnPeriod.Enabled = built;
+			GroupAnnPeriod.Enabled = hasPeriod;
 
-			if ( built ) {
+			if ( hasPeriod ) {
 				AnnPeriodFill();
 				}
 			else {
