@@ -42,12 +42,12 @@ namespace FormEIA {
                 else {
                     // With neither SpouseDOB nor SpouseAge in the packet, the spouse defaults to
                     // the client's age.
-                    int agr = TheAge.AgeLast;
+                    int age = TheAge.AgeLast;
                     if (DataPerson.TestValue("SpouseAge")) {
-                        agr = DataPerson.GetInt32("SpouseAge");
+                        age = DataPerson.GetInt32("SpouseAge");
                     }
-                    DateJointDOB.Value = PersonAge.CalcDateOfBirth(agr);
-                    TextJointAge.Text = TextForm.SetInteger(agr);
+                    DateJointDOB.Value = PersonAge.CalcDateOfBirth(age);
+                    TextJointAge.Text = TextForm.SetInteger(age);
                     ResolveJointAge();
                     CheckJointDOB.Checked = false;
                 }
@@ -69,20 +69,20 @@ namespace FormEIA {
         }
         private void ResolveJointDOB() {
 
-            bool enable_dot, enable_dob;
+            bool enable_dob, enable_age;
             // Only one input is editable at a time: the checked box edits the birth date, the
             // unchecked box edits the typed age.
             if (CheckJointDOB.Checked) {
-                enable_dot = true;
-                enable_dob = false;
+                enable_dob = true;
+                enable_age = false;
             }
             else {
-                enable_dot = false;
-                enable_dob = true;
+                enable_dob = false;
+                enable_age = true;
             }
-            DateJointDOB.Enabled = enable_dot;
-            TextJointAge.Enabled = enable_dob;
-            if (!enable_dot) {
+            DateJointDOB.Enabled = enable_dob;
+            TextJointAge.Enabled = enable_age;
+            if (!enable_dob) {
                 DateJointDOB.Mute = true;
             }
             else {
@@ -109,17 +109,17 @@ namespace FormEIA {
         private void DropFind(System.Windows.Forms.ComboBox drop, object obj) {
             int tot = drop.Items.Count;
             if (tot > 0) {
-                int tgt = 0;
+                int target = 0;
                 if (obj != null) {
                     for (int i = 0; i < tot; i++) {
-                        object o = ((Library.ProfileItem)drop.Items[i]).ItemData;
-                        if (o.Equals(obj)) {
-                            tgt = i;
+                        object data = ((Library.ProfileItem)drop.Items[i]).ItemData;
+                        if (data.Equals(obj)) {
+                            target = i;
                             break;
                         }
                     }
                 }
-                drop.SelectedIndex = tgt;
+                drop.SelectedIndex = target;
             }
         }
 
@@ -130,34 +130,34 @@ namespace FormEIA {
             drop.Items.Clear();
             drop.Enabled = false;
             if (Profile.Global.TestArray("AgentGroup")) {                                                               // Any Agent Group
-                ArrayList temp = new ArrayList();
+                ArrayList groups = new ArrayList();
                 int tot = Profile.Global.SizeArray("AgentGroup");
                 for (int i = 0; i < tot; i++) {
-                    Packet pgrp = Profile.Global.GetPacket("AgentGroup", i);
-                    bool is_enabled = pgrp.GetBoolean("Enabled");
+                    Packet group = Profile.Global.GetPacket("AgentGroup", i);
+                    bool is_enabled = group.GetBoolean("Enabled");
                     if (is_enabled) {
-                        bool is_home_office_only = pgrp.GetBoolean("HomeOfficeOnly");
+                        bool is_home_office_only = group.GetBoolean("HomeOfficeOnly");
                         // Home-office-only groups are listed only when IsHomeOffice is true.
-                        if (!is_home_office_only || IsHomeOffice) temp.Add(pgrp);
+                        if (!is_home_office_only || IsHomeOffice) groups.Add(group);
                     }
                 }
-                tot = temp.Count - 1;
+                tot = groups.Count - 1;
                 // This is a bubble sort. After each pass the largest remaining key sits at index
                 // j.
                 for (int j = tot; j > 0; j--) {
                     for (int i = 0; i < j; i++) {
-                        Packet prow = (Packet)temp[i];
-                        Packet qrow = (Packet)temp[i + 1];
+                        Packet prow = (Packet)groups[i];
+                        Packet qrow = (Packet)groups[i + 1];
                         // The key is SortOrder text followed by the name, compared as strings. For
                         // example, "1Zeta" sorts before "2Alpha", and "10A" sorts before "2A".
                         string sort_1 = prow.GetString("SortOrder") + prow.GetString("GroupName");
                         string sort_2 = qrow.GetString("SortOrder") + qrow.GetString("GroupName");
                         if (string.Compare(sort_1, sort_2) == 1) {
-                            temp[i] = qrow; temp[i + 1] = prow;
+                            groups[i] = qrow; groups[i + 1] = prow;
                         }
                     }
                 }
-                foreach (Packet row in temp) {
+                foreach (Packet row in groups) {
                     string code = row.GetString("GroupCode");
                     string name = row.GetString("GroupName");
                     drop.Items.Add(new Library.ProfileItem(name, code));
@@ -228,12 +228,12 @@ namespace FormEIA {
         }
         private void SetTheType(int type) {
             if (PanelType.Enabled) {
-                int m1 = 0;
-                if (RadioType0.Enabled) m1 |= 0x01;
-                if (RadioType1.Enabled) m1 |= 0x02;
+                int enabled = 0;
+                if (RadioType0.Enabled) enabled |= 0x01;
+                if (RadioType1.Enabled) enabled |= 0x02;
                 // If only one radio is enabled it is forced regardless of type. If neither is
                 // enabled, nothing changes.
-                switch (m1) {
+                switch (enabled) {
                 case 0x01:       // Type[0]
                     RadioType0.Checked = true;
                     break;
@@ -255,18 +255,18 @@ namespace FormEIA {
             if (PanelTax.Enabled) {
                 int tot = DropTax.Items.Count;
                 if (tot > 0) {
-                    int n = DropTax.SelectedIndex;
+                    int index = DropTax.SelectedIndex;
                     // With no Type match, the current tax item stays, or the first item is used if
                     // none was selected.
-                    if (n < 0) n = 0;
+                    if (index < 0) index = 0;
                     for (int i = 0; i < tot; i++) {
                         Packet ptax = (Packet)((Library.ProfileItem)DropTax.Items[i]).ItemData;
                         if (type == ptax.GetInt32("Type")) {
-                            n = i;
+                            index = i;
                             break;
                         }
                     }
-                    DropTax.SelectedIndex = n;
+                    DropTax.SelectedIndex = index;
                 }
             }
         }
@@ -284,17 +284,17 @@ namespace FormEIA {
             if (PanelTax.Enabled) {
                 int tot = DropTax.Items.Count;
                 if (tot > 0) {
-                    int n = DropTax.SelectedIndex;
-                    if (n < 0) n = 0;
+                    int index = DropTax.SelectedIndex;
+                    if (index < 0) index = 0;
                     for (int i = 0; i < tot; i++) {
                         Packet ptax = (Packet)((Library.ProfileItem)DropTax.Items[i]).ItemData;
                         // The code is matched case-insensitively.
                         if (string.Compare(code, ptax.GetString("Code"), true) == 0) {
-                            n = i;
+                            index = i;
                             break;
                         }
                     }
-                    DropTax.SelectedIndex = n;
+                    DropTax.SelectedIndex = index;
                 }
             }
         }
@@ -337,10 +337,10 @@ namespace FormEIA {
         }
 
         private void RiderItemFind(int i) {
-            int a = 0;
-            int b = DropRiderItem.Items.Count - 1;
+            int first = 0;
+            int last = DropRiderItem.Items.Count - 1;
             // An index outside the list selects the first item.
-            if (i < a || i > b) i = 0;
+            if (i < first || i > last) i = 0;
             DropRiderItem.SelectedIndex = i;
         }
         private void RiderItemFind(string code) {
@@ -363,87 +363,87 @@ namespace FormEIA {
         }
 
         private void RiderAgeFind(int rider_age) {
-            int j = -1;
+            int index = -1;
             int tot = DropRiderAge.Items.Count;
             for (int i = 0; i < tot; i++) {
-                int riderage = (int)DropRiderAge.Items[i];
-                if (riderage == rider_age) {
-                    j = i;
+                int age = (int)DropRiderAge.Items[i];
+                if (age == rider_age) {
+                    index = i;
                     break;
                 }
-                else if (riderage == 65) {
-                    j = i;
+                else if (age == 65) {
+                    index = i;
                 }
-                else if (riderage == 85) {
-                    j = i;
+                else if (age == 85) {
+                    index = i;
                 }
             }
-            if (j == -1) {
+            if (index == -1) {
                 DropRiderAge.SelectedIndex = tot - 1;
             }
             else {
-                DropRiderAge.SelectedIndex = j;
+                DropRiderAge.SelectedIndex = index;
             }
         }
         private void RiderAgeFill(Packet p) {
-            int a = p.GetInt32("AgeFrom");
-            int b = p.GetInt32("AgeTo");
+            int age_from = p.GetInt32("AgeFrom");
+            int age_to = p.GetInt32("AgeTo");
             // The default is age AgeStart + 9 (year 10), clamped to AgeFrom..AgeTo. For example,
             // AgeStart 50, AgeFrom 55 and AgeTo 80 give 59.
-            int j = Math.Max(a, Math.Min(b, AgeStart + 10 - 1));
-            if (DropRiderAge.SelectedIndex != -1) j = (int)DropRiderAge.SelectedItem;
+            int age = Math.Max(age_from, Math.Min(age_to, AgeStart + 10 - 1));
+            if (DropRiderAge.SelectedIndex != -1) age = (int)DropRiderAge.SelectedItem;
 
             DropRiderAge.Items.Clear();
             DropRiderYear.Items.Clear();
             // AgeTo itself is not listed. The age and year lists are filled in step so that their
             // indexes line up.
-            for (int i = a; i < b; i++) {
+            for (int i = age_from; i < age_to; i++) {
                 DropRiderAge.Items.Add(i);
                 DropRiderYear.Items.Add(i - AgeStart + 1);
             }
-            RiderAgeFind(j);
+            RiderAgeFind(age);
         }
 
         private void AnnAgeFind(int ann_age) {
-            int j = -1;
+            int index = -1;
             int tot = DropAnnAge.Items.Count;
             for (int i = 0; i < tot; i++) {
-                int annage = (int)DropAnnAge.Items[i];
-                if (annage == ann_age) {
-                    j = i;
+                int age = (int)DropAnnAge.Items[i];
+                if (age == ann_age) {
+                    index = i;
                     break;
                 }
-                else if (annage == 65) {
-                    j = i;
+                else if (age == 65) {
+                    index = i;
                 }
-                else if (annage == 85) {
-                    j = i;
+                else if (age == 85) {
+                    index = i;
                 }
             }
-            if (j == -1) {
+            if (index == -1) {
                 DropAnnAge.SelectedIndex = tot - 1;
             }
             else {
-                DropAnnAge.SelectedIndex = j;
+                DropAnnAge.SelectedIndex = index;
             }
         }
         private void AnnAgeFill() {
-            int a = AgeStart;
-            int b = AgeExpire;
+            int age_from = AgeStart;
+            int age_to = AgeExpire;
             // AgeExpire is never in the list built below, so the first fill falls back to 65, 85
             // or the last age.
-            int j = b;
-            if (DropAnnAge.SelectedIndex != -1) j = (int)DropAnnAge.SelectedItem;
+            int age = age_to;
+            if (DropAnnAge.SelectedIndex != -1) age = (int)DropAnnAge.SelectedItem;
 
             DropAnnAge.Items.Clear();
             DropAnnYear.Items.Clear();
-            for (int i = a; i < b; i++) {
+            for (int i = age_from; i < age_to; i++) {
                 DropAnnAge.Items.Add(i);
                 // The year is counted from AgeStart. For example, AgeStart 55 puts age 64 at year
                 // 10.
                 DropAnnYear.Items.Add(i - AgeStart + 1);
             }
-            AnnAgeFind(j);
+            AnnAgeFind(age);
         }
 
         private void AnnPeriodFind(int period) {
@@ -452,32 +452,32 @@ namespace FormEIA {
             if (GroupAnnPeriod.Enabled) {
                 int tot = DropAnnPeriod.Items.Count;
                 if (tot > 0) {
-                    int m = 0;
+                    int index = 0;
                     for (int i = 0; i < tot; i++) {
-                        int tgt = (int)DropAnnPeriod.Items[i];
-                        if (tgt == period) {
-                            m = i;
+                        int item = (int)DropAnnPeriod.Items[i];
+                        if (item == period) {
+                            index = i;
                             break;
                         }
                     }
-                    DropAnnPeriod.SelectedIndex = m;
+                    DropAnnPeriod.SelectedIndex = index;
                 }
             }
         }
         private void AnnPeriodFill() {
             // The period limits come from the first annuity entry, so ListAnn must not be empty.
             // Both ends are included.
-            Packet patt = (Packet)ListAnn[0];
-            int a = patt.GetInt32("PeriodMin");
-            int b = patt.GetInt32("PeriodMax");
-            int j = b;
-            if (DropAnnPeriod.SelectedIndex != -1) j = (int)DropAnnPeriod.SelectedItem;
+            Packet ann = (Packet)ListAnn[0];
+            int period_min = ann.GetInt32("PeriodMin");
+            int period_max = ann.GetInt32("PeriodMax");
+            int period = period_max;
+            if (DropAnnPeriod.SelectedIndex != -1) period = (int)DropAnnPeriod.SelectedItem;
 
             DropAnnPeriod.Items.Clear();
-            for (int i = a; i <= b; i++) {
+            for (int i = period_min; i <= period_max; i++) {
                 DropAnnPeriod.Items.Add(i);
             }
-            AnnPeriodFind(j);
+            AnnPeriodFind(period);
         }
 
         // Methods - Private: Find
@@ -488,23 +488,23 @@ namespace FormEIA {
                 // DoEvents lets pending paint and input messages run before the long calculation.
                 Application.DoEvents();
 
-                // valid turns true on a validation failure, and the solve runs only while it stays
+                // failed turns true on a validation failure, and the solve runs only while it stays
                 // false.
-                bool valid = false;
+                bool failed = false;
                 try {
                     PullDataDescribe(false);
                     PullDataPerson(false);
                     PullDataIn(false);
                 }
                 catch (Library.Validation ve) {
-                    valid = true;
+                    failed = true;
                     TabMain.SelectedTab = ve.FormTab;
                     ve.FormControl.Focus();
-                    string aa = GetStringTable()["ValidHeading"];
-                    MyMessageBox.Show(this, ve.Message, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                    string heading = GetStringTable()["ValidHeading"];
+                    MyMessageBox.Show(this, ve.Message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
                 }
 
-                if (!valid) {
+                if (!failed) {
                     DataIn["FindType"] = find_type;
                     DataIn["FindBasis"] = find_basis;
                     DataIn["TargType"] = targ_type;
@@ -515,14 +515,14 @@ namespace FormEIA {
                     case 0:         // Prem On Date[Prem]
                         break;
                     case 1:         // Prem On Date[Pmts]
-                        for (int i = 0; i < 100; i++) {
+                        for (int i = 0; i < find_age.Length; i++) {
                             // -1 marks the years the solver is to fill. Unmarked years keep the
                             // amounts pulled from the form.
                             if (find_age[i]) DataIn["MP", i] = -1;
                         }
                         break;
                     case 2:         // With On Date[Pmts]
-                        for (int i = 0; i < 100; i++) {
+                        for (int i = 0; i < find_age.Length; i++) {
                             if (find_age[i]) DataIn["MW", i] = -1;
                         }
                         break;
@@ -538,15 +538,15 @@ namespace FormEIA {
                         ProdCalcLoad.Invoke(RPath, Profile.GetString("ObjCalc"), Profile, DataPerson, DataIn, DataOut, "Find");
                     }
                     Library.StringTable table = GetStringTable();
-                    decimal x = 0;
+                    decimal amount = 0;
                     int type = GetTheType();
                     switch (find_type) {
                     case 0:     // Premium
-                        x = DataOut.GetDecimal("Premium");
-                        if (x == 0) {
-                            string aa = table["FindHeading"];
-                            string bb = table["FindPremNone"];
-                            MyMessageBox.Show(this, bb, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                        amount = DataOut.GetDecimal("Premium");
+                        if (amount == 0) {
+                            string heading = table["FindHeading"];
+                            string message = table["FindPremNone"];
+                            MyMessageBox.Show(this, message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
                         }
                         else {
                             decimal min = Profile.GetDecimal("Outlay(" + IndexerType[type] + ").PremSingleMin");
@@ -563,32 +563,32 @@ namespace FormEIA {
                             }
                             // The minimum is checked before the maximum, so if min exceeds max the
                             // result ends at max.
-                            if (x < min) {
-                                string aa = table["FindHeading"];
-                                string bb = table["FindPremMin"];
-                                MyMessageBox.Show(this, bb, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
-                                x = min;
+                            if (amount < min) {
+                                string heading = table["FindHeading"];
+                                string message = table["FindPremMin"];
+                                MyMessageBox.Show(this, message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                                amount = min;
                             }
-                            if (x > max) {
-                                string aa = table["FindHeading"];
-                                string bb = table["FindPremMax"];
-                                MyMessageBox.Show(this, bb, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
-                                x = max;
+                            if (amount > max) {
+                                string heading = table["FindHeading"];
+                                string message = table["FindPremMax"];
+                                MyMessageBox.Show(this, message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                                amount = max;
                             }
-                            TextPremSingle.Text = TextForm.SetDollar(x, 2);
+                            TextPremSingle.Text = TextForm.SetDollar(amount, 2);
                         }
                         break;
                     case 1:     // Premium Array
-                        for (int i = 0; i < 100; i++) {
+                        for (int i = 0; i < find_age.Length; i++) {
                             if (find_age[i]) {
-                                x = DataOut.GetDecimal("MP", i);
+                                amount = DataOut.GetDecimal("MP", i);
                                 break;
                             }
                         }
-                        if (x == 0) {
-                            string aa = table["FindHeading"];
-                            string bb = table["FindPremNone"];
-                            MyMessageBox.Show(this, bb, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                        if (amount == 0) {
+                            string heading = table["FindHeading"];
+                            string message = table["FindPremNone"];
+                            MyMessageBox.Show(this, message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
                         }
                         else {
                             int mode = 0;
@@ -603,61 +603,61 @@ namespace FormEIA {
                                 max = 750000;
                                 if (AgeStart > 80) max = 500000;
                             }
-                            if (x < min) {
-                                string aa = table["FindHeading"];
-                                string bb = table["FindPremMin"];
-                                MyMessageBox.Show(this, bb, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
-                                x = min;
+                            if (amount < min) {
+                                string heading = table["FindHeading"];
+                                string message = table["FindPremMin"];
+                                MyMessageBox.Show(this, message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                                amount = min;
                             }
-                            if (x > max) {
-                                string aa = table["FindHeading"];
-                                string bb = table["FindPremMax"];
-                                MyMessageBox.Show(this, bb, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
-                                x = max;
+                            if (amount > max) {
+                                string heading = table["FindHeading"];
+                                string message = table["FindPremMax"];
+                                MyMessageBox.Show(this, message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                                amount = max;
                             }
                         }
                         // This loop also runs after the no-result warning, so the marked years are
                         // then set to 0. One solved amount, from the first marked year, goes to
                         // every marked year.
-                        for (int i = 0; i < 100; i++) {
-                            if (find_age[i]) MP[i] = x;
+                        for (int i = 0; i < find_age.Length; i++) {
+                            if (find_age[i]) MP[i] = amount;
                         }
                         ShowArrayMP();
                         break;
                     case 2:     // Withdrawal Array
-                        for (int i = 0; i < 100; i++) {
+                        for (int i = 0; i < find_age.Length; i++) {
                             if (find_age[i]) {
-                                x = DataOut.GetDecimal("MW", i);
+                                amount = DataOut.GetDecimal("MW", i);
                                 break;
                             }
                         }
-                        if (x == 0) {
-                            string aa = table["FindHeading"];
-                            string bb = table["FindWithNone"];
-                            MyMessageBox.Show(this, bb, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                        if (amount == 0) {
+                            string heading = table["FindHeading"];
+                            string message = table["FindWithNone"];
+                            MyMessageBox.Show(this, message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
                         }
                         else {
                             decimal min = Profile.GetDecimal("Outlay(" + IndexerType[type] + ").WithMin");
                             decimal max = Profile.GetDecimal("Outlay(" + IndexerType[type] + ").WithMax");
                             // Withdrawals get no age-based cap, only the profile limits.
                             if (max == 0) max = 100000000;
-                            if (x < min) {
-                                string aa = table["FindHeading"];
-                                string bb = table["FindWithMin"];
-                                MyMessageBox.Show(this, bb, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
-                                x = min;
+                            if (amount < min) {
+                                string heading = table["FindHeading"];
+                                string message = table["FindWithMin"];
+                                MyMessageBox.Show(this, message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                                amount = min;
                             }
-                            if (x > max) {
-                                string aa = table["FindHeading"];
-                                string bb = table["FindWithMax"];
-                                MyMessageBox.Show(this, bb, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
-                                x = max;
+                            if (amount > max) {
+                                string heading = table["FindHeading"];
+                                string message = table["FindWithMax"];
+                                MyMessageBox.Show(this, message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                                amount = max;
                             }
                         }
                         // As with premiums, the first marked year's solved withdrawal is copied to
                         // every marked year, and to 0 when nothing was found.
-                        for (int i = 0; i < 100; i++) {
-                            if (find_age[i]) MW[i] = x;
+                        for (int i = 0; i < find_age.Length; i++) {
+                            if (find_age[i]) MW[i] = amount;
                         }
                         ShowArrayMW();
                         break;
@@ -681,8 +681,8 @@ namespace FormEIA {
                 catch (Library.Validation ve) {
                     TabMain.SelectedTab = ve.FormTab;
                     ve.FormControl.Focus();
-                    string aa = GetStringTable()["ValidHeading"];
-                    MyMessageBox.Show(this, ve.Message, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                    string heading = GetStringTable()["ValidHeading"];
+                    MyMessageBox.Show(this, ve.Message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
                 }
             }
             return ValidProdList;
@@ -700,8 +700,8 @@ namespace FormEIA {
                     catch (Library.Validation ve) {
                         TabMain.SelectedTab = ve.FormTab;
                         ve.FormControl.Focus();
-                        string aa = GetStringTable()["ValidHeading"];
-                        MyMessageBox.Show(this, ve.Message, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                        string heading = GetStringTable()["ValidHeading"];
+                        MyMessageBox.Show(this, ve.Message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
                     }
                 }
             }
@@ -713,47 +713,47 @@ namespace FormEIA {
                     QuoteDirty = true;
                     Application.DoEvents();
 
-                    bool valid = false;
+                    bool failed = false;
                     try {
                         PullDataDescribe(false);
                         PullDataPerson(false);
                         PullDataIn(false);
                     }
                     catch (Library.Validation ve) {
-                        valid = true;
+                        failed = true;
                         TabMain.SelectedTab = ve.FormTab;
                         ve.FormControl.Focus();
-                        string aa = GetStringTable()["ValidHeading"];
-                        MyMessageBox.Show(this, ve.Message, aa, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
+                        string heading = GetStringTable()["ValidHeading"];
+                        MyMessageBox.Show(this, ve.Message, heading, MessageBoxButtons.OK, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement());
                     }
-                    if (!valid) {
+                    if (!failed) {
                         int income_mode = DataIn.GetInt32("IncomeMode");
                         if (income_mode == 1) {
                             // Income mode 1 needs a rider to be selected in DropRiderItem.
-                            Library.Packet p = (Library.Packet)ListRider[DropRiderItem.SelectedIndex];
-                            if (p.GetBoolean("HasBenefit")) {
-                                bool has_width = false;
-                                for (int i = 0; i < 100; i++) {
+                            Library.Packet rider = (Library.Packet)ListRider[DropRiderItem.SelectedIndex];
+                            if (rider.GetBoolean("HasBenefit")) {
+                                bool has_with = false;
+                                for (int i = 0; i < MW.Length; i++) {
                                     if (DataIn.GetDecimal("MW", i) != 0) {
-                                        has_width = true;
+                                        has_with = true;
                                         break;
                                     }
                                 }
-                                if (has_width) {
+                                if (has_with) {
                                     Library.StringTable common_strings = GetStringTable();
-                                    string aa = common_strings["WarnHeading"];
-                                    string bb = common_strings["WarnWithdrawal"];
-                                    if (MyMessageBox.Show(this, bb, aa, MessageBoxButtons.YesNo, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement()) == DialogResult.Yes) {
+                                    string heading = common_strings["WarnHeading"];
+                                    string message = common_strings["WarnWithdrawal"];
+                                    if (MyMessageBox.Show(this, message, heading, MessageBoxButtons.YesNo, MessageBoxIcon.Warning, GetFontFactor(GetFontSize()), GetLangElement()) == DialogResult.Yes) {
                                         // No item carries an empty code, so DropFind falls back to
                                         // the first item.
                                         DropFind(DropWithType, string.Empty);
                                         ResolveWithType();
                                         // Withdrawals are cleared both on the form and in DataIn,
                                         // so the run below and the rebuilt texts see none. Answering No keeps them.
-                                        for (int i = 0; i < 100; i++) MW[i] = 0;
+                                        for (int i = 0; i < MW.Length; i++) MW[i] = 0;
                                         ShowArrayMW();
                                         DataIn["WithType"] = DropPull(DropWithType);
-                                        for (int i = 0; i < 100; i++) DataIn["MW", i] = 0;
+                                        for (int i = 0; i < MW.Length; i++) DataIn["MW", i] = 0;
                                         ConstructTextDescription();
                                     }
                                 }
@@ -781,10 +781,10 @@ namespace FormEIA {
                         // does not recalculate.
                         ValidValue = true;
                         string[] names = new string[0];
-                        string stuff = DataOut.GetString("GraphList");
+                        string graph_list = DataOut.GetString("GraphList");
                         // The length check stops an empty list from becoming one graph with an
                         // empty name.
-                        if (stuff.Length > 0) names = stuff.Split(',');
+                        if (graph_list.Length > 0) names = graph_list.Split(',');
                         GraphList.Clear();
                         foreach (string name in names) {
                             Library.Graph g = new Library.Graph();
@@ -796,14 +796,14 @@ namespace FormEIA {
 
                         #region debug
                         if (IsDebug) {
-                            string stub = DataOut.GetString("Debug");
-                            if (stub.Length > 0) {
+                            string debug_path = DataOut.GetString("Debug");
+                            if (debug_path.Length > 0) {
                                 // The debug dialog opens only for a path that exists on disk.
-                                if (File.Exists(stub)) {
-                                    Library.FormDebug f = new Library.FormDebug(GetFontFactor(GetFontSize()));
-                                    f.Init.Parent = Init;
-                                    f.FileLoad(stub);
-                                    f.ShowDialog(this);
+                                if (File.Exists(debug_path)) {
+                                    Library.FormDebug debug = new Library.FormDebug(GetFontFactor(GetFontSize()));
+                                    debug.Init.Parent = Init;
+                                    debug.FileLoad(debug_path);
+                                    debug.ShowDialog(this);
                                 }
                             }
                         }
