@@ -27,34 +27,34 @@ namespace FormEIA
           int stratCount = DataOut.GetInt32("StrategyTotal");
           int showStrategy = Profile.GetInt32("PrintParams().StrategyShow");
 
-          Library.StringTable zt = GetStringTable();
-          string symbolNA = zt["GridSummaryNA"];
+          Library.StringTable table = GetStringTable();
+          string symbolNA = table["GridSummaryNA"];
 
           // Origin
-          int gridRow = 1;
+          int gridColumn = 1;
           // Columns 1 and 2 hold year and age, so strategy blocks start at column 3. With declared
           // shown, one FR and one other strategy, the columns are declared 3-5, FR 6-8, other 9-12
           // and totals 13-17.
-          gridRow += 2;
+          gridColumn += 2;
 
-          // Total Row Index
-          int totalRow;
+          // Total Column Index
+          int totalColumn;
 
-          // Declared Row Index
-          int declaredRow = 0;
+          // Declared Column Index
+          int declaredColumn = 0;
           if (!noDR)
           {
             // A StrategyShow of 0 lists every strategy. Any other value lists only those with a
-            // positive allocation, and hidden ones keep a column of 0 in indexedRow.
+            // positive allocation, and hidden ones keep a column of 0 in indexedColumn.
             if (showStrategy == 0 || DataIn.GetDecimal("PercDeclared") > 0)
             {
-              declaredRow = gridRow;
-              gridRow += 3;
+              declaredColumn = gridColumn;
+              gridColumn += 3;
             }
           }
 
-          // Indexed Row Indices
-          int[] indexedRow = new int[stratCount];
+          // Indexed Column Indices
+          int[] indexedColumn = new int[stratCount];
           for (int j = 0; j < stratCount; j++)
           {
             if (showStrategy == 0 || DataIn.GetDecimal("PercIndexed", j) > 0)
@@ -68,21 +68,21 @@ namespace FormEIA
               // them must agree or blocks overlap.
               if (string.Compare(methodType, "FR", true) == 0)
               {
-                indexedRow[j] = gridRow;
-                gridRow += 3;
+                indexedColumn[j] = gridColumn;
+                gridColumn += 3;
               }
               else
               {
-                indexedRow[j] = gridRow;
-                gridRow += 4;
+                indexedColumn[j] = gridColumn;
+                gridColumn += 4;
               }
             }
           }
 
-          totalRow = gridRow;
+          totalColumn = gridColumn;
 
           // Set Matrix Size
-          LabelSummaryHead.Text = ProdName.Replace("[SM]", string.Empty) + " " + zt["GridSummaryValues"];
+          LabelSummaryHead.Text = ProdName.Replace("[SM]", string.Empty) + " " + table["GridSummaryValues"];
           GridSummary.Reset();
           // Every cell write up to Resume at the end sits inside this Suspend. A return in between
           // would leave Resume uncalled.
@@ -97,57 +97,56 @@ namespace FormEIA
           // never compound.
           GridSummary.FontSize = (int)(GridSummary.Font.Size * 1.25F);
           GridSummary.FontBold = false;
-          if (declaredRow > 0)
+          if (declaredColumn > 0)
           {
-            GridSummary[declaredRow, 1] = zt["GridSummaryDeclared"];
-            GridSummary.SetSpan(declaredRow, 1, 3, 1);
+            GridSummary[declaredColumn, 1] = table["GridSummaryDeclared"];
+            GridSummary.SetSpan(declaredColumn, 1, 3, 1);
           }
           for (int j = 0; j < stratCount; j++)
           {
-            if (indexedRow[j] > 0)
+            if (indexedColumn[j] > 0)
             {
               Library.Packet xPacket = (isEfficient) ? DataOut.GetPacket("IIndexed", j) : DataOut.GetPacket("Strategy" + j.ToString());
               string methodType = xPacket.GetString("MethodType");
               if (string.Compare(methodType, "FR", true) == 0)
               {
-                GridSummary[indexedRow[j], 1] = zt["GridSummaryDeclared"];
-                GridSummary.SetSpan(indexedRow[j], 1, 3, 1);
+                GridSummary[indexedColumn[j], 1] = table["GridSummaryDeclared"];
+                GridSummary.SetSpan(indexedColumn[j], 1, 3, 1);
               }
               else
               {
-                GridSummary[indexedRow[j], 1] = zt["GridSummaryIndexed"];
-                GridSummary.SetSpan(indexedRow[j], 1, 4, 1);
+                GridSummary[indexedColumn[j], 1] = table["GridSummaryIndexed"];
+                GridSummary.SetSpan(indexedColumn[j], 1, 4, 1);
               }
             }
           }
-          GridSummary[totalRow, 1] = zt["GridSummaryTotal"];
-          GridSummary.SetSpan(totalRow, 1, 5, 1);
+          GridSummary[totalColumn, 1] = table["GridSummaryTotal"];
+          GridSummary.SetSpan(totalColumn, 1, 5, 1);
 
           // Set Titles
           GridSummary.FontName = GridSummary.Font.Name;
           GridSummary.FontSize = (int)(GridSummary.Font.Size * 1.0F);
           GridSummary.FontBold = false;
           // The first grid index is the column, as XSize sizes it below, and the second is the
-          // row. Rows 1 to 9 form the heading band, so the "Row" variables above hold column
-          // positions.
-          GridSummary[1, 8] = zt["GridSummaryContract"];
-          GridSummary[1, 9] = zt["GridSummaryYear"];
-          GridSummary[2, 8] = zt["GridSummaryAt"];
-          GridSummary[2, 9] = zt["GridSummaryAge"];
+          // row. Rows 1 to 9 form the heading band.
+          GridSummary[1, 8] = table["GridSummaryContract"];
+          GridSummary[1, 9] = table["GridSummaryYear"];
+          GridSummary[2, 8] = table["GridSummaryAt"];
+          GridSummary[2, 9] = table["GridSummaryAge"];
 
           // Title Values
-          if (declaredRow > 0)
+          if (declaredColumn > 0)
           {
-            GridSummary[declaredRow, 8] = zt["GridSummaryPurchase"];
-            GridSummary[declaredRow, 9] = zt["GridSummaryPayment"];
-            GridSummary[declaredRow + 1, 8] = zt["GridSummaryInterest"];
-            GridSummary[declaredRow + 1, 9] = zt["GridSummaryRate"];
-            GridSummary[declaredRow + 2, 9] = zt["GridSummaryValue"];
+            GridSummary[declaredColumn, 8] = table["GridSummaryPurchase"];
+            GridSummary[declaredColumn, 9] = table["GridSummaryPayment"];
+            GridSummary[declaredColumn + 1, 8] = table["GridSummaryInterest"];
+            GridSummary[declaredColumn + 1, 9] = table["GridSummaryRate"];
+            GridSummary[declaredColumn + 2, 9] = table["GridSummaryValue"];
           }
 
           for (int j = 0; j < stratCount; j++)
           {
-            if (indexedRow[j] > 0)
+            if (indexedColumn[j] > 0)
             {
               Library.Packet xPacket = (isEfficient) ? DataOut.GetPacket("IIndexed", j) : DataOut.GetPacket("Strategy" + j.ToString());
               string methodType = xPacket.GetString("MethodType");
@@ -155,55 +154,55 @@ namespace FormEIA
               {
                 GridSummary.FontItalic = true;
                 GridSummary.FontSize = (int)(GridSummary.Font.Size * 1.15F);
-                GridSummary[indexedRow[j], 2] = xPacket.GetString("GroupName");
+                GridSummary[indexedColumn[j], 2] = xPacket.GetString("GroupName");
                 GridSummary.FontSize = (int)(GridSummary.Font.Size * 1.0F);
-                GridSummary[indexedRow[j], 4] = xPacket.GetString("MethodName");
-                GridSummary[indexedRow[j], 5] = "with " + xPacket.GetString("KeyFeatureSuffix");
-                GridSummary.SetSpan(indexedRow[j], 2, 3, 1);
-                GridSummary.SetSpan(indexedRow[j], 3, 3, 1);
-                GridSummary.SetSpan(indexedRow[j], 4, 3, 1);
-                GridSummary.SetSpan(indexedRow[j], 5, 3, 1);
+                GridSummary[indexedColumn[j], 4] = xPacket.GetString("MethodName");
+                GridSummary[indexedColumn[j], 5] = "with " + xPacket.GetString("KeyFeatureSuffix");
+                GridSummary.SetSpan(indexedColumn[j], 2, 3, 1);
+                GridSummary.SetSpan(indexedColumn[j], 3, 3, 1);
+                GridSummary.SetSpan(indexedColumn[j], 4, 3, 1);
+                GridSummary.SetSpan(indexedColumn[j], 5, 3, 1);
                 GridSummary.FontItalic = false;
-                GridSummary[indexedRow[j], 8] = zt["GridSummaryPurchase"];
-                GridSummary[indexedRow[j], 9] = zt["GridSummaryPayment"];
-                GridSummary[indexedRow[j] + 1, 8] = zt["GridSummaryInterest"];
-                GridSummary[indexedRow[j] + 1, 9] = zt["GridSummaryRate"];
-                GridSummary[indexedRow[j] + 2, 9] = zt["GridSummaryValue"];
+                GridSummary[indexedColumn[j], 8] = table["GridSummaryPurchase"];
+                GridSummary[indexedColumn[j], 9] = table["GridSummaryPayment"];
+                GridSummary[indexedColumn[j] + 1, 8] = table["GridSummaryInterest"];
+                GridSummary[indexedColumn[j] + 1, 9] = table["GridSummaryRate"];
+                GridSummary[indexedColumn[j] + 2, 9] = table["GridSummaryValue"];
               }
               else
               {
                 GridSummary.FontItalic = true;
                 GridSummary.FontSize = (int)(GridSummary.Font.Size * 1.15F);
-                GridSummary[indexedRow[j], 2] = xPacket.GetString("GroupName");
+                GridSummary[indexedColumn[j], 2] = xPacket.GetString("GroupName");
                 GridSummary.FontSize = (int)(GridSummary.Font.Size * 1.0F);
-                GridSummary[indexedRow[j], 3] = xPacket.GetString("FundDescription") + " " + xPacket.GetString("FundSuffix");
-                GridSummary[indexedRow[j], 4] = xPacket.GetString("MethodName");
-                GridSummary[indexedRow[j], 5] = "with " + xPacket.GetString("KeyFeatureSuffix");
-                GridSummary.SetSpan(indexedRow[j], 2, 4, 1);
-                GridSummary.SetSpan(indexedRow[j], 3, 4, 1);
-                GridSummary.SetSpan(indexedRow[j], 4, 4, 1);
-                GridSummary.SetSpan(indexedRow[j], 5, 4, 1);
+                GridSummary[indexedColumn[j], 3] = xPacket.GetString("FundDescription") + " " + xPacket.GetString("FundSuffix");
+                GridSummary[indexedColumn[j], 4] = xPacket.GetString("MethodName");
+                GridSummary[indexedColumn[j], 5] = "with " + xPacket.GetString("KeyFeatureSuffix");
+                GridSummary.SetSpan(indexedColumn[j], 2, 4, 1);
+                GridSummary.SetSpan(indexedColumn[j], 3, 4, 1);
+                GridSummary.SetSpan(indexedColumn[j], 4, 4, 1);
+                GridSummary.SetSpan(indexedColumn[j], 5, 4, 1);
                 GridSummary.FontItalic = false;
-                GridSummary[indexedRow[j], 8] = zt["GridSummaryPurchase"];
-                GridSummary[indexedRow[j], 9] = zt["GridSummaryPayment"];
-                GridSummary[indexedRow[j] + 1, 8] = xPacket.GetString("FundIndex");
-                GridSummary[indexedRow[j] + 1, 9] = zt["GridSummaryChange"];
-                GridSummary[indexedRow[j] + 2, 8] = zt["GridSummaryInterest"];
-                GridSummary[indexedRow[j] + 2, 9] = zt["GridSummaryRate"];
-                GridSummary[indexedRow[j] + 3, 9] = zt["GridSummaryValue"];
+                GridSummary[indexedColumn[j], 8] = table["GridSummaryPurchase"];
+                GridSummary[indexedColumn[j], 9] = table["GridSummaryPayment"];
+                GridSummary[indexedColumn[j] + 1, 8] = xPacket.GetString("FundIndex");
+                GridSummary[indexedColumn[j] + 1, 9] = table["GridSummaryChange"];
+                GridSummary[indexedColumn[j] + 2, 8] = table["GridSummaryInterest"];
+                GridSummary[indexedColumn[j] + 2, 9] = table["GridSummaryRate"];
+                GridSummary[indexedColumn[j] + 3, 9] = table["GridSummaryValue"];
               }              
             }
           }
-          GridSummary[totalRow, 9] = zt["GridSummaryWithdrawal"];
-          GridSummary[totalRow + 1, 7] = zt["GridSummaryIncome"];
-          GridSummary[totalRow + 1, 8] = zt["GridSummaryRider"];
-          GridSummary[totalRow + 1, 9] = zt["GridSummaryCharge"];
-          GridSummary[totalRow + 2, 8] = zt["GridSummaryAccount"];
-          GridSummary[totalRow + 2, 9] = zt["GridSummaryValue"];
-          GridSummary[totalRow + 3, 8] = zt["GridSummarySurrender"];
-          GridSummary[totalRow + 3, 9] = zt["GridSummaryValue"];
-          GridSummary[totalRow + 4, 8] = zt["GridSummaryDeath"];
-          GridSummary[totalRow + 4, 9] = zt["GridSummaryBenefit"];
+          GridSummary[totalColumn, 9] = table["GridSummaryWithdrawal"];
+          GridSummary[totalColumn + 1, 7] = table["GridSummaryIncome"];
+          GridSummary[totalColumn + 1, 8] = table["GridSummaryRider"];
+          GridSummary[totalColumn + 1, 9] = table["GridSummaryCharge"];
+          GridSummary[totalColumn + 2, 8] = table["GridSummaryAccount"];
+          GridSummary[totalColumn + 2, 9] = table["GridSummaryValue"];
+          GridSummary[totalColumn + 3, 8] = table["GridSummarySurrender"];
+          GridSummary[totalColumn + 3, 9] = table["GridSummaryValue"];
+          GridSummary[totalColumn + 4, 8] = table["GridSummaryDeath"];
+          GridSummary[totalColumn + 4, 9] = table["GridSummaryBenefit"];
 
           // Sizing
           GridSummary.HeadingSize = 9;
@@ -232,17 +231,13 @@ namespace FormEIA
 
           // Beyond ageStop only these ages are still listed: contract years 20 and 30 (year = age
           // - ageInit + 1) and age 95. For example, ageInit 60 gives ages 79, 89 and 95.
-          int[] ageZero = new int[3] { ageInit + 20 - 1, ageInit + 30 - 1, 95 };
-
-          // Set Filter
-          DataOut.GetInt32("GLapse");
-          DataOut.GetInt32("ILapse");
+          int[] ageShown = new int[3] { ageInit + 20 - 1, ageInit + 30 - 1, 95 };
 
           // Loop Extension
           int gridIndex = 0;
           for (int i = ageInit; i < ageEnd; i++)
           {
-            if ((i < ageStop) || (Array.IndexOf(ageZero, i) != -1) || (IsDebug))
+            if ((i < ageStop) || (Array.IndexOf(ageShown, i) != -1) || (IsDebug))
             {
               // Data rows start just below the heading band. HeadingSize 9 puts the first age on
               // row 10, and every gap row also moves gridIndex on.
@@ -255,12 +250,11 @@ namespace FormEIA
                 gridIndex++;
                 gridPos++;
               }
-              int yearAny = i - ageInit + 1;
-              int ageAny = i;
-              GridSummary[1, gridPos] = yearAny.ToString();
-              GridSummary[2, gridPos] = ageAny.ToString();              
+              int year = i - ageInit + 1;
+              GridSummary[1, gridPos] = year.ToString();
+              GridSummary[2, gridPos] = i.ToString();              
 
-              if (declaredRow > 0)
+              if (declaredColumn > 0)
               {
                 decimal itemP = 0;
                 decimal itemR = 0;
@@ -280,14 +274,14 @@ namespace FormEIA
                   itemR = DataOut.GetDecimal("IDR", i);
                   itemAV = DataOut.GetDecimal("IDAV", i);
                 }
-                GridSummary[declaredRow, gridPos] = Library.TextForm.SetReal(itemP, 0);
-                GridSummary[declaredRow + 1, gridPos] = Library.TextForm.SetPercent(itemR, 2);
-                GridSummary[declaredRow + 2, gridPos] = Library.TextForm.SetReal(itemAV, 0);
+                GridSummary[declaredColumn, gridPos] = Library.TextForm.SetReal(itemP, 0);
+                GridSummary[declaredColumn + 1, gridPos] = Library.TextForm.SetPercent(itemR, 2);
+                GridSummary[declaredColumn + 2, gridPos] = Library.TextForm.SetReal(itemAV, 0);
               }
 
               for (int j = 0; j < stratCount; j++)
               {
-                if (indexedRow[j] > 0)
+                if (indexedColumn[j] > 0)
                 {
                   Library.Packet xPacket = (isEfficient) ? DataOut.GetPacket("IIndexed", j) : DataOut.GetPacket("Strategy" + j.ToString());
                   string methodType = xPacket.GetString("MethodType");
@@ -309,9 +303,9 @@ namespace FormEIA
                       itemR = DataOut.GetDecimal("II" + xStrat + "R", i);
                       itemAV = DataOut.GetDecimal("II" + xStrat + "AV", i);
                     }
-                    GridSummary[indexedRow[j], gridPos] = Library.TextForm.SetReal(itemP, 0);
-                    GridSummary[indexedRow[j] + 1, gridPos] = Library.TextForm.SetPercent(itemR, 2);
-                    GridSummary[indexedRow[j] + 2, gridPos] = Library.TextForm.SetReal(itemAV, 0);
+                    GridSummary[indexedColumn[j], gridPos] = Library.TextForm.SetReal(itemP, 0);
+                    GridSummary[indexedColumn[j] + 1, gridPos] = Library.TextForm.SetPercent(itemR, 2);
+                    GridSummary[indexedColumn[j] + 2, gridPos] = Library.TextForm.SetReal(itemAV, 0);
                   }
                   else
                   {
@@ -338,40 +332,40 @@ namespace FormEIA
                       itemR = DataOut.GetDecimal("II" + xStrat + "R", i);
                       itemAV = DataOut.GetDecimal("II" + xStrat + "AV", i);
                     }
-                    GridSummary[indexedRow[j], gridPos] = Library.TextForm.SetReal(itemP, 0);
-                    GridSummary[indexedRow[j] + 1, gridPos] = (itemS) ? symbolNA : Library.TextForm.SetPercent(itemH, precInvest);
-                    GridSummary[indexedRow[j] + 2, gridPos] = (itemS) ? symbolNA : Library.TextForm.SetPercent(itemR, precInvest);
-                    GridSummary[indexedRow[j] + 3, gridPos] = Library.TextForm.SetReal(itemAV, 0);
+                    GridSummary[indexedColumn[j], gridPos] = Library.TextForm.SetReal(itemP, 0);
+                    GridSummary[indexedColumn[j] + 1, gridPos] = (itemS) ? symbolNA : Library.TextForm.SetPercent(itemH, precInvest);
+                    GridSummary[indexedColumn[j] + 2, gridPos] = (itemS) ? symbolNA : Library.TextForm.SetPercent(itemR, precInvest);
+                    GridSummary[indexedColumn[j] + 3, gridPos] = Library.TextForm.SetReal(itemAV, 0);
                   }
                 }
               }
               decimal itemW = 0;
               decimal itemC = 0;
-              decimal itemAY = 0;
-              decimal itemSM = 0;
+              decimal itemTAV = 0;
+              decimal itemTSV = 0;
               decimal itemDB = 0;
               if (isEfficient)
               {
                 // The withdrawal column is the sum of the IW and IRB series for both classes.
                 itemW = DataOut.GetDecimal("IW", i) + DataOut.GetDecimal("IRB", i);
                 itemC = DataOut.GetDecimal("IRC", i);
-                itemAY = DataOut.GetDecimal("IAV", i);
-                itemSM = DataOut.GetDecimal("ISV", i);
+                itemTAV = DataOut.GetDecimal("IAV", i);
+                itemTSV = DataOut.GetDecimal("ISV", i);
                 itemDB = DataOut.GetDecimal("IDB", i);
               }
               else
               {
                 itemW = DataOut.GetDecimal("IW", i) + DataOut.GetDecimal("IRB", i);
                 itemC = DataOut.GetDecimal("ICR", i);
-                itemAY = DataOut.GetDecimal("ITRV", i);
-                itemSM = DataOut.GetDecimal("ITSV", i);
+                itemTAV = DataOut.GetDecimal("ITRV", i);
+                itemTSV = DataOut.GetDecimal("ITSV", i);
                 itemDB = DataOut.GetDecimal("ITDB", i);
               }
-              GridSummary[totalRow, gridPos] = Library.TextForm.SetReal(itemW, 0);
-              GridSummary[totalRow + 1, gridPos] = Library.TextForm.SetReal(itemC, 0);
-              GridSummary[totalRow + 2, gridPos] = Library.TextForm.SetReal(itemAY, 0);
-              GridSummary[totalRow + 3, gridPos] = Library.TextForm.SetReal(itemSM, 0);
-              GridSummary[totalRow + 4, gridPos] = Library.TextForm.SetReal(itemDB, 0);
+              GridSummary[totalColumn, gridPos] = Library.TextForm.SetReal(itemW, 0);
+              GridSummary[totalColumn + 1, gridPos] = Library.TextForm.SetReal(itemC, 0);
+              GridSummary[totalColumn + 2, gridPos] = Library.TextForm.SetReal(itemTAV, 0);
+              GridSummary[totalColumn + 3, gridPos] = Library.TextForm.SetReal(itemTSV, 0);
+              GridSummary[totalColumn + 4, gridPos] = Library.TextForm.SetReal(itemDB, 0);
               GridSummary.YSize(gridPos, GridSummary.YAuto(gridPos));
               gridIndex++;
             }
@@ -380,38 +374,38 @@ namespace FormEIA
           float fontFactor = GetFontFactor(GetFontSize());
           GridSummary.XSize(1, (int)(46F * fontFactor));
           GridSummary.XSize(2, (int)(32F * fontFactor));
-          if (declaredRow > 0)
+          if (declaredColumn > 0)
           {
-            GridSummary.XSize(declaredRow, (int)(68F * fontFactor));
-            GridSummary.XSize(declaredRow + 1, (int)(56F * fontFactor));
-            GridSummary.XSize(declaredRow + 2, (int)(68F * fontFactor));
+            GridSummary.XSize(declaredColumn, (int)(68F * fontFactor));
+            GridSummary.XSize(declaredColumn + 1, (int)(56F * fontFactor));
+            GridSummary.XSize(declaredColumn + 2, (int)(68F * fontFactor));
           }
           for (int j = 0; j < stratCount; j++)
           {
-            if (indexedRow[j] > 0)
+            if (indexedColumn[j] > 0)
             {
               Library.Packet xPacket = (isEfficient) ? DataOut.GetPacket("IIndexed", j) : DataOut.GetPacket("Strategy" + j.ToString());
               string methodType = xPacket.GetString("MethodType");
               if (string.Compare(methodType, "FR", true) == 0)
               {
-                GridSummary.XSize(indexedRow[j], (int)(68F * fontFactor));
-                GridSummary.XSize(indexedRow[j] + 1, (int)(56F * fontFactor));
-                GridSummary.XSize(indexedRow[j] + 2, (int)(68F * fontFactor));
+                GridSummary.XSize(indexedColumn[j], (int)(68F * fontFactor));
+                GridSummary.XSize(indexedColumn[j] + 1, (int)(56F * fontFactor));
+                GridSummary.XSize(indexedColumn[j] + 2, (int)(68F * fontFactor));
               }
               else
               {
-                GridSummary.XSize(indexedRow[j], (int)(68F * fontFactor));
-                GridSummary.XSize(indexedRow[j] + 1, (int)(56F * fontFactor));
-                GridSummary.XSize(indexedRow[j] + 2, (int)(56F * fontFactor));
-                GridSummary.XSize(indexedRow[j] + 3, (int)(68F * fontFactor));
+                GridSummary.XSize(indexedColumn[j], (int)(68F * fontFactor));
+                GridSummary.XSize(indexedColumn[j] + 1, (int)(56F * fontFactor));
+                GridSummary.XSize(indexedColumn[j] + 2, (int)(56F * fontFactor));
+                GridSummary.XSize(indexedColumn[j] + 3, (int)(68F * fontFactor));
               }
             }
           }
-          GridSummary.XSize(totalRow, (int)(68F * fontFactor));
-          GridSummary.XSize(totalRow + 1, (int)(68F * fontFactor));
-          GridSummary.XSize(totalRow + 2, (int)(68F * fontFactor));
-          GridSummary.XSize(totalRow + 3, (int)(68F * fontFactor));
-          GridSummary.XSize(totalRow + 4, (int)(68F * fontFactor));
+          GridSummary.XSize(totalColumn, (int)(68F * fontFactor));
+          GridSummary.XSize(totalColumn + 1, (int)(68F * fontFactor));
+          GridSummary.XSize(totalColumn + 2, (int)(68F * fontFactor));
+          GridSummary.XSize(totalColumn + 3, (int)(68F * fontFactor));
+          GridSummary.XSize(totalColumn + 4, (int)(68F * fontFactor));
           GridSummary.Resume();
 
           // The summary is marked valid only after a full build. If DoValue fails, false is
@@ -502,17 +496,17 @@ namespace FormEIA
           bool validError = false;
           try
           {
-            Library.StringTable zt = GetStringTable();
+            Library.StringTable table = GetStringTable();
             if (DataPerson.GetString("AgentName").Length == 0)
             {
               // Each failed check throws with the control to blame, and the catch below opens that
               // control's tab and focuses it. The order of these checks decides which field the
               // user is sent to first.
-              throw new Library.Validation(zt["ValidAgentName"], TextAgentNameFirst);
+              throw new Library.Validation(table["ValidAgentName"], TextAgentNameFirst);
             }
             if ((HasFireLight) && (DataPerson.GetString("AgentNumber").Length == 0))
             {
-              throw new Library.Validation(zt["ValidAgentNumber"], TextAgentNumber);
+              throw new Library.Validation(table["ValidAgentNumber"], TextAgentNumber);
             }
 
             if (this.TabMain.TabPages.Contains(this.PageOwner))
@@ -521,22 +515,22 @@ namespace FormEIA
               // single-owner quote passes.
               if ((DataIn.TestValue("OwnerName")) && (DataIn.GetString("OwnerName").Length == 0))
               {
-                throw new Library.Validation(zt["ValidOwnerName"], TextOwnerNameFirst);
+                throw new Library.Validation(table["ValidOwnerName"], TextOwnerNameFirst);
               }
               if ((DataIn.TestValue("Own2Name")) && (DataIn.GetString("Own2Name").Length == 0))
               {
-                throw new Library.Validation(zt["ValidOwn2Name"], TextOwn2NameFirst);
+                throw new Library.Validation(table["ValidOwn2Name"], TextOwn2NameFirst);
               }
             }
             if (this.TabMain.TabPages.Contains(this.PageInsured))
             {
               if (DataPerson.GetString("ClientName").Length == 0)
               {
-                throw new Library.Validation(zt["ValidInsuredName"], TextInsuredNameFirst);
+                throw new Library.Validation(table["ValidInsuredName"], TextInsuredNameFirst);
               }
               if ((DataIn.TestValue("Ins2Name")) && (DataIn.GetString("Ins2Name").Length == 0))
               {
-                throw new Library.Validation(zt["ValidIns2Name"], TextIns2NameFirst);
+                throw new Library.Validation(table["ValidIns2Name"], TextIns2NameFirst);
               }
             }
 
@@ -544,7 +538,7 @@ namespace FormEIA
             {
               if (DataPerson.GetString("ClientName").Length == 0)
               {
-                throw new Library.Validation(zt["ValidClientName"], TextClientNameFirst);
+                throw new Library.Validation(table["ValidClientName"], TextClientNameFirst);
               }
             }
 
@@ -556,8 +550,8 @@ namespace FormEIA
             validError = true;
             TabMain.SelectedTab = xcpt.FormTab;
             xcpt.FormControl.Focus();
-            Library.StringTable zt = GetStringTable();
-            string title = zt["ValidHeading"];
+            Library.StringTable table = GetStringTable();
+            string title = table["ValidHeading"];
             Library.MyMessageBox.Show(this, xcpt.Message, title, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, GetFontFactor(GetFontSize()), GetLangElement());
           }
 
@@ -569,8 +563,8 @@ namespace FormEIA
 
             // Checks whether any page is to be rendered
             bool quoteCreate = false;
-            string[] outputtype = DataOptPrint.ListValue();
-            foreach (string xName in outputtype)
+            string[] keys = DataOptPrint.ListValue();
+            foreach (string xName in keys)
             {
               // Only option keys starting with "Page" and set to 1 cause rendering. With none set,
               // the canvas stays empty but output is still marked valid.
@@ -590,7 +584,7 @@ namespace FormEIA
               if (p_mode == Library.ProxyMode.Remote)
               {
                 // JPEG
-                Library.ProdPrintLoad.Service((Form)this, p_setup, ServiceURL, ServiceTimeout, ServiceGate, ServiceKey, ProdIndex, "JPEG", DataPerson, DataIn, DataOut, DataOptPrint, TheCanvas);
+                Library.ProdPrintLoad.Service(this, p_setup, ServiceURL, ServiceTimeout, ServiceGate, ServiceKey, ProdIndex, "JPEG", DataPerson, DataIn, DataOut, DataOptPrint, TheCanvas);
               }
               else
               {
@@ -710,14 +704,14 @@ namespace FormEIA
     }
 
     // Url Substitution for LaunchWeb
-    private string UrlSubstitute(string t)
+    private string UrlSubstitute(string url)
     {
-      t = t.Replace("$ProductName", Library.MyUrlEscape.Out(DataProduct.GetString("ProductName")));
-      t = t.Replace("$ClientName", Library.MyUrlEscape.Out(DataPerson.GetString("ClientName")));
+      url = url.Replace("$ProductName", Library.MyUrlEscape.Out(DataProduct.GetString("ProductName")));
+      url = url.Replace("$ClientName", Library.MyUrlEscape.Out(DataPerson.GetString("ClientName")));
       string[] xGender = new string[2] { "Male", "Female" };
       // ClientSex must be 0 or 1 and Type must be 0 or 1, otherwise the array lookup throws.
       string gender = xGender[DataPerson.GetInt32("ClientSex")];
-      t = t.Replace("$ClientSex", Library.MyUrlEscape.Out(gender));
+      url = url.Replace("$ClientSex", Library.MyUrlEscape.Out(gender));
       string dob = string.Empty;
       if (DataPerson.TestValue("ClientDOB"))
       {
@@ -726,15 +720,15 @@ namespace FormEIA
         // becomes an empty value.
         dob = dt.ToString("d");
       }
-      t = t.Replace("$ClientDOB", Library.MyUrlEscape.Out(dob));
-      t = t.Replace("$ClientAge", Library.MyUrlEscape.Out(DataPerson.GetInt32("ClientAge").ToString()));
-      t = t.Replace("$StateCode", Library.MyUrlEscape.Out(DataIn.GetString("PropStateCode")));
-      t = t.Replace("$StateName", Library.MyUrlEscape.Out(DataIn.GetString("PropStateName")));
+      url = url.Replace("$ClientDOB", Library.MyUrlEscape.Out(dob));
+      url = url.Replace("$ClientAge", Library.MyUrlEscape.Out(DataPerson.GetInt32("ClientAge").ToString()));
+      url = url.Replace("$StateCode", Library.MyUrlEscape.Out(DataIn.GetString("PropStateCode")));
+      url = url.Replace("$StateName", Library.MyUrlEscape.Out(DataIn.GetString("PropStateName")));
       string[] xPolicy = new string[2] { "No", "Yes" };
       string policy = xPolicy[DataIn.GetInt32("Type")];
-      t = t.Replace("$PolicyType", Library.MyUrlEscape.Out(policy));
-      t = t.Replace("$SinglePremium", Library.MyUrlEscape.Out(DataIn.GetDecimal("Premium").ToString()));
-      return t;
+      url = url.Replace("$PolicyType", Library.MyUrlEscape.Out(policy));
+      url = url.Replace("$SinglePremium", Library.MyUrlEscape.Out(DataIn.GetDecimal("Premium").ToString()));
+      return url;
     }
 
     // Grid Indexed Input
@@ -764,17 +758,17 @@ namespace FormEIA
 
     private void GridInputOpen(int k)
     {
-      Library.Packet riderItem = GetStrategy(k);
+      Library.Packet strategy = GetStrategy(k);
       // Compute Size
-      int gridFilmPosX = GridStrategy.GridWidth;
+      int gridPosX = GridStrategy.GridWidth;
       // The editor row must follow the same numbering as GridInputTarget, meaning heading plus one
       // plus k.
-      int gridFilmPosY = GridStrategy.HeadingSize + 1 + k;
+      int gridPosY = GridStrategy.HeadingSize + 1 + k;
 
-      Point topLeft = GridStrategy.BringIntoView(gridFilmPosX, gridFilmPosY);
+      Point topLeft = GridStrategy.BringIntoView(gridPosX, gridPosY);
       Size bounds = Size.Empty;
-      bounds.Width = GridStrategy.GetXSize(gridFilmPosX);
-      bounds.Height = GridStrategy.GetYSize(gridFilmPosY);
+      bounds.Width = GridStrategy.GetXSize(gridPosX);
+      bounds.Height = GridStrategy.GetYSize(gridPosY);
 
       Rectangle xArea = new Rectangle(topLeft, bounds);
       // The box is grown by one pixel on each side so it covers the cell's grid lines.
@@ -794,7 +788,7 @@ namespace FormEIA
       textInput.Location = new Point(xArea.X, xArea.Y);
       textInput.Size = xArea.Size;
       textInput.TextAlign = HorizontalAlignment.Right;
-      textInput.Text = Library.TextForm.SetPercent(riderItem.GetDecimal("Percent"), 0);
+      textInput.Text = Library.TextForm.SetPercent(strategy.GetDecimal("Percent"), 0);
       textInput.SelectAll();
       textInput.Leave += new EventHandler(GridInput_Leave);
       textInput.KeyDown += new KeyEventHandler(GridInput_KeyDown);
@@ -808,10 +802,10 @@ namespace FormEIA
     private void GridInputClose()
     {
       // Close Any Input
-      int size = GridStrategy.Controls.Count;
+      int count = GridStrategy.Controls.Count;
       // The loop runs backwards so removing a control does not shift ones not yet visited. Only
       // the last box named "input" is closed.
-      for (int j = size; j > 0; j--)
+      for (int j = count; j > 0; j--)
       {
         int i = j - 1;
         Control xControl = GridStrategy.Controls[i];
@@ -835,9 +829,9 @@ namespace FormEIA
       if ((textInput.Tag != null) && (textInput.Tag is int))
       {
         int k = (int)textInput.Tag;
-        Library.Packet riderItem = GetStrategy(k);
+        Library.Packet strategy = GetStrategy(k);
         decimal percent = System.Math.Max(0, System.Math.Min(100, Library.TextForm.GetDecimal(textInput.Text)));
-        riderItem["Percent"] = percent;
+        strategy["Percent"] = percent;
         ResolveTotal();
         NoValue();
       }
@@ -885,15 +879,15 @@ namespace FormEIA
             }
             else
             {
-              int riderCount = 0;
+              int strategyCount = 0;
               if (!NoDR)
               {
-                riderCount++;
+                strategyCount++;
               }
-              riderCount += ListIndexed.Count;
+              strategyCount += ListIndexed.Count;
               // This count must match the size in GridInputTarget. Tab from the last entry leaves
               // the grid for the premium box.
-              if (k < riderCount - 1)
+              if (k < strategyCount - 1)
               {
                 k++;
                 GridInputOpen(k);
