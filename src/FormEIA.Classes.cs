@@ -78,16 +78,16 @@ namespace FormEIA
 			/// text and key_rate are not compared.
 			/// </summary>
 			public int Find(KeyFeatureItem item) {
-				int i		= -1;
+				int found		= -1;
 				for (int j=0; j<list.Count; ++j) {
-					KeyFeatureItem ki	= (KeyFeatureItem)list[j];
-					if (string.Compare(ki.group_name, item.group_name, true) == 0
-					&&	string.Compare(ki.caption, item.caption, true) == 0) {
-						i	= j;
+					KeyFeatureItem listed	= (KeyFeatureItem)list[j];
+					if (string.Compare(listed.group_name, item.group_name, true) == 0
+					&&	string.Compare(listed.caption, item.caption, true) == 0) {
+						found	= j;
 						break;
 					}
 				}
-				return i;
+				return found;
 			}
 			/// <summary>
 			/// Keeps items ordered by grid_group (case-insensitive) and drops duplicates found by
@@ -96,20 +96,20 @@ namespace FormEIA
 			/// </summary>
 			public void Append(KeyFeatureItem item) {
 				if (Find(item) == -1) {
-					bool	ins	= false;
-					int		miniMin	= list.Count;
+					bool	inserted	= false;
+					int		insert_at	= list.Count;
 					for (int i=list.Count; i>0; --i) {
 						int	cmp	= String.Compare(item.grid_group, this[i-1].grid_group, true);
 						if (cmp == 0) {
 							list.Insert(i, item);
-							ins	= true;
+							inserted	= true;
 							break;
 						} else if (cmp < 0) {
-							miniMin	= i-1;
+							insert_at	= i-1;
 						}
 					}
-					if (!ins) {
-						list.Insert(miniMin, item);
+					if (!inserted) {
+						list.Insert(insert_at, item);
 					}
 				}
 			}
