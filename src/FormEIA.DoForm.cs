@@ -491,9 +491,9 @@ switch (e.KeyCode) {
 	    } else {
 		FormUnlock form_unlock =
 		  new FormUnlock(GetFontFactor(GetFontSize()), UnlockPass);
-		XmlElement user_data = GetLangElement();
-		if (user_data != null) {
-		  Library.LangManager.PullControl(user_data, form_unlock);
+		XmlElement lang_element = GetLangElement();
+		if (lang_element != null) {
+		  Library.LangManager.PullControl(lang_element, form_unlock);
 		  }
 		if (form_unlock.ShowDialog(this) == DialogResult.OK) {
 		  IsHomeOffice = true; ResolveHomeOffice();
